@@ -1,0 +1,46 @@
+using System.Reactive.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Interop;
+using Altevex.Domain.Enums;
+using Altevex.Domain.Extensions;
+using Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Steps.Command;
+using Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Steps.Command;
+using Prism.Commands;
+using Prism.Mvvm;
+using PsychicCore.Commands.APIs.Command.HotKey;
+using PsychicCore.Commands.Base;
+using PsychicRx.Infrastructure.Commands;
+using PsychicRx.Infrastructure.Commands.APIs.Macro;
+using PsychicRx.Infrastructure.Commands.APIs.Macro.Commands;
+using PsychicRx.Infrastructure.Commands.APIs.Macro.Commands.Data.Booleans;
+using CommandTaskCompletionSource = PsychicRx.Infrastructure.Commands.CommandTaskCompletionSource;
+
+namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Controls
+{
+    /// <summary>
+    /// Interaction logic for MacroRecorderControl.xaml
+    /// </summary>
+    public partial class MacroRecorderControl : UserControl
+    {
+        /// <summary>
+        /// Dependency property so the parent can bind the recording model from XAML. It has no
+        /// default value or change callback, so it is null until set, and replacing it triggers
+        /// nothing in this control.
+        /// </summary>
+        public static readonly DependencyProperty MacroRecorderControlModelProperty =
+            DependencyProperty.Register("MacroRecorderControlModel", typeof(MacroRecorderControlModel),
+                typeof(MacroRecorderControl));
+
+        public MacroRecorderControl()
+        {
+            InitializeComponent();
+        }
+
+        public MacroRecorderControlModel MacroRecorderControlModel
+        {
+            get => (MacroRecorderControlModel)GetValue(MacroRecorderControlModelProperty);
+            set => SetValue(MacroRecorderControlModelProperty, value);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Altevex.WPF.GlobalPages.GlobalSettings.Controls
+{
+    public enum InputFieldEntryState
+    {
+        Idle,
+        Hover,
+        Input,
+        /// <summary>
+        /// InputText and IdleText are the text-holding counterparts of Input and Idle.
+        /// </summary>
+        InputText,
+        IdleText,
+        Error
+    }
+}

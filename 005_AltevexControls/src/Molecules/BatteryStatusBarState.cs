@@ -1,0 +1,12 @@
+namespace Altevex.Controls.Molecules
+{
+    /// <summary>
+    /// An unset field holds Good, the first member.
+    /// </summary>
+    public enum BatteryStatusBarState
+    {
+        Good,
+        Low,
+        Charging
+    }
+}

@@ -1,0 +1,12 @@
+namespace Altevex.Controls.Molecules
+{
+    /// <summary>
+    /// An unset field holds Info, the first member.
+    /// </summary>
+    public enum InformationType
+    {
+        Info,
+        Error,
+        Warning
+    }
+}

@@ -1,0 +1,17 @@
+using Altevex.AltevexApplication.Models.KeyAssignmentModels.SoftwareFunctions;
+
+namespace Altevex.Infrastructure.LocalData.Storage;
+
+/// <summary>
+/// One stored row per device product id and button number pair.
+/// </summary>
+public class SoftwareFunctionAssignment
+{
+    public int Id { get; set; }
+    
+    public int Pid { get; set; }
+    
+    public int ButtonNr { get; set; }
+    
+    public SoftwareFunction Function { get; set; }
+}

@@ -1,0 +1,16 @@
+using System.Threading.Tasks;
+using Altevex.AltevexApplication.Models;
+
+namespace Altevex.AltevexApplication.Abstractions
+{
+	/// <summary>
+	/// Queries live status from a connected device.
+	/// </summary>
+	public interface IDeviceInformationInterface
+	{
+		/// <summary>
+		/// The PID is passed as a string here, while some other services take an int.
+		/// </summary>
+		Task<BatteryStatus> QueryDeviceBatteryStatus(string devicePID);
+	}
+}

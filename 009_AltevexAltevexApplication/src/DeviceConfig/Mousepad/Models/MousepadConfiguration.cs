@@ -1,0 +1,12 @@
+using Altevex.AltevexApplication.Abstractions;
+using Altevex.AltevexApplication.DeviceMetadata.Models;
+
+namespace Altevex.AltevexApplication.DeviceConfig.Mousepad.Models;
+
+/// <summary>
+/// Device-specific configuration for a mousepad, carrying only its static information.
+/// </summary>
+public class MousepadConfiguration : IDeviceSpecificConfiguration
+{
+    public StaticMousepadInformation MousePadInformation { get; set; }
+}

@@ -1,0 +1,11 @@
+namespace Altevex.AltevexApplication.DeviceMetadata.Models.Keyboard
+{
+	/// <summary>
+	/// ISO Enter needs its own key shape when drawn.
+	/// </summary>
+	public enum KeyboardKeyType
+	{
+		Normal,
+		IsoEnter
+	}
+}

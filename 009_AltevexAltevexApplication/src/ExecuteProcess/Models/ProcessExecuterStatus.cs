@@ -1,0 +1,11 @@
+namespace Altevex.AltevexApplication.ExecuteProcess.Models
+{
+	/// <summary>
+	/// Result of running a process.
+	/// </summary>
+	public enum ProcessExecuterStatus
+	{
+		Success,
+		Failed
+	}
+}

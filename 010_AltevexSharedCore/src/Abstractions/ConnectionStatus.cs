@@ -1,0 +1,11 @@
+namespace Altevex.SharedCore.Abstractions
+{
+    /// <summary>
+    /// Two states only; there is no intermediate connecting state.
+    /// </summary>
+    public enum ConnectionStatus
+    {
+        Disconnected,
+        Connected
+    }
+}

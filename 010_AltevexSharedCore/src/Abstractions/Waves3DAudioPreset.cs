@@ -1,0 +1,15 @@
+namespace Altevex.SharedCore.Abstractions
+{
+    /// <summary>
+    /// 3D audio presets provided by Waves. Values assigned in this enum are necessary for FW to recognize the preset
+    /// </summary>
+    public enum Waves3DAudioPreset
+    {
+        /// <summary>
+        /// The firmware reads these numbers directly, so they must not change.
+        /// </summary>
+        Game = 0,
+        Movie = 1,
+        Music = 2
+    }
+}

@@ -1,0 +1,11 @@
+namespace Altevex.SharedCore.Entities.DeviceState
+{
+    public enum ConnectionStatus
+    {
+        /// <summary>
+        /// Disconnected is 0 and is the default.
+        /// </summary>
+        Disconnected = 0,
+        Connected = 1
+    }
+}

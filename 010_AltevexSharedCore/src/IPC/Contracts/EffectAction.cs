@@ -1,0 +1,32 @@
+namespace Altevex.SharedCore.IPC.Contracts;
+
+public enum EffectAction
+{
+    /// <summary>
+    /// Indicates that a Keyboard effect click has started.
+    /// </summary>
+    Start = 0,
+
+    /// <summary>
+    /// Indicates that a Keyboard effect click has stopped.
+    /// </summary>
+    Stop = 1,
+
+    /// <summary>
+    /// Triggers an action to the effect handler.
+    /// </summary>
+    SendEvent = 2,
+
+    /// <summary>
+    /// Numeric values are part of the message contract, so new actions should be appended rather
+    /// than inserted.
+    /// </summary>
+    SetDevices = 3,
+
+    /// <summary>
+    /// Sets the brightness for an effect.
+    /// </summary>
+    SetBrightness = 4,
+
+    SetColors = 5
+}

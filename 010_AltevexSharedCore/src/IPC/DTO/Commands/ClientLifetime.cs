@@ -1,0 +1,17 @@
+namespace Altevex.SharedCore.IPC.DTO.Commands;
+
+/// <summary>
+/// Represents client lifetime states used for coordination with the core service.
+/// </summary>
+public enum ClientLifetime
+{
+    /// <summary>
+    /// The client is starting up.
+    /// </summary>
+    Starting = 0,
+
+    /// <summary>
+    /// The client is shutting down.
+    /// </summary>
+    Stopping = 1,
+}
