@@ -7,6 +7,7 @@ namespace Altevex.Controls.Molecules
     {
         Neutral,
         Negative,
-        Positive
+        Positive,
+        Primary
     }
 }

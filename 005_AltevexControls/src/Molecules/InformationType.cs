@@ -7,6 +7,7 @@ namespace Altevex.Controls.Molecules
     {
         Info,
         Error,
-        Warning
+        Warning,
+        Hint
     }
 }

@@ -1,5 +1,4 @@
 using Altevex.Controls.Commands;
-using Altevex.Controls.Themes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

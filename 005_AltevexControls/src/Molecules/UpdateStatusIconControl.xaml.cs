@@ -18,7 +18,21 @@ namespace Altevex.Controls.Molecules
         Done = 3,
         Error = 4,
         Invalid = 5,
-        Inactive = 6
+        Inactive = 6,
+        // The states below are set by the update workflows; none has a visual state of its own,
+        // so they leave the control in the visual state it was already showing.
+        Pending = 7,
+        Ready = 8,
+        Downloaded = 9,
+        Busy = 10,
+        Updating = 11,
+        Verifying = 12,
+        Updated = 13,
+        Success = 14,
+        Icon = 15,
+        Active = 16,
+        NotConnected = 17,
+        Failed = 18
     }
 
     /// <summary>
@@ -218,8 +232,8 @@ namespace Altevex.Controls.Molecules
                         VisualStateManager.GoToState(control, VisualStateInactive, true);
                         break;
 
-                    // Invalid, and any integer cast to the enum that has no named member, leaves
-                    // the current visual state unchanged.
+                    // Invalid, the update-workflow states, and any integer cast to the enum that
+                    // has no named member, leave the current visual state unchanged.
                     default:
                         break;
                 }

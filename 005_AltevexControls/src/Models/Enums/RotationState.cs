@@ -8,6 +8,11 @@ namespace Altevex.Controls.Models.Enums
         Main,
         Left,
         Right,
-        Bottom
+        Bottom,
+        MainView,
+        SubViewOne,
+        SubViewTwo,
+        SubViewThree,
+        Default
     }
 }
