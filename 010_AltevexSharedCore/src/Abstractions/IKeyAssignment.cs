@@ -1,6 +1,6 @@
 using Altevex.SharedCore.Entities;
 
-namespace Altevex.SharedCore.Abstractions
+namespace Altevex.SharedCore.Entities.KeyAssignment
 {
     public interface IKeyAssignment
     {
@@ -19,6 +19,12 @@ namespace Altevex.SharedCore.Abstractions
         public int IconCode { get; }
 
         public string Label { get; }
+
+        /// <summary>
+        /// The function code sent to the firmware for this assignment: the type byte on top, e.g.
+        /// 7 for a macro or 11 for a software function, then the assignment's own bytes.
+        /// </summary>
+        public int Code { get; }
     }
 
     public enum KeyAssignmentType
@@ -32,6 +38,20 @@ namespace Altevex.SharedCore.Abstractions
         /// <summary>
         /// Marks a button with no assignment.
         /// </summary>
-        NoAssignment
+        NoAssignment,
+        /// <summary>
+        /// A function code that matches none of the known assignments.
+        /// </summary>
+        DmmUnknown = 7,
+        /// <summary>
+        /// Names the button-assignment code uses for the kinds above: simple presets (keyboard
+        /// keys included) are also Preset, Function and NormalKey, software functions are
+        /// SoftwareFunction and an empty button is Unknown.
+        /// </summary>
+        Preset = SimplePreset,
+        Function = SimplePreset,
+        NormalKey = SimplePreset,
+        SoftwareFunction = SoftwareDriven,
+        Unknown = NoAssignment
     }
 }

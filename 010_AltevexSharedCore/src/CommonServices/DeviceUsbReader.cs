@@ -70,7 +70,7 @@ namespace Altevex.SharedCore.CommonServices
         /// Starts the plug and unplug watchers; a later call replaces the callback and the watchers
         /// without stopping the old ones.
         /// </summary>
-        public void AddUsbWatcher(Func<(string vid, string pid), UsbDeviceChangeType, Task> onUsbDeviceChanged , int timeout = 5)
+        public void AddUsbWatcher(Func<(string vendorId, string productId), UsbDeviceChangeType, Task> onUsbDeviceChanged , int timeout = 5)
         {
             _onUsbDeviceChanged = onUsbDeviceChanged;
             // monitor addition/ removal of usb devices

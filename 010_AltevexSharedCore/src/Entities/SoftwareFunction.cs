@@ -1,4 +1,5 @@
 using Altevex.SharedCore.Abstractions;
+using Altevex.SharedCore.Entities.KeyAssignment;
 
 namespace Altevex.SharedCore.Entities
 {
@@ -33,6 +34,11 @@ namespace Altevex.SharedCore.Entities
                 return System.Convert.ToUInt32(KeyAssignmentHelper.CreateKeyCodeSequence(GroupId, System.Convert.ToByte(Type)));
             }
         }
+
+        /// <summary>
+        /// The same bits as Code, as the int that IKeyAssignment callers read.
+        /// </summary>
+        int IKeyAssignment.Code => unchecked((int)Code);
 
         public string GroupName
         {
