@@ -6,6 +6,10 @@ namespace Altevex.SharedCore.Abstractions
     public enum ConnectionStatus
     {
         Disconnected,
-        Connected
+        Connected,
+        /// <summary>
+        /// The state could not be read.
+        /// </summary>
+        Unknown
     }
 }

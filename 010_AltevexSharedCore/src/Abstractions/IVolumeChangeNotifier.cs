@@ -11,6 +11,11 @@ namespace Altevex.SharedCore.Abstractions
     public enum VolumeChangeSource
     {
         Headset,
-        Microphone
+        Microphone,
+        /// <summary>
+        /// Other names: Output is the headset, Input the microphone.
+        /// </summary>
+        Output = Headset,
+        Input = Microphone
     }
 }

@@ -7,6 +7,9 @@ namespace Altevex.SharedCore.Abstractions
     public enum SoftwareFunctionType
     {
         Quicklaunch = 1,
+        ShortcutCmdLine = 2,
+        ShortcutDesktopLink = 3,
+        ShortcutStartMenuLink = 4,
         OpenDocument = 5,
         OpenFolder = 6,
         OpenWebsite = 7,
@@ -20,6 +23,26 @@ namespace Altevex.SharedCore.Abstractions
         GameChatMix = 133,
         ShhVolume = 134, // Super human hearing
         NoiseGate = 135,
-        Unknown = 255
+        Unknown = 255,
+        /// <summary>
+        /// Other names for the functions above. OpenExternalProgram is Quicklaunch. Mute changes
+        /// the microphone volume. The HEADSET_ names are the headset wheel functions; the mic
+        /// sidetone is mic monitoring and focus assist is the dialog level.
+        /// </summary>
+        OpenExternalProgram = Quicklaunch,
+        MicMonitor = MicMonitoring,
+        Mute = MicVolume,
+        BassBoost = BassBoostLevel,
+        TrebleBoost = TrebleBoostLevel,
+        ChatMixer = GameChatMix,
+        SuperHumanHearing = ShhVolume,
+        HEADSET_MIC_SIDETONE_LEVEL = MicMonitoring,
+        HEADSET_MICROPHONE_VOLUME = MicVolume,
+        HEADSET_BASS_BOOST = BassBoostLevel,
+        HEADSET_TREBLE_BOOST = TrebleBoostLevel,
+        HEADSET_FOCUS_ASSIST_LEVEL = DialogLevel,
+        HEADSET_GAME_CHAT_MIX = GameChatMix,
+        HEADSET_SUPERHUMAN_HEARING_VOLUME = ShhVolume,
+        HEADSET_NOISE_GATE_LEVEL = NoiseGate
     }
 }

@@ -8,5 +8,13 @@ namespace Altevex.SharedCore.Abstractions
         Default = 0,
         Footsteps,
         Gunshots,
+        Stealth = 3,
+        Manual = 4,
+        /// <summary>
+        /// Other names: Legacy and Indoor are Default, FootSteps is Footsteps.
+        /// </summary>
+        Legacy = Default,
+        Indoor = Default,
+        FootSteps = Footsteps,
     }
 }

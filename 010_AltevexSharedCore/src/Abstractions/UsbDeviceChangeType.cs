@@ -9,5 +9,12 @@ namespace Altevex.SharedCore.Abstractions
         Removed = 0x01, // Device was removed
         Added = 0x02, // Device was added
         Modified = 0x03, // Device was modified
+        /// <summary>
+        /// Other names for the same changes.
+        /// </summary>
+        None = Undefined,
+        deviceRemoved = Removed,
+        deviceAdded = Added,
+        Changed = Modified,
     }
 }

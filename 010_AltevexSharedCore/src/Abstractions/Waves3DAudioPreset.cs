@@ -10,6 +10,11 @@ namespace Altevex.SharedCore.Abstractions
         /// </summary>
         Game = 0,
         Movie = 1,
-        Music = 2
+        Music = 2,
+        /// <summary>
+        /// Presets without a firmware number in the code; these values are assigned here.
+        /// </summary>
+        Simple = 3,
+        Auto = 4
     }
 }

@@ -15,6 +15,26 @@ namespace Altevex.SharedCore.Entities
         Headset = 4,
         Mousepad = 8,
         Microphone = 16,
-        All = Mouse | Keyboard | Headset | Mousepad | Microphone
+        Dongle = 32,
+        Controller = 64,
+        Synpound = 128,
+        Aspire = 256,
+        Aimo = 512,
+        AudioJack = 1024,
+        Monitor = 2048,
+        TweedsDSeries = 4096,
+        All = Mouse | Keyboard | Headset | Mousepad | Microphone | Dongle | Controller | Synpound | Aspire | Aimo | AudioJack | Monitor | TweedsDSeries,
+        /// <summary>
+        /// Other names and combinations: NoDevice is Unknown, Receiver is Dongle, Headphones is
+        /// Headset, Pad is Mousepad, Any is All; MorphicDevice (the devices a shortcut can run on)
+        /// is Mouse | Keyboard, and HeadphonesMouseAndKeyboard is Headset | Mouse | Keyboard.
+        /// </summary>
+        NoDevice = Unknown,
+        Receiver = Dongle,
+        Headphones = Headset,
+        Pad = Mousepad,
+        Any = All,
+        MorphicDevice = Mouse | Keyboard,
+        HeadphonesMouseAndKeyboard = Headset | Mouse | Keyboard
     }
 }

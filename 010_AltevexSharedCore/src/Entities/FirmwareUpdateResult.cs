@@ -24,6 +24,20 @@ namespace Altevex.SharedCore.Entities
         VerifyingFirmwareImageFailed,
         UpdatingFirmwareVersionFailed,
         VerifyingFirmwareVersionFailed,
-        UnknownError = 100
+        UnknownError = 100,
+        /// <summary>
+        /// Not firmware result codes: Progress marks a report whose number is the progress only,
+        /// FuFail a failed update and Aborted an update that was stopped. They stay clear of the
+        /// codes 0 to 17 that the firmware library reports.
+        /// </summary>
+        Progress = 101,
+        FuFail = 102,
+        Aborted = 103,
+        /// <summary>
+        /// Other names: None (a running update without a result yet) is InProgress, FuSuccess is
+        /// Success.
+        /// </summary>
+        None = InProgress,
+        FuSuccess = Success
     }
 }

@@ -6,6 +6,10 @@ namespace Altevex.SharedCore.Entities.DeviceState
         /// Disconnected is 0 and is the default.
         /// </summary>
         Disconnected = 0,
-        Connected = 1
+        Connected = 1,
+        /// <summary>
+        /// The state could not be read.
+        /// </summary>
+        Unknown = 2
     }
 }

@@ -8,6 +8,22 @@ namespace Altevex.SharedCore.Entities.KeyAssignment
         Standard = 0,
         EasyShift = 1,
         Fn = 2,
-        GameMode = 3
+        GameMode = 3,
+        /// <summary>
+        /// Other names for the four layers: the firmware numbers its layers 0 to 3, so each name
+        /// maps to one of them. Normal and Primary are Standard; Shift and KeyboardEasyShift are
+        /// EasyShift; Extended, Function and FN are Fn; ExtendedShift, Secondary and Gaming are
+        /// GameMode.
+        /// </summary>
+        Normal = Standard,
+        Primary = Standard,
+        Shift = EasyShift,
+        KeyboardEasyShift = EasyShift,
+        Extended = Fn,
+        Function = Fn,
+        FN = Fn,
+        ExtendedShift = GameMode,
+        Secondary = GameMode,
+        Gaming = GameMode
     }
 }

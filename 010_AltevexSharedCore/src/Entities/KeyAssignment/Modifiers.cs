@@ -16,6 +16,20 @@ namespace Altevex.SharedCore.Entities.KeyAssignment
         RCtrl = 0x10,
         RShift = 0x20,
         RAlt = 0x40,
-        RWin = 0x80
+        RWin = 0x80,
+        /// <summary>
+        /// Long names for the same bits. Control, Alt and Windows are the left-hand keys.
+        /// </summary>
+        LeftControl = LCtrl,
+        LeftShift = LShift,
+        LeftAlt = LAlt,
+        LeftGui = LWin,
+        RightControl = RCtrl,
+        RightShift = RShift,
+        RightAlt = RAlt,
+        RightGui = RWin,
+        Control = LCtrl,
+        Alt = LAlt,
+        Windows = LWin
     }
 }

@@ -18,5 +18,17 @@ public enum CommandType
     /// <summary>
     /// A response message to the issuer of a command or question.
     /// </summary>
-    Answer = 2
+    Answer = 2,
+
+    /// <summary>
+    /// Names the clients and servers use for the same three commands. The number is what goes
+    /// over the wire, so a Read sent by one side arrives as Get on the other: Get and Read are
+    /// GetRequest, Set, Write and ChangeLightConfiguration are SetRequest, Response is Answer.
+    /// </summary>
+    Get = GetRequest,
+    Read = GetRequest,
+    Set = SetRequest,
+    Write = SetRequest,
+    ChangeLightConfiguration = SetRequest,
+    Response = Answer
 }

@@ -28,5 +28,14 @@ public enum EffectAction
     /// </summary>
     SetBrightness = 4,
 
-    SetColors = 5
+    SetColors = 5,
+
+    /// <summary>
+    /// Turns the effect on or off for the devices in the contract; On and Off are the same
+    /// actions under the names the client uses.
+    /// </summary>
+    Activate = 6,
+    Deactivate = 7,
+    On = Activate,
+    Off = Deactivate
 }

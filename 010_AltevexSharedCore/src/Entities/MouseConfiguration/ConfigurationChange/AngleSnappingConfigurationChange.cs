@@ -14,4 +14,11 @@ public enum AngleSnappingConfigurationChange
     /// Sets the angle snapping functionality to inactive.
     /// </summary>
     SetInactive = 2,
+
+    /// <summary>
+    /// Other names for the same two changes.
+    /// </summary>
+    Activate = SetActive,
+    ON = SetActive,
+    OFF = SetInactive,
 }

@@ -14,4 +14,14 @@ public enum ClientLifetime
     /// The client is shutting down.
     /// </summary>
     Stopping = 1,
+
+    /// <summary>
+    /// The client has started up completely.
+    /// </summary>
+    StartupSuccessful = 2,
+
+    /// <summary>
+    /// The name the service checks for a client that is shutting down.
+    /// </summary>
+    Shutdown = Stopping,
 }
