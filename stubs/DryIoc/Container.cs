@@ -575,7 +575,7 @@ namespace DryIoc
         {
             if (!_rules.ConcreteTypeDynamicRegistrations && !_rules.AutoConcreteTypeResolution)
                 return false;
-            if (!type.IsClass || type.IsAbstract || type.IsGenericTypeDefinition || type == typeof(string) ||
+            if (!type.IsClass || type.IsAbstract || type.IsArray || type.IsGenericTypeDefinition || type == typeof(string) ||
                 typeof(Delegate).IsAssignableFrom(type) || type.GetConstructors().Length == 0)
                 return false;
 
