@@ -18,7 +18,15 @@ namespace MaxxAudioTB_API
         {
             Default = 0,
             Game = 1,
-            Chat = 2
+            Chat = 2,
+            /// <summary>
+            /// Names the audio layer uses. global and active are Game: the only endpoint that every
+            /// parameter they name accepts for both set and get (Default cannot read a parameter
+            /// defined for Both, such as the capture EQ). mic is Chat, the voice stream.
+            /// </summary>
+            global = Game,
+            active = Game,
+            mic = Chat
         }
 
         /// <summary>

@@ -338,6 +338,195 @@ namespace Altevex.Infrastructure.Audio.Win64
             return await _wavesCommunication.GetGameSpatializerActiveState();
         }
 
+        /// <summary>
+        /// The overloads below take the device pid first, as the application layer calls them.
+        /// This instance was initialized for one device, so the pid is not needed again and they
+        /// hand on like the overloads above.
+        /// </summary>
+        public async Task<bool> Get3DAudioActiveState(int pid)
+        {
+            return await _wavesCommunication.Get3DAudioActiveState();
+        }
+
+        public async Task<Waves3DAudioPreset> Get3DAudioPreset(int pid)
+        {
+            return await _wavesCommunication.Get3DAudioPreset();
+        }
+
+        public async Task<double> GetChannelMix(int pid)
+        {
+            return await _wavesCommunication.GetChannelMix();
+        }
+
+        public async Task<bool> GetGameDialogueBoost(int pid)
+        {
+            return await _wavesCommunication.GetGameDialogueBoost();
+        }
+
+        public async Task<double> GetGameDialogueBoostLevel(int pid)
+        {
+            return await _wavesCommunication.GetGameDialogueBoostLevel();
+        }
+
+        public async Task<bool> GetGameSpatializerActiveState(int pid)
+        {
+            return await _wavesCommunication.GetGameSpatializerActiveState();
+        }
+
+        public async Task<bool> GetNoiseGateOnOff(int pid)
+        {
+            return await _wavesCommunication.GetNoiseGateOnOff();
+        }
+
+        public async Task<double> GetNoiseGateLevel(int pid)
+        {
+            return await _wavesCommunication.GetNoiseGateLevel();
+        }
+
+        public async Task<bool> GetSuperHumanHearingActive(int pid)
+        {
+            return await _wavesCommunication.GetSuperHumanHearingActive();
+        }
+
+        public async Task<double> GetSuperHumanHearingLevel(int pid)
+        {
+            return await _wavesCommunication.GetSuperHumanHearingLevel();
+        }
+
+        public async Task<SuperHumanHearingPreset> GetSuperHumanHearing(int pid)
+        {
+            return await _wavesCommunication.GetSuperHumanHearing();
+        }
+
+        public async Task<double> GetMicMonitor(int pid)
+        {
+            return await _windowsCommunication.GetMicMonitor();
+        }
+
+        public async Task<bool> GetWindowsDeviceInputMute(int pid)
+        {
+            return await _windowsCommunication.GetInputMute();
+        }
+
+        public async Task<double> GetWindowsDeviceInputVolume(int pid)
+        {
+            return await _windowsCommunication.GetInputVolume();
+        }
+
+        public async Task<bool> GetWindowsDeviceOutputMute(int pid)
+        {
+            return await _windowsCommunication.GetOutputMute();
+        }
+
+        public async Task<double> GetWindowsDeviceOutputVolume(int pid)
+        {
+            return await _windowsCommunication.GetOutputVolume();
+        }
+
+        public async Task<double[]> GetOutputEQ(int pid)
+        {
+            return await _wavesCommunication.GetOutputEQ();
+        }
+
+        public async Task<bool> Set3DAudioPreset(int pid, Waves3DAudioPreset preset)
+        {
+            return await _wavesCommunication.Set3DAudioPreset(preset);
+        }
+
+        public async Task<bool> Set3DAudioActiveState(int pid, double active)
+        {
+            return await _wavesCommunication.Set3DAudioActiveState(active);
+        }
+
+        public async Task<bool> SetMicEq(int pid, double[] eqBands)
+        {
+            return await _wavesCommunication.SetMicEq(eqBands);
+        }
+
+        public async Task<bool> SetOutputEQ(int pid, int band, double value)
+        {
+            return await _wavesCommunication.SetOutputEQ(band, value);
+        }
+
+        public async Task<bool> SetOutputEQ(int pid, double[] values)
+        {
+            return await _wavesCommunication.SetOutputEQ(values);
+        }
+
+        public async Task<bool> SetSuperHumanHearingPreset(int pid, SuperHumanHearingPreset preset)
+        {
+            return await _wavesCommunication.SetSuperHumanHearingPreset(preset);
+        }
+
+        public async Task<bool> SetSuperHumanHearingLevel(int pid, double level)
+        {
+            return await _wavesCommunication.SetSuperHumanHearingLevel(level);
+        }
+
+        public async Task<bool> SetSuperHumanHearingActive(int pid, double active)
+        {
+            return await _wavesCommunication.SetSuperHumanHearungActive(active);
+        }
+
+        public async Task<bool> SetWindowsDeviceOutputVolume(int pid, double volume)
+        {
+            return await _windowsCommunication.SetOutputVolume(volume);
+        }
+
+        public async Task<bool> SetWindowsDeviceInputVolume(int pid, double volume)
+        {
+            return await _windowsCommunication.SetInputVolume(volume);
+        }
+
+        public async Task<bool> SetWindowsDeviceOutputMute(int pid, bool mute)
+        {
+            return await _windowsCommunication.SetOutputMute(mute);
+        }
+
+        public async Task<bool> SetWindowsDeviceInputMute(int pid, bool mute)
+        {
+            return await _windowsCommunication.SetInputMute(mute);
+        }
+
+        public async Task<bool> SetMicMonitor(int pid, double micMonitorLevel)
+        {
+            return await _windowsCommunication.SetMicMonitorValue(micMonitorLevel);
+        }
+
+        public async Task<bool> SetChannelMix(int pid, double value)
+        {
+            return await _wavesCommunication.SetChannelMix(value);
+        }
+
+        public async Task<bool> SetGameDialogueBoost(int pid, double active)
+        {
+            return await _wavesCommunication.SetGameDialogueBoost(active);
+        }
+
+        public async Task<bool> SetGameDialogieBoostLevel(int pid, double level)
+        {
+            return await _wavesCommunication.SetGameDialogieBoostLevel(level);
+        }
+
+        public async Task<bool> SetNoiseGateLevel(int pid, double value)
+        {
+            return await _wavesCommunication.SetNoiseGateLevel(value);
+        }
+
+        /// <summary>
+        /// The reverse of SetBassBoostOnOff: the Waves layer takes a bool here, so the number 1
+        /// means on and anything else off.
+        /// </summary>
+        public async Task<bool> SetNoiseGateOnOff(int pid, double active)
+        {
+            return await _wavesCommunication.SetNoiseGateOnOff(active == 1);
+        }
+
+        public async Task<bool> SetGameSpatializerActiveState(int pid, double active)
+        {
+            return await _wavesCommunication.SetGameSpatializerActiveState(active == 1);
+        }
+
 
         /// <summary>
         /// This method releases nothing. The endpoint volume subscriptions made in DeviceAudioGuid

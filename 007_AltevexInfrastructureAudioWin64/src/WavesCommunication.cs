@@ -30,6 +30,15 @@ namespace Altevex.Infrastructure.Audio.Win64
         /// </summary>
         private const int UserDuckingDisabledRegValue = 3;
 
+        /// <summary>
+        /// Sub-preset groups behind the preset ids: the output presets are the Nx modes (Game,
+        /// Movie, Music, in Waves3DAudioPreset order), the mic presets the sound bases of the chat
+        /// stream, which this class addresses as the mic endpoint. A preset id is the position in
+        /// its group, e.g. output preset 1 is sub-preset 2 (Movie).
+        /// </summary>
+        private static readonly uint[] OutputPresetSubPresets = { SubPresets.SUBTYPE_NX_GAME, SubPresets.SUBTYPE_NX_MOVIE, SubPresets.SUBTYPE_NX_MUSIC };
+        private static readonly uint[] MicPresetSubPresets = { SubPresets.SUBTYPE_CHAT_SIGNATURE_SOUND, SubPresets.SUBTYPE_CHAT_CLARITY, SubPresets.SUBTYPE_CHAT_LOUD, SubPresets.SUBTYPE_CHAT_QUIET };
+
         public WavesCommunication(ILogger<WavesCommunication> wavesLogger)
         {
             WavesApiInstance = WavesAPI.GetInstance();
@@ -407,6 +416,56 @@ namespace Altevex.Infrastructure.Audio.Win64
                 return WavesApiInstance.SetSubPreset(subtype, 1L);
             });
         }
+        /// <summary>
+        /// Selecting a sub-preset switches the others of its group off; an id outside the group
+        /// throws IndexOutOfRangeException.
+        /// </summary>
+        public async Task<bool> SetOutputPresetAsync(int presetId)
+        {
+            uint subtype = OutputPresetSubPresets[presetId];
+            return await Task.Run(() =>
+            {
+                return WavesApiInstance.SetSubPreset(subtype, 1L);
+            });
+        }
+
+        public async Task<double> GetOutputPresetAsync()
+        {
+            return await GetActivePreset(OutputPresetSubPresets);
+        }
+
+        public async Task<bool> SetMicPresetAsync(int presetId)
+        {
+            uint subtype = MicPresetSubPresets[presetId];
+            return await Task.Run(() =>
+            {
+                return WavesApiInstance.SetSubPreset(subtype, 1L);
+            });
+        }
+
+        public async Task<double> GetMicPresetAsync()
+        {
+            return await GetActivePreset(MicPresetSubPresets);
+        }
+
+        /// <summary>
+        /// Position of the first active sub-preset of the group; as in Get3DAudioPreset, none
+        /// active also yields the first.
+        /// </summary>
+        private async Task<double> GetActivePreset(uint[] subPresets)
+        {
+            for (int presetId = 0; presetId < subPresets.Length; presetId++)
+            {
+                uint subtype = subPresets[presetId];
+                bool active = await Task.Run(() =>
+                {
+                    return WavesApiInstance.GetSubPreset(subtype);
+                });
+                if (active) return presetId;
+            }
+            return 0;
+        }
+
         public async Task<bool> SetGameSpatializerActiveState(bool active)
         {
             return await Task.Run(() =>
