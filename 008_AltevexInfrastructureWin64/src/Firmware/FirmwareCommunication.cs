@@ -1030,7 +1030,7 @@ public partial class FirmwareCommunication : IFirmwareCommunication
         // Stored in a field for the same reason as the firmware callback. The native side keeps
         // the pointer after this call returns, so the managed delegate must stay reachable for as
         // long as callbacks can arrive.
-        _hotkeyFunctionCallback = this.HotKeyFunctionCallbackDelegate;
+        unsafe { _hotkeyFunctionCallback = this.HotKeyFunctionCallbackDelegate; }
 
         await Task.Run(() => _setFunctionCallback(DevicePid, _hotkeyFunctionCallback)).ConfigureAwait(false);
     }
