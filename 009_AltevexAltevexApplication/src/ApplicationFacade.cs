@@ -5,25 +5,28 @@ using System.Linq;
 using System.Threading.Tasks;
 using MediatR;
 using Altevex.AltevexApplication.Abstractions;
-using Altevex.AltevexApplication.ConfigureDevice;
-using Altevex.AltevexApplication.ConfigureDevice.KeyboardConfigurationModels;
-using Altevex.AltevexApplication.ConfigureDevice.LightSettings;
+using Altevex.AltevexApplication.DeviceConfig.Models;
+using Altevex.AltevexApplication.DeviceConfig.Keyboard.Models;
+using Altevex.AltevexApplication.DeviceConfig.Lighting;
 using Altevex.AltevexApplication.ConfigureDevice.Profiles.Models;
-using Altevex.AltevexApplication.DeviceConfig.KeyAssignment.Models;
+using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Models;
 using Altevex.AltevexApplication.DeviceConfig.Keyboard;
-using Altevex.AltevexApplication.DeviceConfig.Mouse.Models.Configuration;
+using Altevex.SharedCore.Entities.MouseConfiguration.Configuration;
 using Altevex.AltevexApplication.DeviceMetadata;
 using Altevex.AltevexApplication.DeviceMetadata.Models;
 using Altevex.AltevexApplication.DeviceMetadata.Models.Keyboard;
 using Altevex.AltevexApplication.Messaging.Models;
 using Altevex.AltevexApplication.Models;
-using Altevex.AltevexApplication.Models.IllumintaionModels.Effects;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels.Abstractions;
+using Altevex.AltevexApplication.DeviceConfig.Lighting.Models;
+using Altevex.SharedCore.Entities.KeyAssignment;
+using Altevex.AltevexApplication.DeviceConfig.Headset;
 using Altevex.AltevexApplication.QueryDevices;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.LightingConfiguration;
+using Altevex.SharedCore.Entities.MouseConfiguration;
+using Altevex.SharedCore.Entities.DeviceState;
+using ConnectionStatus = Altevex.SharedCore.Entities.DeviceState.ConnectionStatus;
 
 namespace Altevex.AltevexApplication;
 
@@ -143,13 +146,10 @@ public class ApplicationFacade : IAltevexApplication
             Name = deviceMetadata.DisplayName,
             DeviceImages =
                 new DeviceImages(deviceMetadata.DisplayDataPath.OriginalString,
-                    deviceMetadata.DisplayData.FirstOrDefault()),
+                    deviceMetadata.DisplayData),
             Family = deviceMetadata.DeviceFamily,
-            DeviceProfile = await GetDeviceProfile(deviceId),
+            DeviceProfile = await GetDeviceProfile(deviceId, deviceMetadata),
             DeviceCapabilities = new DeviceCapabilityInformation(deviceMetadata.GenericCapabilities.ToList()),
-            DeviceFamilySettings = await GetDeviceFamilySettings(deviceId, deviceMetadata.DeviceFamily),
-            LightSettings = await _lightingConfigurator.GetConfiguration(deviceId),
-            KeyAssignmentSettings = await GetKeyAssignmentSettings(deviceId, deviceMetadata),
             FirmwareInformation = await GetFirmwareInformation(deviceId),
             BatteryStatus = deviceMetadata.IsBatteryDevice
                 ? await GetBatteryInformation(deviceId, deviceMetadata.DeviceFamily)
@@ -182,10 +182,15 @@ public class ApplicationFacade : IAltevexApplication
         return cstatus;
     }
 
-    private async Task<DeviceProfile> GetDeviceProfile(Guid deviceId)
+    /// <summary>
+    ///     The settings of the device's active profile: family settings, lighting and key assignments, read in
+    ///     that order.
+    /// </summary>
+    private async Task<DeviceProfile> GetDeviceProfile(Guid deviceId, StaticDeviceInformation deviceMetadata)
     {
-        var fwComm = await _deviceStateCollections.GetFwCommForDeviceId(deviceId);
-        return new DeviceProfile(await fwComm.GetCurrentProfile());
+        return new DeviceProfile(await GetDeviceFamilySettings(deviceId, deviceMetadata.DeviceFamily),
+            await _lightingConfigurator.GetConfiguration(deviceId),
+            await GetKeyAssignmentSettings(deviceId, deviceMetadata));
     }
 
 
@@ -255,15 +260,11 @@ public class ApplicationFacade : IAltevexApplication
 
         var mouseConfiguration = new MouseConfiguration
         {
-            AngleSnappingConfiguration = new AngleSnappingConfiguration
-            {
-                Active = await GetSetting<bool>(deviceId, SettingType.AngleSnapping)
-            },
-            PollingRateConfiguration = new PollingRateConfiguration
-            {
-                Rate = await GetSetting<int>(deviceId, SettingType.PollingRate),
-                AvailableRates = mouseCapabilities.MouseCapabilities?.AvailablePollingrates ?? new int[] { }
-            },
+            AngleSnappingConfiguration = new AngleSnappingConfiguration(
+                await GetSetting<bool>(deviceId, SettingType.AngleSnapping)),
+            PollingRateConfiguration = new PollingRateConfiguration(
+                await GetSetting<int>(deviceId, SettingType.PollingRate),
+                mouseCapabilities.MouseCapabilities?.AvailablePollingrates ?? new int[] { }),
             SensorDpi = await GetSetting<DpiSetting>(deviceId, SettingType.Dpi),
             LiftOffDistance = new LiftOffDistanceConfiguration
             {
@@ -278,8 +279,8 @@ public class ApplicationFacade : IAltevexApplication
         };
         // These three features are always reported as inactive; the firmware is not asked about
         // them.
-        mouseConfiguration.PowerSavingConfiguration = new PowerSavingConfiguration { Active = false };
-        mouseConfiguration.AutomaticStandbyConfiguration = new AutomaticStandbyConfiguration { Active = false };
+        mouseConfiguration.PowerSavingConfiguration = new MousePowerSavingConfiguration { Active = false };
+        mouseConfiguration.AutomaticStandbyConfiguration = new MouseAutomaticStandbyConfiguration { Active = false };
         mouseConfiguration.ZeroDebounceConfiguration = new ZeroDebounceConfiguration { Active = false };
 
         return mouseConfiguration;
@@ -303,7 +304,7 @@ public class ApplicationFacade : IAltevexApplication
         };
 
 
-        var assignmentLayer = new Dictionary<KeyAssignmentLayer, AssignmentLayer>();
+        var assignmentLayer = new Dictionary<ButtonLayers, AssignmentLayer>();
         // Assignments are read one key at a time for every layer, so the number of firmware
         // queries is layers times keys, e.g. 2 layers and 104 keys give 208 calls.
         foreach (var layer in keyboardResource.AvailableLayers)
@@ -425,14 +426,12 @@ public class ApplicationFacade : IAltevexApplication
         {
             // Assignments are always read from the Windows layer.
             var assignment = await _keyAssignmentConfigurator.GetKeyAssignmentConfiguration(deviceId, key.Id,
-                KeyAssignmentLayer.Windows);
+                ButtonLayers.Windows);
             key.KeyAssignment = assignment;
         }
 
-        return new KeyAssignmentSettings
-        {
-            DeviceKeys = deviceKeys
-        };
+        // Only the Windows layer assignment is read, onto the keys; no further layers are listed.
+        return new KeyAssignmentSettings(deviceKeys, new Dictionary<ButtonLayers, AssignmentLayer>());
     }
 
     private static bool IsEffectFirmwareCompatible(int pid, LightEffectType effectType)

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Altevex.AltevexApplication.ConfigureDevice;
+using Altevex.AltevexApplication.DeviceConfig.Models;
 using Altevex.AltevexApplication.Models;
 using Altevex.AltevexApplication.QueryDevices;
 

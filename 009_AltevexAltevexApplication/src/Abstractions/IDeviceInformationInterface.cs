@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using Altevex.AltevexApplication.Models;
+using Altevex.SharedCore.Entities.DeviceState;
 
 namespace Altevex.AltevexApplication.Abstractions
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels.Abstractions;
+using Altevex.SharedCore.Entities.KeyAssignment;
 
 namespace Altevex.AltevexApplication.Abstractions
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels.Abstractions;
+using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Models;
+using Altevex.SharedCore.Entities.KeyAssignment;
 
 namespace Altevex.AltevexApplication.Abstractions
 {
@@ -19,7 +19,11 @@ namespace Altevex.AltevexApplication.Abstractions
 		/// A key is identified by its number together with a layer, so the same key can hold a
 		/// different action on each layer.
 		/// </summary>
-		Task<bool> ChangeKeyAssignmentConfiguration(Guid deviceId, int keyNo, KeyAssignmentLayer layer, IKeyAssignment keyAssignment);
-		Task<IKeyAssignment> GetKeyAssignmentConfiguration(Guid deviceId, int keyNo, KeyAssignmentLayer layer);
+		Task<bool> ChangeKeyAssignmentConfiguration(Guid deviceId, int keyNo, ButtonLayers layer, IKeyAssignment keyAssignment);
+		Task<IKeyAssignment> GetKeyAssignmentConfiguration(Guid deviceId, int keyNo, ButtonLayers layer);
+		/// <summary>
+		/// Every stored assignment of the device, one per button and layer.
+		/// </summary>
+		Task<IEnumerable<DeviceButtonAssignment>> GetDeviceAssignments(Guid deviceId);
 	}
 }

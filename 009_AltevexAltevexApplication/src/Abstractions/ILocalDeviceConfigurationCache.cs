@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Altevex.AltevexApplication.ConfigureDevice.LightSettings;
 using Altevex.SharedCore.Entities.LightingConfiguration;
 
 namespace Altevex.AltevexApplication.Abstractions

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels.SoftwareFunctions;
+using Altevex.SharedCore.Entities;
 
 namespace Altevex.AltevexApplication.Abstractions
 {

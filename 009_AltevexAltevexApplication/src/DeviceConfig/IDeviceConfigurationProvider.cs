@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Altevex.AltevexApplication.ConfigureDevice.Profiles.Models;
 using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Models;
 using Altevex.AltevexApplication.DeviceConfig.Lighting.Models;
+using Altevex.AltevexApplication.DeviceConfig.Models;
 using Altevex.AltevexApplication.Models;
 using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.DeviceState;

@@ -1,5 +1,4 @@
 using Altevex.AltevexApplication.DeviceMetadata.Models;
-using Altevex.AltevexApplication.Messaging.Handling;
 
 namespace Altevex.AltevexApplication.DeviceMetadata
 {

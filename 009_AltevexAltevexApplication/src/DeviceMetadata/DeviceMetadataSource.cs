@@ -3,8 +3,8 @@ using Altevex.AltevexApplication.Abstractions;
 using Altevex.AltevexApplication.DeviceMetadata.Models;
 using Altevex.AltevexApplication.DeviceMetadata.Models.DeviceDisplay;
 using Altevex.AltevexApplication.DeviceMetadata.Models.Serialization;
-using Altevex.AltevexApplication.Messaging.Channels;
-using Altevex.AltevexApplication.QueryDevices;
+using Altevex.SharedCore.Messaging.Channels;
+using Altevex.SharedCore.Entities.MouseConfiguration;
 using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.Serialization;
 using System;
@@ -140,7 +140,7 @@ namespace Altevex.AltevexApplication.DeviceMetadata
             var isParsed = Enum.TryParse(source.DeviceFamily, true, out DeviceFamily parsedResult);
             var staticDeviceInformation = new StaticDeviceInformation
             {
-                DisplayName = source.DisplayName,
+                DisplayName = source.DeviceName ?? new DeviceName(source.DisplayName, null),
                 Version = source.Version,
                 SupportedImageVersion = source.SupportedImageVersion,
                 SupportedPlatformDllVersion = source.SupportedPlatformDllVersion,
@@ -258,7 +258,7 @@ namespace Altevex.AltevexApplication.DeviceMetadata
         private static IEnumerable<IDeviceDisplayLayer> CreateMouseButtonLayers(GenericDisplayData genericDisplayData)
         {
             // Mice take two outline images; a missing key gives null, not an exception.
-            return genericDisplayData.ButtonLayers.Select(x => new MouseButtonLayer(x.Id,
+            return genericDisplayData.ButtonLayers.Select(x => new ButtonLayer(x.Id,
                 x.Images.GetValueOrDefault("buttonOutline"),
                 x.Images.GetValueOrDefault("alternativeButtonOutline"),
                 x.PosX,

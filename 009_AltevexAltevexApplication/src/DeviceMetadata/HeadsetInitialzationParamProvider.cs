@@ -29,7 +29,7 @@ public class HeadsetInitialzationParamProvider : IHeadsetInitializationParamProv
     /// Returns (-1, -1) when the device has no headset capabilities, matching
     /// HeadsetCapabilities.Invalid.
     /// </summary>
-    public async Task<(int SideToneVolumePartid, int SideToneMutePartid)> GetIPartIds(string pid)
+    public async Task<(int, int)> GetIPartIds(string pid)
     {
         var dResult = await ReadResourceForPid(pid);
         if (dResult.Resource.HeadsetCapabilities is null) return (-1, -1);

@@ -79,6 +79,7 @@ public class SignalRClientBackgroundService : IHostedService
 
     private void HandleConnectionStatusMessage(ConnectionStatusChangeSignalRMessage msg)
     {
-        _mediator.Publish(new DeviceConnnectionChangedNotification(msg.Status, msg.Pid));
+        // The message's status enum has the same values (Disconnected, Connected, Unknown).
+        _mediator.Publish(new DeviceConnnectionChangedNotification((SharedCore.Entities.DeviceState.ConnectionStatus)msg.Status, msg.Pid));
     }
 }

@@ -18,6 +18,12 @@ namespace Altevex.AltevexApplication.Models
 		LiftOffDistance,
 		[Obsolete("Check if this is actually needed or if it was created on auto-pilot :)")] WindowsSettings,
 		Reset,
-		Undefined
+		Undefined,
+		/// <summary>
+		/// Other names for the settings above.
+		/// </summary>
+		BasePollingRate = PollingRate,
+		SensorDpi = Dpi,
+		SensorDpiLevel = DpiLevel
 	}
 }

@@ -1,6 +1,8 @@
 using Altevex.AltevexApplication.DeviceMetadata.Models;
 using Altevex.AltevexApplication.Models;
 using Altevex.SharedCore.Entities;
+using Altevex.SharedCore.Entities.DeviceState;
+using Altevex.SharedCore.Entities.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +20,11 @@ namespace Altevex.AltevexApplication.QueryDevices
         public Guid Id { get; }
         public string DevicePid { get; }
         public string DonglePid { get; set; }
-        public string DeviceName { get; set; }
+        public DeviceName DeviceName { get; set; }
+        /// <summary>
+        /// Where the device name is placed on the stage, as a margin string "left,top,right,bottom".
+        /// </summary>
+        public string DeviceNameStagePosition { get; set; }
         public DeviceFamily DeviceFamily { get; set; }
         public Uri DeviceAssetsPath { get; set; }
         public BatteryStatus BatteryStatus { get; set; }

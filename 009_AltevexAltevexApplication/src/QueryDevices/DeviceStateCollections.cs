@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Altevex.SharedCore.Entities;
+using Altevex.SharedCore.Entities.DeviceState;
 using Altevex.AltevexApplication.CoreEvents;
 using Altevex.AltevexApplication.DeviceMetadata;
 using Altevex.AltevexApplication.DeviceMetadata.Models;
@@ -16,7 +17,7 @@ using Altevex.AltevexApplication.Models;
 
 namespace Altevex.AltevexApplication.QueryDevices;
 
-public class DeviceStateCollections : IDeviceStateCollections
+public class DeviceStateCollections : IDeviceStateCollections, IDeviceStateCollection
 {
     private const string EvvezoVendorId = "1e7d";
 
@@ -55,7 +56,7 @@ public class DeviceStateCollections : IDeviceStateCollections
         _logger = logger;
 
         deviceUsbReader.AddUsbWatcher(async (usbDeviceId, changeType) =>
-            await OnUsbDeviceConnectionChanged((usbDeviceId.Key, usbDeviceId.Value), changeType), 5);
+            await OnUsbDeviceConnectionChanged((usbDeviceId.vendorId, usbDeviceId.productId), changeType), 5);
     }
 
     public async Task<IEnumerable<StaticDeviceInformation>> GetCatalogueDevices()
@@ -191,6 +192,14 @@ public class DeviceStateCollections : IDeviceStateCollections
         }
     }
 
+    /// <summary>
+    /// The pid GetPidFromDeviceId resolves for the device, as a lower-case four-digit hex string.
+    /// </summary>
+    public async Task<string> GetPidStringFromDeviceId(Guid deviceId)
+    {
+        return PidConverter.PidIntToString(await GetPidFromDeviceId(deviceId), true);
+    }
+
     public Guid GetGuidFromDevicePid(string devicePid)
     {
         if (_usbDevices == null)
@@ -302,6 +311,14 @@ public class DeviceStateCollections : IDeviceStateCollections
         return await GetFirmwareCommunicationForPid(devicePid);
     }
 
+    /// <summary>
+    /// The pid string form of GetAudioCommForPid(int).
+    /// </summary>
+    public async Task<IAudioCommunication?> GetAudioCommForPid(string pid)
+    {
+        return await GetAudioCommForPid(UsbDevice.ConvertDevicePidToInteger(pid));
+    }
+
     public async Task<IAudioCommunication?> GetAudioCommForPid(int pid)
     {
         var metadata = _catalogueDevices.First(d =>
@@ -330,8 +347,7 @@ public class DeviceStateCollections : IDeviceStateCollections
             throw new ArgumentException($"The pid {pid:x4} is not connected");
         }
 
-        return await _audioDeviceHandler.GetOrCreate(pid, hwInfo.PlatformDllPath,
-            hwInfo.DeviceDllName);
+        return await _audioDeviceHandler.GetOrCreate(PidConverter.PidIntToString(pid, true));
     }
 
 

@@ -1,5 +1,7 @@
 using Altevex.AltevexApplication.Models;
 using Altevex.SharedCore.Entities;
+using Altevex.SharedCore.Entities.DeviceState;
+using Altevex.SharedCore.Entities.Serialization;
 using System;
 
 namespace Altevex.AltevexApplication.QueryDevices
@@ -16,7 +18,7 @@ namespace Altevex.AltevexApplication.QueryDevices
 
         public string DonglePid { get; set; }
 
-        public string DeviceName { get; set; }
+        public DeviceName DeviceName { get; set; }
 
         public DeviceFamily DeviceFamily { get; set; }
 

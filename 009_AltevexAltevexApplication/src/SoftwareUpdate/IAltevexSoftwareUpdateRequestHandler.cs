@@ -1,3 +1,6 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
 using Altevex.AltevexApplication.SoftwareUpdate.Commands;
 using Altevex.AltevexApplication.SoftwareUpdate.Events;
 using Altevex.AltevexApplication.SoftwareUpdate.WorkflowAbstractions;

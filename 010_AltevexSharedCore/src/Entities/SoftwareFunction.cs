@@ -23,6 +23,22 @@ namespace Altevex.SharedCore.Entities
             AdditionalInfo = additionalInfo;
         }
 
+        /// <summary>
+        /// A function listed in a group of its own, with its own icon and the device families it
+        /// can be assigned on (e.g. the headset wheel functions).
+        /// </summary>
+        public SoftwareFunction(SoftwareFunctionType softwareFunctionType, string functionName, string groupName, int iconCode, DeviceFamily supportedDevices)
+            : this(softwareFunctionType, functionName)
+        {
+            _groupName = groupName;
+            _iconCode = iconCode;
+            _supportedDevices = supportedDevices;
+        }
+
+        private readonly string _groupName;
+        private readonly int _iconCode;
+        private readonly DeviceFamily? _supportedDevices;
+
         public string AdditionalInfo { get; set; }
 
         public uint Code
@@ -44,16 +60,16 @@ namespace Altevex.SharedCore.Entities
         {
             get
             {
-                return FunctionName;
+                return _groupName ?? FunctionName;
             }
         }
 
         public string FunctionName { get; }
         public string Label => FunctionName;
-        public int IconCode => 0;
+        public int IconCode => _iconCode;
         public SoftwareFunctionType SoftwareFunctionType { get; }
         public KeyAssignmentType Type => KeyAssignmentType.SoftwareDriven;
-        public DeviceFamily SupportedDevices => DeviceFamily.Mouse | DeviceFamily.Keyboard | DeviceFamily.Headset | DeviceFamily.Mousepad;
+        public DeviceFamily SupportedDevices => _supportedDevices ?? DeviceFamily.Mouse | DeviceFamily.Keyboard | DeviceFamily.Headset | DeviceFamily.Mousepad;
 
         /// <summary>
         /// Only these four types carry a path, address or launch target in AdditionalInfo.

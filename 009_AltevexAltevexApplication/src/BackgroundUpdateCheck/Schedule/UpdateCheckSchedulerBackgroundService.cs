@@ -4,7 +4,7 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Options;
 using Altevex.AltevexApplication.BackgroundUpdateCheck.Commands;
 using Altevex.AltevexApplication.BackgroundUpdateCheck.Models;
-using Altevex.AltevexApplication.Messaging.Channels;
+using Altevex.SharedCore.Messaging.Channels;
 
 namespace Altevex.AltevexApplication.BackgroundUpdateCheck.Schedule;
 

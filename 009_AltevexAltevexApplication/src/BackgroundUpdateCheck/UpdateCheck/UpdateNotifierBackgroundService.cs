@@ -11,7 +11,7 @@ using Altevex.AltevexApplication.BackgroundUpdateCheck.Commands;
 using Altevex.AltevexApplication.FirmwareUpdate;
 using Altevex.AltevexApplication.FirmwareUpdate.Events;
 using Altevex.AltevexApplication.FirmwareUpdate.Models;
-using Altevex.AltevexApplication.Messaging.Channels;
+using Altevex.SharedCore.Messaging.Channels;
 using Altevex.AltevexApplication.SoftwareUpdate.Events;
 using Altevex.SharedCore.Abstractions;
 
@@ -153,7 +153,7 @@ public class UpdateNotifierBackgroundService : BackgroundService
             // search by the normal mode product ID
             var latestFirmwareInformation = await _firmwareProvider.GetLatestAvailableFirmwareVersionForDevice(
                 bootloaderModeDeviceGroup.Key,
-                version: 0); // version is not supported
+                currentVersion: 0); // version is not supported
 
             // Devices without known firmware are skipped, and the other groups are still checked.
             if (latestFirmwareInformation == AvailableDeviceFirmware.Unknown)

@@ -6,13 +6,15 @@ using System.Threading.Tasks;
 using MediatR;
 using Microsoft.Extensions.Logging;
 using Altevex.AltevexApplication.Abstractions;
-using Altevex.AltevexApplication.ConfigureDevice;
-using Altevex.AltevexApplication.ConfigureDevice.HeadsetConfigurationModels;
-using Altevex.AltevexApplication.ConfigureDevice.HeadsetConfigurationModels.Events;
+using Altevex.AltevexApplication.DeviceConfig.Headset.Events;
+using Altevex.AltevexApplication.DeviceConfig.Headset.Models;
 using Altevex.AltevexApplication.DeviceConfig.Headset.Models.Configuration;
-using Altevex.AltevexApplication.DeviceMetadata.Models;
+using Altevex.AltevexApplication.DeviceConfig.Profiles.Abstractions;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
+using Altevex.SharedCore.Entities.DeviceConfiguration;
+using Altevex.SharedCore.Entities.DeviceProfiles.Audio;
+using Altevex.SharedCore.Entities.HeadsetConfigurationModels;
 
 namespace Altevex.AltevexApplication.DeviceConfig.Headset
 {
@@ -26,14 +28,17 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
         private IDeviceStateCollections _deviceStateCollections;
         private readonly IMediator _mediator;
         private readonly ILogger<HeadsetConfigurator> _logger;
+        private readonly IDeviceProfileHttpClient _deviceProfileHttpClient;
 
         public HeadsetConfigurator(IDeviceStateCollections deviceStateColections,
             IMediator mediator,
-            ILogger<HeadsetConfigurator> logger)
+            ILogger<HeadsetConfigurator> logger,
+            IDeviceProfileHttpClient deviceProfileHttpClient)
         {
             _deviceStateCollections = deviceStateColections;
             _mediator = mediator;
             _logger = logger;
+            _deviceProfileHttpClient = deviceProfileHttpClient;
         }
 
         /// <summary>
@@ -41,7 +46,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
         /// </summary>
         public async Task<HeadsetConfiguration> GetConfiguration(Guid deviceId)
         {
-            // The pid resolved here is passed to every comm call, including the reads.
+            // The pid resolved here selects the audio comm that every read below goes to.
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             // A missing render or capture endpoint is only logged. Reading continues, so any
@@ -55,9 +60,6 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
                 _logger.LogError($"Windows Capture endpoint for device with Guid {deviceId} could not be found");
             }
 
-            // The "as" cast yields null when the capabilities are not StaticHeadsetInformation, so
-            // HeadsetInformation can be null in the result rather than causing an error here.
-            var metadata = _deviceStateCollections.GetDeviceMetadataByGuid(deviceId).DeviceCapabilities as StaticHeadsetInformation;
             try
             {
                 // Standby and power saving are not read from the device. They are always reported
@@ -65,60 +67,63 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
                 bool isActive = false;
                 // The getters are awaited one after another. One failing read aborts the whole
                 // configuration, and no partial result is returned.
-                var configuration = new HeadsetConfiguration()
+                var headsetSettings = new GeneralHeadsetConfiguration()
                 {
-                    Audio3DConfiguration = new ()
-                    {
-                        Active = await comm.Get3DAudioActiveState(pid),
-                        Preset = await comm.Get3DAudioPreset(pid),
-                    },
+                    Audio3DConfiguration = new (
+                        await comm.Get3DAudioActiveState(),
+                        await comm.Get3DAudioPreset()),
                     AutomaticStandbyConfiguration = new ()
                     {
                         Active = isActive
                     },
                     ChannelMixConfiguration = new ()
                     {
-                        Level = await comm.GetChannelMix(pid),
+                        Level = await comm.GetChannelMix(),
                     },
                     GameDialogLevelConfiguration = new ()
                     {
-                        Active = await comm.GetGameDialogueBoost(pid),
-                        Level = await comm.GetGameDialogueBoostLevel(pid),
+                        Active = await comm.GetGameDialogueBoost(),
+                        Level = await comm.GetGameDialogueBoostLevel(),
                     },
                     GameSpatializerConfiguration = new ()
                     {
-                        Active = await comm.GetGameSpatializerActiveState(pid),
+                        Active = await comm.GetGameSpatializerActiveState(),
                     },
                     NoiseGateThresholdConfiguration = new ()
                     {
-                        Active = await comm.GetNoiseGateOnOff(pid),
-                        Level = await comm.GetNoiseGateLevel(pid),
+                        Active = await comm.GetNoiseGateOnOff(),
+                        Level = await comm.GetNoiseGateLevel(),
                     },
                     PowerSavingConfiguration = new ()
                     {
                         Active = isActive,
                     },
-                    SuperHumanHearingConfiguration = new ()
-                    {
-                        Active = await comm.GetSuperHumanHearingActive(pid),
-                        Level = await comm.GetSuperHumanHearingLevel(pid),
-                        Preset = await comm.GetSuperHumanHearing(pid),
-                    },
-                    VariableMicMonitoringConfiguration = new ()
-                    {
-                        Active = await comm.GetMicMonitorActive(),
-                        Level = await comm.GetMicMonitor(pid),
-                    },
+                    SuperHumanHearingConfiguration = new (
+                        await comm.GetSuperHumanHearingActive(),
+                        await comm.GetSuperHumanHearingLevel(),
+                        await comm.GetSuperHumanHearing()),
+                    VariableMicMonitoringConfiguration = new (
+                        await comm.GetMicMonitorActive(),
+                        await comm.GetMicMonitor()),
                     VolumeConfiguration = new ()
                     {
-                        InputMute = await comm.GetWindowsDeviceInputMute(pid) ? MuteState.Unmuted : MuteState.Muted,
-                        InputVolume = await comm.GetWindowsDeviceInputVolume(pid),
-                        OutputMute = await comm.GetWindowsDeviceOutputMute(pid) ? MuteState.Unmuted : MuteState.Muted,
-                        OutputVolume = await comm.GetWindowsDeviceOutputVolume(pid),
+                        InputMute = await comm.GetWindowsDeviceInputMute() ? MuteState.Unmuted : MuteState.Muted,
+                        InputVolume = await comm.GetWindowsDeviceInputVolume(),
+                        OutputMute = await comm.GetWindowsDeviceOutputMute() ? MuteState.Unmuted : MuteState.Muted,
+                        OutputVolume = await comm.GetWindowsDeviceOutputVolume(),
                     },
-                    OutputEqConfiguration = (await comm.GetOutputEQ(pid)).ToList(),
-                    HeadsetInformation = metadata
                 };
+                // The equalizer holds the output EQ bands in band order with the bass and treble
+                // boost settings.
+                var equalizer = EqualizerConfiguration.FromDeviceConfigurationValues(await comm.GetOutputEQ(),
+                    new SoundBoostConfiguration
+                    {
+                        IsBassBoostEnabled = await comm.GetBassBoostOnOff(),
+                        BassBoostLevel = await comm.GetBassBoostLevel(),
+                        IsTrebleBoosEnabled = await comm.GetTrebleBoostOnOff(),
+                        TrebleBoostLevel = await comm.GetTrebleBoostLevel(),
+                    });
+                var configuration = new HeadsetConfiguration(headsetSettings, equalizer);
                 return configuration;
             }
             catch (NullReferenceException ex)
@@ -143,7 +148,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             // when the setter returns false or throws. If publishing throws, the setting is never
             // applied. Every setter below follows this order.
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "3DAudioPreset", change.ToString()));
-            return await comm.Set3DAudioPreset(pid, change);
+            return await comm.Set3DAudioPreset(change);
         }
 
         /// <summary>
@@ -157,8 +162,8 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "3DAudioActiveState", active.ToString()));
             // The ActiveState value is sent as its numeric enum value, so the device side depends
             // on the enum's underlying numbers. The same cast is used by the other active-state
-            // setters.
-            return await comm.Set3DAudioActiveState(pid, (double)active);
+            // setters whose device call takes a double.
+            return await comm.Set3DAudioActiveState((double)active);
         }
 
         /// <summary>
@@ -177,7 +182,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
                 // thrown. Its subclasses ArgumentNullException and ArgumentOutOfRangeException are
                 // caught as well. An exception raised while building the telemetry text above is
                 // outside this try and still propagates.
-                return await comm.SetMicEq(pid, eqBands);
+                return await comm.SetMicEq(eqBands);
             }
             catch (ArgumentException)
             {
@@ -196,7 +201,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "OutputEqConfiguration", $"Band: {config.Band}, Value:{config.Value}"));
             try
             {
-                return await comm.SetOutputEQ(pid, config.Band, config.Value);
+                return await comm.SetOutputEQ(config.Band, config.Value);
             }
             catch (ArgumentException)
             {
@@ -208,7 +213,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
         /// <summary>
         /// Change all Eq bands configuration for device
         /// </summary>
-        public async Task<bool> ChangeAllOutputEqConfiguration(Guid deviceId, List<OutputEqConfiguration> config)
+        public async Task<bool> ChangeAllOutputEqConfiguration(Guid deviceId, IEnumerable<OutputEqConfiguration> config)
         {
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
@@ -221,7 +226,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
                 // caller used; the band numbers themselves are dropped. For example, bands {2:
                 // 3.0, 0: 1.0, 1: -2.0} are sent as [1.0, -2.0, 3.0]. A duplicate band yields two
                 // entries, and a missing band shifts every later value down one slot.
-                return await comm.SetOutputEQ(pid, config.OrderBy(x => x.Band).Select(x => x.Value).ToArray());
+                return await comm.SetOutputEQ(config.OrderBy(x => x.Band).Select(x => x.Value).ToArray());
             }
             catch (ArgumentException)
             {
@@ -237,7 +242,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "SuperHumanHearingPreset", preset.ToString()));
-            return await comm.SetSuperHumanHearingPreset(pid, preset);
+            return await comm.SetSuperHumanHearingPreset(preset);
         }
 
         /// <summary>
@@ -249,7 +254,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "SuperHumanHearingLevel", level.Value.ToString()));
             // The level is logged and sent as its raw Value, with no range check here.
-            return await comm.SetSuperHumanHearingLevel(pid, level.Value);
+            return await comm.SetSuperHumanHearingLevel(level.Value);
         }
 
         /// <summary>
@@ -260,7 +265,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "SuperHumanHearingActiveState", active.ToString()));
-            return await comm.SetSuperHumanHearingActive(pid, (double)active);
+            return await comm.SetSuperHumanHearingActive((double)active);
         }
 
         /// <summary>
@@ -277,7 +282,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             {
                 // Only COM failures are turned into false and logged. Other exceptions reach the
                 // caller.
-                return await comm.SetWindowsDeviceOutputVolume(pid, volumeChange.Value);
+                return await comm.SetWindowsDeviceOutputVolume(volumeChange.Value);
             }
             catch (COMException ex)
             {
@@ -295,7 +300,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "MicMonitorLevel", level.Value.ToString()));
             // The raw level Value is forwarded unchanged; any limits are enforced by the device
             // layer.
-            return await comm.SetMicMonitor(pid, level.Value);
+            return await comm.SetMicMonitor(level.Value);
         }
 
         /// <summary>
@@ -306,8 +311,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "MicMonitorActiveState", active.ToString()));
-            // Unlike the other setters, no pid is passed. Any value other than Active is sent as
-            // false.
+            // Any value other than Active is sent as false.
             return await comm.SetMicMonitorActive(active == ActiveState.Active ? true : false);
         }
 
@@ -319,7 +323,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "ChannelMixLevel", level.Value.ToString()));
-            return await comm.SetChannelMix(pid, level.Value);
+            return await comm.SetChannelMix(level.Value);
         }
 
         /// <summary>
@@ -330,7 +334,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "GameDialogLevel", level.Value.ToString()));
-            return await comm.SetGameDialogieBoostLevel(pid, level.Value);
+            return await comm.SetGameDialogueBoostLevel(level.Value);
         }
 
         /// <summary>
@@ -341,7 +345,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "GameDialogActiveState", active.ToString()));
-            return await comm.SetGameDialogueBoost(pid, (double)active);
+            return await comm.SetGameDialogueBoost((double)active);
         }
 
         /// <summary>
@@ -352,7 +356,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "NoiseGateLevel", level.Value.ToString()));
-            return await comm.SetNoiseGateLevel(pid, level.Value);
+            return await comm.SetNoiseGateLevel(level.Value);
         }
 
         /// <summary>
@@ -363,7 +367,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "NoiseGateActiveState", active.ToString()));
-            return await comm.SetNoiseGateOnOff(pid, (double)active);
+            return await comm.SetNoiseGateOnOff(active == ActiveState.Active);
         }
 
         /// <summary>
@@ -377,7 +381,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             try
             {
                 // As with output volume, only COMException is mapped to false and logged.
-                return await comm.SetWindowsDeviceInputVolume(pid, volumeChange.Value);
+                return await comm.SetWindowsDeviceInputVolume(volumeChange.Value);
             }
             catch (COMException ex)
             {
@@ -398,7 +402,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             {
                 // The device call takes "muted" as true, so Muted is sent as true and Unmuted as
                 // false.
-                return await comm.SetWindowsDeviceOutputMute(pid, muteState == MuteState.Muted);
+                return await comm.SetWindowsDeviceOutputMute(muteState == MuteState.Muted);
             }
             catch (COMException ex)
             {
@@ -419,7 +423,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             {
                 // Muted is sent as true and Unmuted as false. A COM failure returns false after
                 // logging.
-                return await comm.SetWindowsDeviceInputMute(pid, muteState == MuteState.Muted);
+                return await comm.SetWindowsDeviceInputMute(muteState == MuteState.Muted);
             }
             catch (COMException ex)
             {
@@ -436,7 +440,63 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
             var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "GameSpatializerActiveState", active.ToString()));
-            return await comm.SetGameSpatializerActiveState(pid, (double)active);
+            return await comm.SetGameSpatializerActiveState(active == ActiveState.Active);
+        }
+
+        /// <summary>
+        /// Change active state of the output equalizer for a device. The on/off state is kept in
+        /// the device's active profile, which the background process applies.
+        /// </summary>
+        public async Task<bool> ChangeEqActiveState(Guid deviceId, bool isActive)
+        {
+            int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
+            await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "EqActiveState", isActive.ToString()));
+            await _deviceProfileHttpClient.UpdateEqualizerActiveState(PidConverter.PidIntToString(pid, true), isActive);
+            return true;
+        }
+
+        /// <summary>
+        /// Change active state of BassBoost for a device
+        /// </summary>
+        public async Task<bool> ChangeBassBoostActiveState(Guid deviceId, ActiveState active)
+        {
+            int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
+            var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
+            await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "BassBoostActiveState", active.ToString()));
+            return await comm.SetBassBoostOnOff(active == ActiveState.Active);
+        }
+
+        /// <summary>
+        /// Change BassBoost level for a device
+        /// </summary>
+        public async Task<bool> ChangeBassBoostLevel(Guid deviceId, LevelValue level)
+        {
+            int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
+            var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
+            await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "BassBoostLevel", level.Value.ToString()));
+            return await comm.SetBassBoostLevel(level.Value);
+        }
+
+        /// <summary>
+        /// Change active state of TrebleBoost for a device
+        /// </summary>
+        public async Task<bool> ChangeTrebleBoostActiveState(Guid deviceId, ActiveState active)
+        {
+            int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
+            var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
+            await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "TrebleBoostActiveState", active.ToString()));
+            return await comm.SetTrebleBoostOnOff(active == ActiveState.Active);
+        }
+
+        /// <summary>
+        /// Change TrebleBoost level for a device
+        /// </summary>
+        public async Task<bool> ChangeTrebleBoostLevel(Guid deviceId, LevelValue level)
+        {
+            int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
+            var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
+            await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "TrebleBoostLevel", level.Value.ToString()));
+            return await comm.SetTrebleBoostLevel(level.Value);
         }
 
         /// <summary>

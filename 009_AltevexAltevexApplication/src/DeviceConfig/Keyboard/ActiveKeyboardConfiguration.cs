@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Altevex.AltevexApplication.DeviceConfig.KeyAssignment.Models;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels;
+using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Models;
+using Altevex.SharedCore.Entities.KeyAssignment;
 
 namespace Altevex.AltevexApplication.DeviceConfig.Keyboard;
 
@@ -9,11 +9,11 @@ namespace Altevex.AltevexApplication.DeviceConfig.Keyboard;
 /// </summary>
 public class ActiveKeyboardConfiguration
 {
-    public ActiveKeyboardConfiguration(Dictionary<KeyAssignmentLayer, AssignmentLayer> assignmentLayers)
+    public ActiveKeyboardConfiguration(Dictionary<ButtonLayers, AssignmentLayer> assignmentLayers)
     {
         // Stores the given dictionary as is, so later changes by the caller are visible here.
         AssignmentLayers = assignmentLayers;
     }
 
-    public Dictionary<KeyAssignmentLayer, AssignmentLayer> AssignmentLayers { get; }
+    public Dictionary<ButtonLayers, AssignmentLayer> AssignmentLayers { get; }
 }

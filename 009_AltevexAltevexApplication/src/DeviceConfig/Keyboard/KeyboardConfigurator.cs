@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Altevex.AltevexApplication.Abstractions;
-using Altevex.AltevexApplication.ConfigureDevice.KeyboardConfigurationModels;
-using Altevex.AltevexApplication.DeviceConfig.Keyboard.Models.Configuration;
+using Altevex.AltevexApplication.DeviceConfig.Keyboard.Models;
 using Altevex.AltevexApplication.DeviceMetadata.Models;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels.Abstractions;
-using AssignmentLayer = Altevex.AltevexApplication.DeviceConfig.KeyAssignment.Models.AssignmentLayer;
+using Altevex.SharedCore.Entities.DeviceConfiguration;
+using Altevex.SharedCore.Entities.HeadsetConfigurationModels;
+using Altevex.SharedCore.Entities.KeyAssignment;
+using AssignmentLayer = Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Models.AssignmentLayer;
 using NullReferenceException = System.NullReferenceException;
 
 namespace Altevex.AltevexApplication.DeviceConfig.Keyboard
@@ -54,7 +54,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Keyboard
                     DeviceCapabilityInformation = keyboardInformation?.DeviceCapabilityInformation
                 };
 
-                var assignmentLayers = new Dictionary<KeyAssignmentLayer, AssignmentLayer>();
+                var assignmentLayers = new Dictionary<ButtonLayers, AssignmentLayer>();
                 // One firmware read per key per layer, awaited in sequence, so with 3 layers and
                 // 100 keys this issues 300 reads.
                 foreach (var layer in keyboardInformation.AvailableLayers)

@@ -8,11 +8,10 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Altevex.AltevexApplication.Abstractions;
-using Altevex.AltevexApplication.ConfigureDevice.LightConfigurationModels;
-using Altevex.AltevexApplication.ConfigureDevice.LightSettings;
+using Altevex.AltevexApplication.DeviceConfig.Lighting.AimoLighting;
+using Altevex.AltevexApplication.DeviceConfig.Lighting.Models;
 using Altevex.AltevexApplication.DeviceConfig.Lighting.AimoLighting.Themes;
 using Altevex.AltevexApplication.DeviceMetadata.Models;
-using Altevex.AltevexApplication.Models.IllumintaionModels;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.LightingConfiguration;
@@ -100,7 +99,7 @@ public class LightingConfigurator : ILightingConfigurator
             ? new DeviceLightInformation(DeviceLightConfiguration.NoConfig, LightConfigurationMetadata.NoMetadata)
             : new DeviceLightInformation(lightConfiguration,
                 new LightConfigurationMetadata(leds,
-                 new DefaultAimoTheme(_storageOptions.AssetsPath), metadata?.LightCapabilities?.LightCanBeConfigured == true));
+                 new DefaultAimoTheme(_storageOptions.AssetsPath), metadata?.LightCapabilities));
     }
 
     /// <summary>

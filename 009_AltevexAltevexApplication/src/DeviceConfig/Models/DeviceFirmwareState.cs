@@ -10,6 +10,10 @@ namespace Altevex.AltevexApplication.DeviceConfig.Models
     {
         Unknown = 0,
         UpToDate,
-        UpdateAvailable
+        UpdateAvailable,
+        /// <summary>
+        /// The device runs the firmware of the current package, i.e. it is up to date.
+        /// </summary>
+        CurrentPackage = UpToDate
     }
 }

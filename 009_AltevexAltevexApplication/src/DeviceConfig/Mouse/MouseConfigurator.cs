@@ -1,6 +1,7 @@
 using Altevex.AltevexApplication.Abstractions;
-using Altevex.AltevexApplication.DeviceConfig.Mouse.Models.Configuration;
-using Altevex.AltevexApplication.DeviceConfig.Mouse.Models.ConfigurationChange;
+using Altevex.SharedCore.Entities.MouseConfiguration;
+using Altevex.SharedCore.Entities.MouseConfiguration.Configuration;
+using Altevex.SharedCore.Entities.MouseConfiguration.ConfigurationChange;
 using Altevex.AltevexApplication.DeviceMetadata.Models;
 using Altevex.SharedCore.Abstractions;
 using System;
@@ -13,7 +14,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Mouse
     /// <summary>
     /// Provides an API to configure mouse devices.
     /// </summary>
-    /// <seealso cref="Altevex.AltevexApplication.Abstractions.IMouseConfigurator" />
+    /// <seealso cref="Altevex.AltevexApplication.DeviceConfig.Mouse.IMouseConfigurator" />
     public class MouseConfigurator : IMouseConfigurator
     {
         private IDeviceStateCollections _deviceStateCollections;
@@ -38,16 +39,16 @@ namespace Altevex.AltevexApplication.DeviceConfig.Mouse
             var fwComm = await GetDeviceComunication(deviceId);
             StaticDeviceInformation device = _deviceStateCollections.GetDeviceMetadataByGuid(deviceId);
 
-            var mouseCapabilities = device.DeviceCapabilities as QueryDevices.StaticMouseInformation;
+            var mouseCapabilities = device.DeviceCapabilities as StaticMouseInformation;
             MouseConfiguration mouseConfiguration = new MouseConfiguration
             {
-                AngleSnappingConfiguration = new AngleSnappingConfiguration() { Active = await fwComm.GetAngleSnapping() },
-                PollingRateConfiguration = new PollingRateConfiguration() { Rate = await fwComm.GetPollingRate(), AvailableRates = mouseCapabilities.MouseCapabilities?.AvailablePollingrates ?? new int[] { } },
+                AngleSnappingConfiguration = new AngleSnappingConfiguration(await fwComm.GetAngleSnapping()),
+                PollingRateConfiguration = new PollingRateConfiguration(await fwComm.GetPollingRate(), mouseCapabilities.MouseCapabilities?.AvailablePollingrates ?? new int[] { }),
                 SensorDpi = await GetDpi(DpiAxis.Both, fwComm),
                 LiftOffDistance = new LiftOffDistanceConfiguration() { Level = await fwComm.GetLod() },
-                MouseInformation = new QueryDevices.StaticMouseInformation() { DeviceCapabilityInformation = mouseCapabilities.DeviceCapabilityInformation, MouseCapabilities = mouseCapabilities.MouseCapabilities },
-                PowerSavingConfiguration = new PowerSavingConfiguration() { Active = false },
-                AutomaticStandbyConfiguration = new AutomaticStandbyConfiguration() { Active = false },
+                MouseInformation = new StaticMouseInformation() { DeviceCapabilityInformation = mouseCapabilities.DeviceCapabilityInformation, MouseCapabilities = mouseCapabilities.MouseCapabilities },
+                PowerSavingConfiguration = new MousePowerSavingConfiguration() { Active = false },
+                AutomaticStandbyConfiguration = new MouseAutomaticStandbyConfiguration() { Active = false },
                 ZeroDebounceConfiguration = new ZeroDebounceConfiguration() { Active = false }
             };
 
@@ -140,6 +141,31 @@ namespace Altevex.AltevexApplication.DeviceConfig.Mouse
             bool IsSucessfulShare = await fwComm.SetPollingRate(change);
 
             return IsSucessfulShare;
+        }
+
+        /// <summary>
+        /// Changes the lift-off distance; the level written is the one GetLod reads back.
+        /// </summary>
+        /// <param name="deviceId">The device id.</param>
+        /// <param name="change">The change.</param>
+        /// <returns><c>true</c> if the change was successfully, <c>false</c> otherwise</returns>
+        public async Task<bool> ChangeLiftoffDistanceConfiguration(Guid deviceId, LiftoffDistanceConfigurationChange change)
+        {
+            var fwComm = await GetDeviceComunication(deviceId);
+
+            return await fwComm.SetLod((int)change);
+        }
+
+        /// <summary>
+        /// Zero debounce is not supported by the firmware communication (it is always reported as
+        /// inactive), so this changes nothing and reports false.
+        /// </summary>
+        /// <param name="deviceId">The device id.</param>
+        /// <param name="change">The change.</param>
+        /// <returns>Always <c>false</c>.</returns>
+        public async Task<bool> ChangeZeroDebounceConfiguration(Guid deviceId, bool change)
+        {
+            return await Task.Run(() => false);
         }
 
         /// <summary>

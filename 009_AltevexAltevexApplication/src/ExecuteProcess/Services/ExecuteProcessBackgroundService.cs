@@ -3,7 +3,7 @@ using Microsoft.Extensions.Hosting;
 using Altevex.AltevexApplication.ExecuteProcess.Commands;
 using Altevex.AltevexApplication.ExecuteProcess.Events;
 using Altevex.AltevexApplication.ExecuteProcess.Models;
-using Altevex.AltevexApplication.Messaging.Channels;
+using Altevex.SharedCore.Messaging.Channels;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

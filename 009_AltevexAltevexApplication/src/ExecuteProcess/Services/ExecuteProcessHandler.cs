@@ -1,6 +1,6 @@
 using Altevex.AltevexApplication.ExecuteProcess.Commands;
 using Altevex.AltevexApplication.ExecuteProcess.Events;
-using Altevex.AltevexApplication.Messaging.Channels;
+using Altevex.SharedCore.Messaging.Channels;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -10,6 +10,10 @@ namespace Altevex.AltevexApplication.FirmwareUpdate.Models
 		UnknownVersion,
 		DeviceUpToDate,
 		UpdateAvailable,
-		CriticalUpdateAvailable
+		CriticalUpdateAvailable,
+		/// <summary>
+		/// No firmware metadata is known for the device, which is what UnknownDevice means.
+		/// </summary>
+		NoMetadata = UnknownDevice
 	}
 }

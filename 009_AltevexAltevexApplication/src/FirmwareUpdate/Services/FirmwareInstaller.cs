@@ -11,6 +11,7 @@ using Altevex.AltevexApplication.FirmwareUpdate.Events;
 using Altevex.AltevexApplication.FirmwareUpdate.Models;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
+using Altevex.SharedCore.Extensions;
 using FirmwareUpdateResult = Altevex.SharedCore.Entities.FirmwareUpdateResult;
 using FirmwareUpdateState = Altevex.SharedCore.Entities.FirmwareUpdateState;
 
@@ -77,7 +78,7 @@ namespace Altevex.AltevexApplication.FirmwareUpdate.Services
 
                 var configFile = String.Empty;
                 // The config file argument is always passed as an empty string.
-                firmwareCommunication.StartFirmwareUpdate(physicalDeviceFirmwareUpdate.DevicePid.PidStringToInt(), configFile,
+                firmwareCommunication.StartFirmwareUpdate(physicalDeviceFirmwareUpdate.DevicePid, configFile,
                     physicalDeviceFirmwareUpdate.FirmwarePath,
                     async (pid, firmwareUpdateState, firmwareUpdateResult, progress) =>
                     {

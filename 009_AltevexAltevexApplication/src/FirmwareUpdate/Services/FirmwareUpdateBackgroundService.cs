@@ -7,7 +7,7 @@ using Altevex.AltevexApplication.BackgroundUpdateCheck.Models;
 using Altevex.AltevexApplication.FirmwareUpdate.Commands;
 using Altevex.AltevexApplication.FirmwareUpdate.Events;
 using Altevex.AltevexApplication.FirmwareUpdate.Models;
-using Altevex.AltevexApplication.Messaging.Channels;
+using Altevex.SharedCore.Messaging.Channels;
 using System;
 using System.Collections.Generic;
 using System.Linq;

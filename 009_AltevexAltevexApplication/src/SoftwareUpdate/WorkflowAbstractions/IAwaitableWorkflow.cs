@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace Altevex.AltevexApplication.SoftwareUpdate.WorkflowAbstractions;
 
 public interface IAwaitableWorkflow

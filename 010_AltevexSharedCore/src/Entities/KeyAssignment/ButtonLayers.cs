@@ -13,9 +13,10 @@ namespace Altevex.SharedCore.Entities.KeyAssignment
         /// Other names for the four layers: the firmware numbers its layers 0 to 3, so each name
         /// maps to one of them. Normal and Primary are Standard; Shift and KeyboardEasyShift are
         /// EasyShift; Extended, Function and FN are Fn; ExtendedShift, Secondary and Gaming are
-        /// GameMode.
+        /// GameMode. Windows is the application layer's name for Standard.
         /// </summary>
         Normal = Standard,
+        Windows = Standard,
         Primary = Standard,
         Shift = EasyShift,
         KeyboardEasyShift = EasyShift,

@@ -116,7 +116,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Services
                 ushort delayArg1 = 0, delayArg2 = 0;
                 byte loopCount = 0;
 
-                firmware.GetMacro(hidKey, layer, ref miscFlags, ref delaySource, ref funcName, ref delayArg1, ref delayArg2, ref loopCount, ref data);
+                firmware.GetMacro(hidKey, layer, out miscFlags, out delaySource, out funcName, out delayArg1, out delayArg2, out loopCount, out data);
 
                 outMacro.FunctionName = funcName;
                 
@@ -209,7 +209,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Services
         /// </summary>
         private int SpecialKeyboardKeyToSimpleKeyAssignment(int specialCode)
         {
-            var firstByte = 12;
+            byte firstByte = 12;
             var secondByte = (specialCode & 0xff0000) >> 16;
             byte keycode = 0;
 

@@ -5,8 +5,18 @@ namespace Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.SimplePresets
 {
     public class MouseFunction : SimplePreset
     {
+        private readonly DeviceFamily _supportedDevices = DeviceFamily.Mouse;
+
         public MouseFunction(int id, string functionName, int iconFontCode) : base(id, (int)EasySwitchKeyGroupId.MouseKeys, "Mouse Keys", functionName, iconFontCode)
         {
+        }
+
+        /// <summary>
+        /// A mouse key preset that is also offered for other device families, e.g. Mouse | Keyboard.
+        /// </summary>
+        public MouseFunction(int id, DeviceFamily supportedDevices, string functionName, int iconFontCode) : this(id, functionName, iconFontCode)
+        {
+            _supportedDevices = supportedDevices;
         }
 
         /// <summary>
@@ -18,7 +28,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.SimplePresets
         }
 
 
-        public override DeviceFamily SupportedDevices => DeviceFamily.Mouse;
+        public override DeviceFamily SupportedDevices => _supportedDevices;
 
         /// <summary>
         /// Key code of the primary mouse button preset.

@@ -14,7 +14,18 @@ namespace Altevex.AltevexApplication.DeviceConfig.Keyboard.Models
             KeyboardInformation = keyboardInformation ?? throw new ArgumentNullException(nameof(keyboardInformation));
         }
 
+        /// <summary>
+        /// Also keeps the key assignments read from the keyboard for each layer.
+        /// </summary>
+        public KeyboardConfiguration(StaticKeyboardInformation keyboardInformation, ActiveKeyboardConfiguration configuration)
+            : this(keyboardInformation)
+        {
+            Configuration = configuration ?? throw new ArgumentNullException(nameof(configuration));
+        }
+
         public StaticKeyboardInformation KeyboardInformation { get; }
+
+        public ActiveKeyboardConfiguration Configuration { get; set; }
 
         public AutomaticStandbyConfiguration AutomaticStandbyConfiguration { get; set; }
     }

@@ -1,4 +1,4 @@
-using Altevex.AltevexApplication.Abstractions;
+using Altevex.SharedCore.Entities.MouseConfiguration;
 using Altevex.AltevexApplication.DeviceMetadata.Models;
 
 namespace Altevex.AltevexApplication.DeviceConfig.Mousepad.Models;
@@ -8,5 +8,10 @@ namespace Altevex.AltevexApplication.DeviceConfig.Mousepad.Models;
 /// </summary>
 public class MousepadConfiguration : IDeviceSpecificConfiguration
 {
+    public MousepadConfiguration(StaticMousepadInformation mousePadInformation)
+    {
+        MousePadInformation = mousePadInformation;
+    }
+
     public StaticMousepadInformation MousePadInformation { get; set; }
 }

@@ -16,5 +16,9 @@ namespace Altevex.AltevexApplication.DeviceMetadata.Models.DeviceDisplay
 		/// is set by the renderer.
 		/// </summary>
 		List<int> ConnectorLinePoints { get; }
+		/// <summary>
+		/// The layer's LED pipe; StaticLedPipeInformation.Invalid when it has none.
+		/// </summary>
+		StaticLedPipeInformation Pipe { get; }
 	}
 }

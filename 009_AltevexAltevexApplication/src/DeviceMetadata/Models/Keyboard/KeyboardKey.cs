@@ -2,7 +2,7 @@ namespace Altevex.AltevexApplication.DeviceMetadata.Models.Keyboard
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Altevex.AltevexApplication.Models.KeyAssignmentModels;
+    using Altevex.SharedCore.Entities.KeyAssignment;
 
     /// <summary>
     /// Data of a physical key on a keyboard
@@ -67,16 +67,16 @@ namespace Altevex.AltevexApplication.DeviceMetadata.Models.Keyboard
         /// <summary>
         /// Gets or sets the key used to switch to an independent 3rd layer like Game Mode.
         /// </summary>
-        public KeyAssignmentLayer KeyLayerSwitch { get; set; }
+        public ButtonLayers KeyLayerSwitch { get; set; }
 
         /// <summary>
         /// Gets or sets all layers on which this key can be assigned to (except windows layer)
         /// </summary>
-        public IEnumerable<KeyAssignmentLayer> AdditionalLayers { get; set; }
+        public IEnumerable<ButtonLayers> AdditionalLayers { get; set; }
 
         /// <summary>
         /// Gets a collection containing all layers on which this key can be assigned to, including the windows layer
         /// </summary>
-        public IEnumerable<KeyAssignmentLayer> AllLayers => this.AdditionalLayers.Append(KeyAssignmentLayer.Windows);
+        public IEnumerable<ButtonLayers> AllLayers => this.AdditionalLayers.Append(ButtonLayers.Windows);
     }
 }

@@ -3,7 +3,7 @@ namespace Altevex.AltevexApplication.DeviceMetadata.Models.Serialization
     using System.Collections.Generic;
     using System.Linq;
     using Altevex.AltevexApplication.DeviceMetadata.Models.Keyboard;
-    using Altevex.AltevexApplication.Models.KeyAssignmentModels;
+    using Altevex.SharedCore.Entities.KeyAssignment;
     using SharedCore.Entities.Serialization;
 
     /// <summary>
@@ -50,6 +50,12 @@ namespace Altevex.AltevexApplication.DeviceMetadata.Models.Serialization
         public string DisplayName { get; set; }
 
         /// <summary>
+        /// Gets or sets the name of the device split into name and suffix; may be missing, then
+        /// DisplayName is used.
+        /// </summary>
+        public DeviceName DeviceName { get; set; }
+
+        /// <summary>
         /// Gets or sets DTO holding external driver data
         /// </summary>
         public ExternalDriverDto ExternalDriver { get; set; }
@@ -83,6 +89,11 @@ namespace Altevex.AltevexApplication.DeviceMetadata.Models.Serialization
         /// Gets or sets DTO holding hardware capabilities which are light-controller-specific
         /// </summary>
         public LightCapabilitiesDto LightCapabilities { get; set; }
+
+        /// <summary>
+        /// Gets or sets DTO holding hardware capabilities which are headset-specific
+        /// </summary>
+        public HeadsetCapabilitiesDto HeadsetCapabilities { get; set; }
 
         /// <summary>
         /// Gets or sets object containing all firmware-related information for this device
@@ -131,7 +142,7 @@ namespace Altevex.AltevexApplication.DeviceMetadata.Models.Serialization
         /// <summary>
         /// Gets or sets the keyboard layers available for this device.
         /// </summary>
-        public List<KeyAssignmentLayer> AvailableLayers { get; set; }
+        public List<ButtonLayers> AvailableLayers { get; set; }
 
         /// <summary>
         /// A dummy device which is to be served when no physical device has been attached, yet
