@@ -26,6 +26,7 @@ using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.LightingConfiguration;
 using Altevex.SharedCore.Entities.MouseConfiguration;
 using Altevex.SharedCore.Entities.DeviceState;
+using Altevex.SharedCore.Entities.DeviceProfiles;
 using ConnectionStatus = Altevex.SharedCore.Entities.DeviceState.ConnectionStatus;
 
 namespace Altevex.AltevexApplication;
@@ -149,6 +150,7 @@ public class ApplicationFacade : IAltevexApplication
                     deviceMetadata.DisplayData),
             Family = deviceMetadata.DeviceFamily,
             DeviceProfile = await GetDeviceProfile(deviceId, deviceMetadata),
+            AvailableHardwareProfiles = await GetHardwareProfiles(deviceId),
             DeviceCapabilities = new DeviceCapabilityInformation(deviceMetadata.GenericCapabilities.ToList()),
             FirmwareInformation = await GetFirmwareInformation(deviceId),
             BatteryStatus = deviceMetadata.IsBatteryDevice
@@ -191,6 +193,19 @@ public class ApplicationFacade : IAltevexApplication
         return new DeviceProfile(await GetDeviceFamilySettings(deviceId, deviceMetadata.DeviceFamily),
             await _lightingConfigurator.GetConfiguration(deviceId),
             await GetKeyAssignmentSettings(deviceId, deviceMetadata));
+    }
+
+    /// <summary>
+    ///     The device's hardware profile slots (numbered from 0), with the slot the firmware reports as current marked
+    ///     active; a device without hardware profiles reports no slots.
+    /// </summary>
+    private async Task<List<DeviceHardwareProfileReference>> GetHardwareProfiles(Guid deviceId)
+    {
+        var fwComm = await _deviceStateCollections.GetFwCommForDeviceId(deviceId);
+        var currentProfile = await fwComm.GetCurrentProfile();
+        var profileCount = await fwComm.GetProfileCount();
+        return Enumerable.Range(0, profileCount)
+            .Select(slot => new DeviceHardwareProfileReference(slot, slot == currentProfile)).ToList();
     }
 
 

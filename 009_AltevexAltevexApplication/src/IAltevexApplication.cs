@@ -14,6 +14,4 @@ public interface IAltevexApplication
 {
     Task<AltevexProfile?> GetActiveProfile();
     Task<DeviceConfiguration?> GetDeviceConfiguration(Guid deviceId);
-    Task<AimoSceneModel?> GetAimoConfiguration(Guid themeId);
-    Task<T?> GetSetting<T>(Guid deviceId, SettingType settingType);
 }

@@ -45,9 +45,9 @@ namespace Altevex.SharedCore.Entities
         {
             get
             {
-                // Code uses Type, always SoftwareDriven, so every instance yields the same code
-                // regardless of SoftwareFunctionType.
-                return System.Convert.ToUInt32(KeyAssignmentHelper.CreateKeyCodeSequence(GroupId, System.Convert.ToByte(Type)));
+                // The function type goes in the byte below the group, where the background process
+                // reads it back, e.g. BassBoostLevel (130) gives 0x0B820000.
+                return System.Convert.ToUInt32(KeyAssignmentHelper.CreateKeyCodeSequence(GroupId, System.Convert.ToByte(SoftwareFunctionType)));
             }
         }
 

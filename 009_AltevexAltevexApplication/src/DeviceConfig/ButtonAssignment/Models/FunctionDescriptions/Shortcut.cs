@@ -66,12 +66,17 @@ public class Shortcut : IShortcut
     public KeyAssignmentType Type => KeyAssignmentType.Shortcut;
     public DeviceFamily SupportedDevices => DeviceFamily.MorphicDevice;
     public int Code => ToComparisonCode();
+    /// <summary>
+    /// Function type byte of a shortcut in a function code, as the firmware and the key assignment
+    /// code read it (0x06).
+    /// </summary>
+    private const int ShortcutFunctionType = 0x06;
+
     private int ToComparisonCode()
     {
         // Packs type into bits 24–31, modifiers into 16–23, key code into 8–15 and delay into 0–7.
-        // For example, modifiers 0x02, key code 0x04 and delay 10 fill the lower three bytes as
-        // 0x02040A.
-        return (int)KeyAssignmentType.Shortcut << 24 | (int)Modifiers << 16 | Key.Code << 8 | Delay;
+        // For example, modifiers 0x02, key code 0x04 and delay 10 give 0x0602040A.
+        return ShortcutFunctionType << 24 | (int)Modifiers << 16 | Key.Code << 8 | Delay;
     }
 
     public override bool Equals(object? other) => Equals(other as IShortcut);
