@@ -185,14 +185,21 @@ public class ApplicationFacade : IAltevexApplication
     }
 
     /// <summary>
-    ///     The settings of the device's active profile: family settings, lighting and key assignments, read in
-    ///     that order.
+    ///     The settings of the device's active profile: family settings, key assignments and lighting, read in
+    ///     that order. A keyboard's key assignments of every layer are the ones read with its family settings.
     /// </summary>
     private async Task<DeviceProfile> GetDeviceProfile(Guid deviceId, StaticDeviceInformation deviceMetadata)
     {
-        return new DeviceProfile(await GetDeviceFamilySettings(deviceId, deviceMetadata.DeviceFamily),
-            await _lightingConfigurator.GetConfiguration(deviceId),
-            await GetKeyAssignmentSettings(deviceId, deviceMetadata));
+        var deviceFamilySettings = await GetDeviceFamilySettings(deviceId, deviceMetadata.DeviceFamily);
+        var keyAssignmentSettings = await GetKeyAssignmentSettings(deviceId, deviceMetadata);
+        if (deviceFamilySettings is KeyboardConfiguration { Configuration: not null } keyboardConfiguration)
+        {
+            keyAssignmentSettings = new KeyAssignmentSettings(keyAssignmentSettings.DeviceKeys,
+                keyboardConfiguration.Configuration.AssignmentLayers);
+        }
+
+        return new DeviceProfile(deviceFamilySettings, await _lightingConfigurator.GetConfiguration(deviceId),
+            keyAssignmentSettings);
     }
 
     /// <summary>
@@ -445,7 +452,8 @@ public class ApplicationFacade : IAltevexApplication
             key.KeyAssignment = assignment;
         }
 
-        // Only the Windows layer assignment is read, onto the keys; no further layers are listed.
+        // Only the Windows layer assignment is read, onto the keys; the layers are listed by the caller for
+        // keyboards.
         return new KeyAssignmentSettings(deviceKeys, new Dictionary<ButtonLayers, AssignmentLayer>());
     }
 
