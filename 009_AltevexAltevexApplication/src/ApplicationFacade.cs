@@ -5,25 +5,29 @@ using System.Linq;
 using System.Threading.Tasks;
 using MediatR;
 using Altevex.AltevexApplication.Abstractions;
-using Altevex.AltevexApplication.ConfigureDevice;
-using Altevex.AltevexApplication.ConfigureDevice.KeyboardConfigurationModels;
-using Altevex.AltevexApplication.ConfigureDevice.LightSettings;
+using Altevex.AltevexApplication.DeviceConfig.Models;
+using Altevex.AltevexApplication.DeviceConfig.Keyboard.Models;
+using Altevex.AltevexApplication.DeviceConfig.Lighting;
 using Altevex.AltevexApplication.ConfigureDevice.Profiles.Models;
-using Altevex.AltevexApplication.DeviceConfig.KeyAssignment.Models;
+using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Models;
 using Altevex.AltevexApplication.DeviceConfig.Keyboard;
-using Altevex.AltevexApplication.DeviceConfig.Mouse.Models.Configuration;
+using Altevex.SharedCore.Entities.MouseConfiguration.Configuration;
 using Altevex.AltevexApplication.DeviceMetadata;
 using Altevex.AltevexApplication.DeviceMetadata.Models;
 using Altevex.AltevexApplication.DeviceMetadata.Models.Keyboard;
 using Altevex.AltevexApplication.Messaging.Models;
 using Altevex.AltevexApplication.Models;
-using Altevex.AltevexApplication.Models.IllumintaionModels.Effects;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels.Abstractions;
+using Altevex.AltevexApplication.DeviceConfig.Lighting.Models;
+using Altevex.SharedCore.Entities.KeyAssignment;
+using Altevex.AltevexApplication.DeviceConfig.Headset;
 using Altevex.AltevexApplication.QueryDevices;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.LightingConfiguration;
+using Altevex.SharedCore.Entities.MouseConfiguration;
+using Altevex.SharedCore.Entities.DeviceState;
+using Altevex.SharedCore.Entities.DeviceProfiles;
+using ConnectionStatus = Altevex.SharedCore.Entities.DeviceState.ConnectionStatus;
 
 namespace Altevex.AltevexApplication;
 
@@ -143,13 +147,11 @@ public class ApplicationFacade : IAltevexApplication
             Name = deviceMetadata.DisplayName,
             DeviceImages =
                 new DeviceImages(deviceMetadata.DisplayDataPath.OriginalString,
-                    deviceMetadata.DisplayData.FirstOrDefault()),
+                    deviceMetadata.DisplayData),
             Family = deviceMetadata.DeviceFamily,
-            DeviceProfile = await GetDeviceProfile(deviceId),
+            DeviceProfile = await GetDeviceProfile(deviceId, deviceMetadata),
+            AvailableHardwareProfiles = await GetHardwareProfiles(deviceId),
             DeviceCapabilities = new DeviceCapabilityInformation(deviceMetadata.GenericCapabilities.ToList()),
-            DeviceFamilySettings = await GetDeviceFamilySettings(deviceId, deviceMetadata.DeviceFamily),
-            LightSettings = await _lightingConfigurator.GetConfiguration(deviceId),
-            KeyAssignmentSettings = await GetKeyAssignmentSettings(deviceId, deviceMetadata),
             FirmwareInformation = await GetFirmwareInformation(deviceId),
             BatteryStatus = deviceMetadata.IsBatteryDevice
                 ? await GetBatteryInformation(deviceId, deviceMetadata.DeviceFamily)
@@ -182,10 +184,35 @@ public class ApplicationFacade : IAltevexApplication
         return cstatus;
     }
 
-    private async Task<DeviceProfile> GetDeviceProfile(Guid deviceId)
+    /// <summary>
+    ///     The settings of the device's active profile: family settings, key assignments and lighting, read in
+    ///     that order. A keyboard's key assignments of every layer are the ones read with its family settings.
+    /// </summary>
+    private async Task<DeviceProfile> GetDeviceProfile(Guid deviceId, StaticDeviceInformation deviceMetadata)
+    {
+        var deviceFamilySettings = await GetDeviceFamilySettings(deviceId, deviceMetadata.DeviceFamily);
+        var keyAssignmentSettings = await GetKeyAssignmentSettings(deviceId, deviceMetadata);
+        if (deviceFamilySettings is KeyboardConfiguration { Configuration: not null } keyboardConfiguration)
+        {
+            keyAssignmentSettings = new KeyAssignmentSettings(keyAssignmentSettings.DeviceKeys,
+                keyboardConfiguration.Configuration.AssignmentLayers);
+        }
+
+        return new DeviceProfile(deviceFamilySettings, await _lightingConfigurator.GetConfiguration(deviceId),
+            keyAssignmentSettings);
+    }
+
+    /// <summary>
+    ///     The device's hardware profile slots (numbered from 0), with the slot the firmware reports as current marked
+    ///     active; a device without hardware profiles reports no slots.
+    /// </summary>
+    private async Task<List<DeviceHardwareProfileReference>> GetHardwareProfiles(Guid deviceId)
     {
         var fwComm = await _deviceStateCollections.GetFwCommForDeviceId(deviceId);
-        return new DeviceProfile(await fwComm.GetCurrentProfile());
+        var currentProfile = await fwComm.GetCurrentProfile();
+        var profileCount = await fwComm.GetProfileCount();
+        return Enumerable.Range(0, profileCount)
+            .Select(slot => new DeviceHardwareProfileReference(slot, slot == currentProfile)).ToList();
     }
 
 
@@ -255,15 +282,11 @@ public class ApplicationFacade : IAltevexApplication
 
         var mouseConfiguration = new MouseConfiguration
         {
-            AngleSnappingConfiguration = new AngleSnappingConfiguration
-            {
-                Active = await GetSetting<bool>(deviceId, SettingType.AngleSnapping)
-            },
-            PollingRateConfiguration = new PollingRateConfiguration
-            {
-                Rate = await GetSetting<int>(deviceId, SettingType.PollingRate),
-                AvailableRates = mouseCapabilities.MouseCapabilities?.AvailablePollingrates ?? new int[] { }
-            },
+            AngleSnappingConfiguration = new AngleSnappingConfiguration(
+                await GetSetting<bool>(deviceId, SettingType.AngleSnapping)),
+            PollingRateConfiguration = new PollingRateConfiguration(
+                await GetSetting<int>(deviceId, SettingType.PollingRate),
+                mouseCapabilities.MouseCapabilities?.AvailablePollingrates ?? new int[] { }),
             SensorDpi = await GetSetting<DpiSetting>(deviceId, SettingType.Dpi),
             LiftOffDistance = new LiftOffDistanceConfiguration
             {
@@ -278,8 +301,8 @@ public class ApplicationFacade : IAltevexApplication
         };
         // These three features are always reported as inactive; the firmware is not asked about
         // them.
-        mouseConfiguration.PowerSavingConfiguration = new PowerSavingConfiguration { Active = false };
-        mouseConfiguration.AutomaticStandbyConfiguration = new AutomaticStandbyConfiguration { Active = false };
+        mouseConfiguration.PowerSavingConfiguration = new MousePowerSavingConfiguration { Active = false };
+        mouseConfiguration.AutomaticStandbyConfiguration = new MouseAutomaticStandbyConfiguration { Active = false };
         mouseConfiguration.ZeroDebounceConfiguration = new ZeroDebounceConfiguration { Active = false };
 
         return mouseConfiguration;
@@ -303,7 +326,7 @@ public class ApplicationFacade : IAltevexApplication
         };
 
 
-        var assignmentLayer = new Dictionary<KeyAssignmentLayer, AssignmentLayer>();
+        var assignmentLayer = new Dictionary<ButtonLayers, AssignmentLayer>();
         // Assignments are read one key at a time for every layer, so the number of firmware
         // queries is layers times keys, e.g. 2 layers and 104 keys give 208 calls.
         foreach (var layer in keyboardResource.AvailableLayers)
@@ -425,14 +448,13 @@ public class ApplicationFacade : IAltevexApplication
         {
             // Assignments are always read from the Windows layer.
             var assignment = await _keyAssignmentConfigurator.GetKeyAssignmentConfiguration(deviceId, key.Id,
-                KeyAssignmentLayer.Windows);
+                ButtonLayers.Windows);
             key.KeyAssignment = assignment;
         }
 
-        return new KeyAssignmentSettings
-        {
-            DeviceKeys = deviceKeys
-        };
+        // Only the Windows layer assignment is read, onto the keys; the layers are listed by the caller for
+        // keyboards.
+        return new KeyAssignmentSettings(deviceKeys, new Dictionary<ButtonLayers, AssignmentLayer>());
     }
 
     private static bool IsEffectFirmwareCompatible(int pid, LightEffectType effectType)

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Altevex.AltevexApplication.ConfigureDevice;
+using Altevex.AltevexApplication.DeviceConfig.Models;
 using Altevex.AltevexApplication.Models;
 using Altevex.AltevexApplication.QueryDevices;
 
@@ -14,6 +14,4 @@ public interface IAltevexApplication
 {
     Task<AltevexProfile?> GetActiveProfile();
     Task<DeviceConfiguration?> GetDeviceConfiguration(Guid deviceId);
-    Task<AimoSceneModel?> GetAimoConfiguration(Guid themeId);
-    Task<T?> GetSetting<T>(Guid deviceId, SettingType settingType);
 }
