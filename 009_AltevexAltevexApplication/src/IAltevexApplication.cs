@@ -14,4 +14,6 @@ public interface IAltevexApplication
 {
     Task<AltevexProfile?> GetActiveProfile();
     Task<DeviceConfiguration?> GetDeviceConfiguration(Guid deviceId);
+    Task<AimoSceneModel?> GetAimoConfiguration(Guid themeId);
+    Task<T?> GetSetting<T>(Guid deviceId, SettingType settingType);
 }

@@ -83,52 +83,5 @@ namespace Altevex.SharedCore.Abstractions
         Task<bool> GetMicMonitorActive();
         Task<bool> SetOutputEQ(double[] values);
 
-        /// <summary>
-        /// The same calls with the device pid first, as the application layer makes them. The
-        /// instance already belongs to one device, so they act like the overloads above.
-        /// </summary>
-        Task<bool> Get3DAudioActiveState(int pid);
-        Task<Waves3DAudioPreset> Get3DAudioPreset(int pid);
-        Task<double> GetChannelMix(int pid);
-        Task<bool> GetGameDialogueBoost(int pid);
-        Task<double> GetGameDialogueBoostLevel(int pid);
-        Task<bool> GetGameSpatializerActiveState(int pid);
-        Task<bool> GetNoiseGateOnOff(int pid);
-        Task<double> GetNoiseGateLevel(int pid);
-        Task<bool> GetSuperHumanHearingActive(int pid);
-        Task<double> GetSuperHumanHearingLevel(int pid);
-        Task<SuperHumanHearingPreset> GetSuperHumanHearing(int pid);
-        Task<double> GetMicMonitor(int pid);
-        Task<bool> GetWindowsDeviceInputMute(int pid);
-        Task<double> GetWindowsDeviceInputVolume(int pid);
-        Task<bool> GetWindowsDeviceOutputMute(int pid);
-        Task<double> GetWindowsDeviceOutputVolume(int pid);
-        Task<double[]> GetOutputEQ(int pid);
-        Task<bool> Set3DAudioPreset(int pid, Waves3DAudioPreset preset);
-        Task<bool> Set3DAudioActiveState(int pid, double active);
-        Task<bool> SetMicEq(int pid, double[] eqBands);
-        Task<bool> SetOutputEQ(int pid, int band, double value);
-        Task<bool> SetOutputEQ(int pid, double[] values);
-        Task<bool> SetSuperHumanHearingPreset(int pid, SuperHumanHearingPreset preset);
-        Task<bool> SetSuperHumanHearingLevel(int pid, double level);
-        Task<bool> SetSuperHumanHearingActive(int pid, double active);
-        Task<bool> SetWindowsDeviceOutputVolume(int pid, double volume);
-        Task<bool> SetWindowsDeviceInputVolume(int pid, double volume);
-        Task<bool> SetWindowsDeviceOutputMute(int pid, bool mute);
-        Task<bool> SetWindowsDeviceInputMute(int pid, bool mute);
-        Task<bool> SetMicMonitor(int pid, double micMonitorLevel);
-        Task<bool> SetChannelMix(int pid, double value);
-        Task<bool> SetGameDialogueBoost(int pid, double active);
-        /// <summary>
-        /// Spelled as the Waves layer spells it.
-        /// </summary>
-        Task<bool> SetGameDialogieBoostLevel(int pid, double level);
-        Task<bool> SetNoiseGateLevel(int pid, double value);
-        /// <summary>
-        /// These two take the active state as a number, 1 for on and 0 for off, like the other
-        /// on/off setters in this group.
-        /// </summary>
-        Task<bool> SetNoiseGateOnOff(int pid, double active);
-        Task<bool> SetGameSpatializerActiveState(int pid, double active);
     }
 }
