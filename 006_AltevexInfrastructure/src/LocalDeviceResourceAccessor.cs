@@ -3,6 +3,7 @@
 using Altevex.Infrastructure.LocalData;
 using Altevex.Infrastructure.Serialization;
 using Altevex.AltevexApplication.Abstractions;
+using Altevex.AltevexApplication.DeviceMetadata.Models;
 using Altevex.AltevexApplication.DeviceMetadata.Models.Serialization;
 using Altevex.SharedCore;
 using Altevex.SharedCore.Abstractions;
@@ -10,7 +11,12 @@ using Altevex.SharedCore.Entities;
 
 using Newtonsoft.Json;
 
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.IO.Compression;
+using System.Linq;
+using System.Threading.Tasks;
 
 #endregion
 
@@ -29,7 +35,7 @@ namespace Altevex.Infrastructure
         private static readonly JsonSerializerSettings _serializerSettings;
 
         /// <inheritdoc />
-        public LocalDeviceResourceAccessor(LocalDataStorageOptions opt)
+        public LocalDeviceResourceAccessor(LocalData.LocalDataStorageOptions opt)
         {
             _metadataPath = opt.MetadataPath;
             _deviceAssetsPath = Path.Combine(opt.LocalResourcesRootPath, "Assets", "Devices");
@@ -41,15 +47,28 @@ namespace Altevex.Infrastructure
         /// <inheritdoc />
         public async Task<IEnumerable<GenericResourceResultContainer<DeviceResourceDto>>> ReadKnownDeviceResources()
         {
+            return await ReadDeviceResourceWithAssetsPath();
+        }
+
+        /// <inheritdoc />
+        [Obsolete("Method is obsolete and only used in tests. Use ReadDeviceResourceWithAssetsPath() instead.")]
+        public async Task<IEnumerable<DeviceResourceDto>> ReadDeviceResources()
+        {
+            return (await ReadDeviceResourceWithAssetsPath()).Select(x => x.Resource);
+        }
+
+        /// <inheritdoc />
+        public async Task<IEnumerable<DeviceMetadataResultContainer>> ReadDeviceResourceWithAssetsPath()
+        {
             // A missing metadata folder means no devices are known yet, so an empty sequence is
             // returned instead of throwing.
             if (!Directory.Exists(_metadataPath))
             {
-                return Enumerable.Empty<GenericResourceResultContainer<DeviceResourceDto>>();
+                return Enumerable.Empty<DeviceMetadataResultContainer>();
             }
 
             var files = Directory.EnumerateFiles(_metadataPath);
-            var allResources = new List<GenericResourceResultContainer<DeviceResourceDto>>();
+            var allResources = new List<DeviceMetadataResultContainer>();
             foreach (var filePath in files)
             {
                 var fileInfo = new FileInfo(filePath);
@@ -62,7 +81,7 @@ namespace Altevex.Infrastructure
                     var deviceResource = await ReadResource(Path.Combine(_metadataPath, fileInfo.FullName));
                     var assetsImagePath = GetDeviceImageAssetsRoot(deviceResource);
                     var assetsDllPath = GetPlatformDllRoot(deviceResource);
-                    allResources.Add(new GenericResourceResultContainer<DeviceResourceDto>(deviceResource, assetsImagePath, assetsDllPath));
+                    allResources.Add(new DeviceMetadataResultContainer(deviceResource, assetsImagePath, assetsDllPath));
                 }
             }
 

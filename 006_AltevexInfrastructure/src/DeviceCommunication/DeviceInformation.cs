@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Altevex.AltevexApplication.Abstractions;
-using Altevex.AltevexApplication.Models;
+using Altevex.SharedCore.Entities.DeviceState;
 
 namespace Altevex.Infrastructure.DeviceCommunication;
 

@@ -46,7 +46,7 @@ namespace Altevex.Infrastructure.IPC
                 // A timeout suggests the cached server address is stale, so it is refreshed before
                 // the second attempt.
                 _logger.LogWarning(e, "Set lifetime request failed, invalidating server address cache");
-                _localServerAddressProvider.RefreshServerAddress();
+                await _localServerAddressProvider.RefreshServerAddress();
             }
 
             // Address is looked up again so the retry uses the refreshed value.

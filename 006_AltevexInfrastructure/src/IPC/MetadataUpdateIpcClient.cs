@@ -1,5 +1,6 @@
 using System;
 using System.IO.Pipes;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Altevex.SharedCore.Abstractions;
@@ -64,5 +65,20 @@ public class MetadataUpdateIpcClient : IIPcHandler<MetadataUpdateContract>, IDis
         // The contract is sent as a single JSON string through the string overload.
         var contractJson = JsonConvert.SerializeObject(updateContract);
         await Write(contractJson).ConfigureAwait(false);
+    }
+
+    public Task StartReader(CancellationToken token)
+    {
+        throw new NotSupportedException();
+    }
+
+    public void StopReader()
+    {
+        throw new NotSupportedException();
+    }
+
+    public Task<MetadataUpdateContract> WriteAndRead(MetadataUpdateContract contract)
+    {
+        throw new NotSupportedException();
     }
 }

@@ -46,7 +46,7 @@ public class UsbDeviceHandlingActiveStateClient : IUsbDeviceHandlingActiveStateC
             _logger.LogWarning(ex, "Set config request failed, invalidating server address cache");
             // A cancellation is taken as a sign the cached address is stale, so the address is
             // reloaded before the second attempt.
-            _localServerAddressProvider.RefreshServerAddress();
+            await _localServerAddressProvider.RefreshServerAddress();
         }
 
         // The path is rebuilt so the second attempt uses the refreshed address.

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using Altevex.Infrastructure.LocalData.Storage;
 using Altevex.AltevexApplication.Abstractions;
-using Altevex.AltevexApplication.Models.KeyAssignmentModels.SoftwareFunctions;
+using Altevex.SharedCore.Entities;
 
 namespace Altevex.Infrastructure.LocalData;
 

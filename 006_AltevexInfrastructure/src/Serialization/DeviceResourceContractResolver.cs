@@ -5,6 +5,7 @@ using Altevex.AltevexApplication.DeviceMetadata.Models.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
+using System;
 using System.Reflection;
 
 #endregion

@@ -1,6 +1,11 @@
 #region Using Directives
 
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
 using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.DependencyInjection;
 using Altevex.AltevexApplication.Abstractions;
 using Altevex.SharedCore.Abstractions.SignalR;
 

@@ -1,4 +1,4 @@
-using Altevex.AltevexApplication.Models.KeyAssignmentModels.SoftwareFunctions;
+using Altevex.SharedCore.Entities;
 
 namespace Altevex.Infrastructure.LocalData.Storage;
 
