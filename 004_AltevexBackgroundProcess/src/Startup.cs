@@ -19,6 +19,7 @@ namespace Altevex.BackgroundProcess
         {
             services.AddControllers()
                 .AddNewtonsoftJson();
+            services.AddSignalR();
         }
 
         // This method gets called by the runtime. Use this method to configure the HTTP request pipeline.

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Altevex.BackgroundProcess.DeviceProfiles.Models.Audio;
-using Altevex.BackgroundProcess.Models.Headphones;
 using Altevex.SharedCore;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities.DeviceConfiguration;

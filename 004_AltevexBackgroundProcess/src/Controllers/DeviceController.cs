@@ -5,7 +5,6 @@ namespace Altevex.BackgroundProcess.Controllers
     using Altevex.BackgroundProcess.Abstractions;
     using Altevex.BackgroundProcess.LightConfiguration.Abstractions;
     using Altevex.SharedCore.Entities.LightingConfiguration;
-    using Altevex.SharedCore.Exceptions;
     using Altevex.SharedCore.IPC.DTO.Commands;
     using Altevex.SharedCore.IPC.Contracts;
     using System;

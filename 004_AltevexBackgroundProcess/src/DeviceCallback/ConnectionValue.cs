@@ -6,6 +6,6 @@ namespace Altevex.BackgroundProcess.DeviceCallback
         /// The explicit values match the numeric connection codes, so they must not be renumbered.
         /// </summary>
         Connected = 0x01,
-        Disconected = 0x02
+        Disconnected = 0x02
     }
 }

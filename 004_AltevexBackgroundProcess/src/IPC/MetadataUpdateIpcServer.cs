@@ -9,7 +9,6 @@ using Altevex.BackgroundProcess.Metadata;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.IPC;
 using Altevex.SharedCore.IPC.Contracts;
-using Altevex.SharedCore.Model.ValueObjects;
 using Newtonsoft.Json;
 
 using NamedPipeServerStream = System.IO.Pipes.NamedPipeServerStream;

@@ -1,6 +1,5 @@
 using Altevex.BackgroundProcess.Abstractions;
 using Altevex.SharedCore;
-using Altevex.SharedCore.Model.Enums;
 
 namespace Altevex.BackgroundProcess.IlluminationEffects
 {

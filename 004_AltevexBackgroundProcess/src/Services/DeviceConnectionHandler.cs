@@ -21,6 +21,7 @@ using Altevex.SharedCore.Entities.DeviceState;
 using Altevex.SharedCore.Entities.LightingConfiguration;
 using Altevex.SharedCore.Messaging.Channels;
 using Microsoft.AspNetCore.SignalR;
+using ConnectionStatus = Altevex.SharedCore.Abstractions.ConnectionStatus;
 
 namespace Altevex.BackgroundProcess.Services
 {
@@ -394,10 +395,10 @@ namespace Altevex.BackgroundProcess.Services
                     else if (command.ActionType == CallbackActionType.ProfileChange)
                     {
                         _logger.LogInformation($"{command.DevicePid} has changed to Profile {command.ActiveProfile}");
-                        // Profile changes reported by the device are always sent with isManual
-                        // true. Lighting is re-evaluated because the light configuration may
+                        // Profile changes reported by the device are always sent as hardware
+                        // slot switches. Lighting is re-evaluated because the light configuration may
                         // depend on the profile.
-                        await _callbackHub.Clients.All.SendProfileChange(new ProfileChangeSignalRMessage(command.DevicePid, activeProfile: command.ActiveProfile, isManual: true));
+                        await _callbackHub.Clients.All.SendProfileChange(new ProfileChangeSignalRMessage(command.DevicePid, profileId: null, profileSlot: command.ActiveProfile, isHardwareProfileSwitch: true));
                         await TriggerAimoByDeviceSetting(command.DevicePid);
                     }
                     else if (command.ActionType == CallbackActionType.DpiChange)

@@ -60,7 +60,7 @@ namespace Altevex.BackgroundProcess.Services
                 {
                     // Assignments are keyed by (button number, 0). Only the entry with 0 in the
                     // second slot is ever consulted here.
-                    var assignment = configuration.FunctionAssignments.GetValueOrDefault((command.ButtonNr, 0));
+                    var assignment = configuration.FunctionAssignments.GetValueOrDefault(new AssignmentLookupKey(command.ButtonNr, 0));
                     if (assignment != null)
                     {
                         // The function type is read from the third byte of the function code, in

@@ -7,6 +7,10 @@ namespace Altevex.BackgroundProcess.DeviceConfig.DeviceState
         /// </summary>
         Disconnected,
 		StandByIdle,
-		Active
+		Active,
+        /// <summary>
+        /// Another name for StandByIdle: the device is asleep.
+        /// </summary>
+        Asleep = StandByIdle
 	}
 }

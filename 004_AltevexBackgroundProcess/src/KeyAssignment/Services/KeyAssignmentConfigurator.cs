@@ -7,6 +7,7 @@ using Altevex.BackgroundProcess.Abstractions;
 using Altevex.BackgroundProcess.DeviceProfiles.Abstractions;
 using Altevex.BackgroundProcess.DeviceProfiles.Models;
 using Altevex.BackgroundProcess.KeyAssignment.Abstractions;
+using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.KeyAssignment;
 using Altevex.SharedCore.Messaging.Channels;
 

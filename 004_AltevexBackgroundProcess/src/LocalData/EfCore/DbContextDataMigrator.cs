@@ -8,6 +8,7 @@ using Altevex.BackgroundProcess.DeviceProfiles.Abstractions;
 using Altevex.BackgroundProcess.DeviceProfiles.Services;
 using Altevex.BackgroundProcess.KeyAssignment;
 using Altevex.BackgroundProcess.KeyAssignment.Macros;
+using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.KeyAssignment;
 using Newtonsoft.Json;
 
