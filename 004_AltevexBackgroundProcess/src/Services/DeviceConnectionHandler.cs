@@ -352,6 +352,10 @@ namespace Altevex.BackgroundProcess.Services
             {
                 await ReadCommandsFromChannel(cancellationToken);
             }
+            catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
+            {
+                // Stop() ends the loop this way; it is not a failure.
+            }
             catch (Exception e)
             {
                 _logger.LogError(e, "IPC channel reader failed, thread will terminate.");
@@ -362,7 +366,7 @@ namespace Altevex.BackgroundProcess.Services
         {
             // The outer wait resumes reading if ReadAllAsync ever completes before the channel
             // itself does. Cancellation makes these calls throw OperationCanceledException, which
-            // ChannelReaderLoop logs and rethrows.
+            // ChannelReaderLoop takes as the end of the loop.
             while (await _deviceCallbackChannel.WaitToReadAsync(cancellationToken))
             {
                 await foreach (var command in _deviceCallbackChannel.ReadAllAsync(cancellationToken))
