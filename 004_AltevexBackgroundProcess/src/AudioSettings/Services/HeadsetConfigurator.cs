@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using Altevex.SharedCore;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities.DeviceConfiguration;
 using Altevex.SharedCore.Entities.DeviceProfiles.Audio;
