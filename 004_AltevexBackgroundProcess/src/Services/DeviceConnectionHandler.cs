@@ -21,6 +21,7 @@ using Altevex.SharedCore.Entities.DeviceState;
 using Altevex.SharedCore.Entities.LightingConfiguration;
 using Altevex.SharedCore.Messaging.Channels;
 using Microsoft.AspNetCore.SignalR;
+using ConnectionStatus = Altevex.SharedCore.Abstractions.ConnectionStatus;
 
 namespace Altevex.BackgroundProcess.Services
 {
@@ -351,6 +352,10 @@ namespace Altevex.BackgroundProcess.Services
             {
                 await ReadCommandsFromChannel(cancellationToken);
             }
+            catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
+            {
+                // Stop() ends the loop this way; it is not a failure.
+            }
             catch (Exception e)
             {
                 _logger.LogError(e, "IPC channel reader failed, thread will terminate.");
@@ -361,7 +366,7 @@ namespace Altevex.BackgroundProcess.Services
         {
             // The outer wait resumes reading if ReadAllAsync ever completes before the channel
             // itself does. Cancellation makes these calls throw OperationCanceledException, which
-            // ChannelReaderLoop logs and rethrows.
+            // ChannelReaderLoop takes as the end of the loop.
             while (await _deviceCallbackChannel.WaitToReadAsync(cancellationToken))
             {
                 await foreach (var command in _deviceCallbackChannel.ReadAllAsync(cancellationToken))
@@ -394,10 +399,10 @@ namespace Altevex.BackgroundProcess.Services
                     else if (command.ActionType == CallbackActionType.ProfileChange)
                     {
                         _logger.LogInformation($"{command.DevicePid} has changed to Profile {command.ActiveProfile}");
-                        // Profile changes reported by the device are always sent with isManual
-                        // true. Lighting is re-evaluated because the light configuration may
+                        // Profile changes reported by the device are always sent as hardware
+                        // slot switches. Lighting is re-evaluated because the light configuration may
                         // depend on the profile.
-                        await _callbackHub.Clients.All.SendProfileChange(new ProfileChangeSignalRMessage(command.DevicePid, activeProfile: command.ActiveProfile, isManual: true));
+                        await _callbackHub.Clients.All.SendProfileChange(new ProfileChangeSignalRMessage(command.DevicePid, profileId: null, profileSlot: command.ActiveProfile, isHardwareProfileSwitch: true));
                         await TriggerAimoByDeviceSetting(command.DevicePid);
                     }
                     else if (command.ActionType == CallbackActionType.DpiChange)
