@@ -236,5 +236,10 @@ namespace Altevex.AltevexApplication.Models
 		/// None is 0xe912, the value many actions above also carry.
 		/// </summary>
 		public const int None = 0xe912;
+
+		/// <summary>
+		/// The glyph of a code point as text, e.g. for a label drawn in the icon font.
+		/// </summary>
+		public static string ToUnicode(int codePoint) => char.ConvertFromUtf32(codePoint);
 	}
 }

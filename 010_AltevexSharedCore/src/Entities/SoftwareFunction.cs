@@ -35,6 +35,15 @@ namespace Altevex.SharedCore.Entities
             _supportedDevices = supportedDevices;
         }
 
+        /// <summary>
+        /// The same, with the argument the function needs (e.g. the program to open).
+        /// </summary>
+        public SoftwareFunction(SoftwareFunctionType softwareFunctionType, string functionName, string groupName, int iconCode, DeviceFamily supportedDevices, string additionalInfo)
+            : this(softwareFunctionType, functionName, groupName, iconCode, supportedDevices)
+        {
+            AdditionalInfo = additionalInfo;
+        }
+
         private readonly string _groupName;
         private readonly int _iconCode;
         private readonly DeviceFamily? _supportedDevices;

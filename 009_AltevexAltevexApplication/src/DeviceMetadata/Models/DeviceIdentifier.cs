@@ -14,11 +14,18 @@ public class DeviceIdentifier
     public string AssociatedBootloaderProductId { get; set; }
 
     /// <summary>
-    /// True when the pid is any of the four product ids of this device.
+    /// True when the pid is the device's own or its dongle's product id (not a bootloader's).
     /// </summary>
     public bool HasPid(string pid)
     {
-        return pid == ProductId || pid == AssociatedProductId || pid == BootloaderProductId ||
-               pid == AssociatedBootloaderProductId;
+        return pid == ProductId || pid == AssociatedProductId;
+    }
+
+    /// <summary>
+    /// True when the pid is the bootloader product id of the device or of its dongle.
+    /// </summary>
+    public bool HasBootloaderPid(string pid)
+    {
+        return pid == BootloaderProductId || pid == AssociatedBootloaderProductId;
     }
 }

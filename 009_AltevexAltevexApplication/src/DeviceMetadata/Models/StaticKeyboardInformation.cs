@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Altevex.AltevexApplication.DeviceMetadata.Models.Keyboard;
+using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.KeyAssignment;
 using Altevex.SharedCore.Entities.MouseConfiguration;
 
@@ -17,4 +18,9 @@ public class StaticKeyboardInformation
     public string BaseLayerImage { get; set; }
     public List<ButtonLayers> AvailableLayers { get; set; }
     public DeviceCapabilityInformation DeviceCapabilityInformation { get; set; }
+
+    /// <summary>
+    /// True when keys can be assigned on the primary layer (the PrimaryLayerAssignable capability).
+    /// </summary>
+    public bool PrimaryLayerAssignable => DeviceCapabilityInformation?.IsCapableOf(Capabilities.Keyboard.PrimaryLayerAssignable) == true;
 }

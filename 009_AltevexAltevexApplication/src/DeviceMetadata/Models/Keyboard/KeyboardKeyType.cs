@@ -6,6 +6,9 @@ namespace Altevex.AltevexApplication.DeviceMetadata.Models.Keyboard
 	public enum KeyboardKeyType
 	{
 		Normal,
-		IsoEnter
+		IsoEnter,
+		// Names the WPF key views use for the same shapes.
+		Key = Normal,
+		Enter = IsoEnter
 	}
 }
