@@ -1,17 +1,14 @@
 using Microsoft.Extensions.Logging;
 using Altevex.AltevexApplication;
-using Altevex.AltevexApplication.Device;
 using Altevex.AltevexApplication.DeviceConfig.Models;
 using Altevex.AltevexApplication.DeviceConfig.Profiles;
 using Altevex.AltevexApplication.QueryDevices;
-using Altevex.AltevexApplication.RGB.Constants;
 using Altevex.WPF.Device.DeviceView.Controls;
 using Altevex.WPF.Device.DeviceView.Factories;
 using Altevex.WPF.Device.DeviceView.Models;
 using Altevex.WPF.Device.DeviceView.Tabs.DeviceSettings.Controls.Profile;
 using Altevex.WPF.WpfApplication.UiEvents;
 using Altevex.WPF.Wpf3d;
-using Altevex.WPF.Wpf3d.Device_Shifter;
 using Altevex.WPF.Wpf3d.Events;
 using Prism.Commands;
 using Prism.Events;
@@ -20,10 +17,10 @@ using Prism.Regions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Altevex.AltevexApplication.Models;
-using Altevex.AltevexApplication.Utilities.Constants;
 using Altevex.SharedCore.Entities;
-using Altevex.SharedCore.Utilities.Constants;
+using LightingConfiguration = Altevex.SharedCore.Entities.LightingConfiguration;
 using Altevex.WPF.Abstractions;
 
 namespace Altevex.WPF.Device.DeviceView

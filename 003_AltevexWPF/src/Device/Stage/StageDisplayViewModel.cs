@@ -6,7 +6,6 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Altevex.AltevexApplication;
-using Altevex.AltevexApplication.Constants;
 using Altevex.AltevexApplication.DeviceConfig;
 using Altevex.AltevexApplication.DeviceConfig.Lighting;
 using Altevex.AltevexApplication.DeviceConfig.Models;

@@ -8,6 +8,7 @@ using Altevex.AltevexApplication.CoreEvents;
 using Altevex.AltevexApplication.DeviceMetadata.Models;
 using Altevex.AltevexApplication.Models;
 using Altevex.SharedCore.Entities;
+using DeviceState = Altevex.SharedCore.Entities.DeviceState;
 using Altevex.WPF.WpfApplication.UiEvents;
 using Prism.Events;
 
@@ -38,7 +39,7 @@ namespace Altevex.WPF.WpfApplication.CoreEvents
                 // is raised.
                 Guid deviceGuid = _deviceStateCollections.GetGuidFromDevicePid(notification.Pid);
                 // The lookup is still performed, so a failure here also suppresses the event.
-                DeviceState deviceState = _deviceStateCollections.GetDeviceMetadataByGuid(deviceGuid);
+                StaticDeviceInformation deviceState = _deviceStateCollections.GetDeviceMetadataByGuid(deviceGuid);
 
                 // Statuses other than Disconnected and Connected publish nothing.
                 if (notification.Status == DeviceState.ConnectionStatus.Disconnected)

@@ -7,6 +7,7 @@ using Altevex.AltevexApplication.Abstractions;
 using Altevex.AltevexApplication.Messaging.Models;
 using Altevex.AltevexApplication.Messaging.Models.SettingChanges;
 using Altevex.SharedCore.Entities;
+using LightingConfiguration = Altevex.SharedCore.Entities.LightingConfiguration;
 using Altevex.WPF.Device.DeviceView.Factories;
 using Altevex.WPF.Device.DeviceView.Models;
 using Altevex.WPF.Wpf3d.Led;

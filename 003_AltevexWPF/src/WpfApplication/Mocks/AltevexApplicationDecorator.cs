@@ -162,6 +162,52 @@ namespace Altevex.WPF.WpfApplication.Mocks
             return realDeviceCfg;
         }
 
+        /// <summary>
+        /// The mocked scene is answered here; every other scene comes from the real application.
+        /// </summary>
+        public async Task<AimoSceneModel> GetAimoConfiguration(Guid themeId)
+        {
+            if (_mockedAimoScene != null && _mockedAimoScene.Id == themeId)
+                return _mockedAimoScene;
+
+            return await _application.GetAimoConfiguration(themeId);
+        }
+
+        /// <summary>
+        /// Mocked devices answer from their in-memory mouse configuration, for the settings
+        /// MockedDeviceConfigurator can change; real devices are asked through the application.
+        /// </summary>
+        public async Task<T> GetSetting<T>(Guid deviceId, SettingType settingType)
+        {
+            if (!IsMockedDevice(deviceId))
+                return await _application.GetSetting<T>(deviceId, settingType);
+
+            var configuration = _mockedDeviceConfigurations.Single(x => x.DeviceId == deviceId);
+            if (!(configuration.DeviceProfile.DeviceFamilySettings is MouseConfiguration mouseSettings))
+                throw new NotSupportedException($"Settings of '{configuration.DeviceProfile.DeviceFamilySettings.GetType()}' are not supported for mocked devices.");
+
+            object value;
+            switch (settingType)
+            {
+                case SettingType.AngleSnapping:
+                    value = mouseSettings.AngleSnappingConfiguration.Active;
+                    break;
+                case SettingType.BasePollingRate:
+                    value = mouseSettings.PollingRateConfiguration.Rate;
+                    break;
+                case SettingType.SensorDpi:
+                    value = mouseSettings.SensorDpi;
+                    break;
+                case SettingType.SensorDpiLevel:
+                    value = mouseSettings.SensorDpi.Level;
+                    break;
+                default:
+                    throw new NotSupportedException($"Setting of type '{settingType}' is not supported for mocked devices.");
+            }
+
+            return (T)value;
+        }
+
         private bool IsMockedDevice(Guid deviceId)
         {
             return _mockedDeviceConfigurations.Exists(x => x.DeviceId == deviceId);

@@ -6,7 +6,6 @@ using Altevex.AltevexApplication.DeviceConfig.Models;
 using Altevex.AltevexApplication.DeviceConfig.Mousepad.Models;
 using Altevex.SharedCore.Entities.MouseConfiguration;
 using Altevex.SharedCore.Entities.MouseConfiguration.Configuration;
-using Altevex.SharedCore.Helpers;
 using Altevex.WPF.Device.DeviceView.Models;
 using Altevex.WPF.Device.DeviceView.Tabs.GeneralControls;
 using System;

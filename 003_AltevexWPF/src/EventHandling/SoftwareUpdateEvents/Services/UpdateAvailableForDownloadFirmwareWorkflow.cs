@@ -180,7 +180,7 @@ namespace Altevex.WPF.EventHandling.SoftwareUpdateEvents.Services
             
             var downloadRequest = new DownloadFirmwareRequest(_availableFirmware.Location, _availableFirmware.DevicePid);
             _logger.LogInformation($"Downloading firmware for {_availableFirmware.DevicePid} from {_availableFirmware.Location}");
-            _downloadResult = await _firmwareRequestHandler.DownloadAvailableFirmwareUpdate(downloadRequest);
+            _downloadResult = await _firmwareRequestHandler.DownloadAvailableFirmwareUpdate(downloadRequest, System.Threading.CancellationToken.None);
 
             //let the circularProgressbar complete
             await Task.Delay(1000);

@@ -10,6 +10,11 @@ namespace Altevex.WPF.GlobalPages.GlobalSettings.Controls
         /// </summary>
         InputText,
         IdleText,
-        Error
+        Error,
+        /// <summary>
+        /// Names the input control uses for the text-holding states: resting, and hovered or typed in.
+        /// </summary>
+        Value = IdleText,
+        ValueHover = InputText
     }
 }

@@ -6,7 +6,6 @@ using Altevex.AltevexApplication.Abstractions;
 using Altevex.AltevexApplication.Messaging.Models.SettingChanges;
 using Altevex.AltevexApplication.Models;
 using Altevex.SharedCore.Abstractions;
-using Altevex.WPF.Wpf3d.View;
 using Altevex.WPF.WpfApplication.UiEvents;
 using Altevex.WPF.WpfApplication.UiEvents.SettingChangedEvents;
 using Prism.Events;

@@ -20,7 +20,6 @@ using Altevex.AltevexApplication.Models;
 using Altevex.AltevexApplication.QueryDevices;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
-using Altevex.SharedCore.Entities.Aimo;
 using Altevex.SharedCore.Entities.DeviceConfiguration;
 using Altevex.SharedCore.Entities.DeviceProfiles;
 using Altevex.SharedCore.Entities.DeviceProfiles.Audio;

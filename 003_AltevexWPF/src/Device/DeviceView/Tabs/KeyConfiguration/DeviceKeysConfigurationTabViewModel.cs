@@ -18,7 +18,6 @@ using Altevex.AltevexApplication.DeviceMetadata.Models.Keyboard;
 using Altevex.AltevexApplication.Messaging.Models;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
-using Altevex.SharedCore.Entities.ButtonBinding;
 using Altevex.SharedCore.Entities.KeyAssignment;
 using Altevex.WPF.Abstractions;
 using Altevex.WPF.Device.DeviceView.Models;

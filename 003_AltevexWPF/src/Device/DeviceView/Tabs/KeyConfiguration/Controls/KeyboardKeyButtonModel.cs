@@ -25,7 +25,8 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls
         AvailableHover,
         AvailableDimmed,
         AssignSuccess,
-        CurrentLayer
+        CurrentLayer,
+        AssignError
     }
 
     /// <summary>

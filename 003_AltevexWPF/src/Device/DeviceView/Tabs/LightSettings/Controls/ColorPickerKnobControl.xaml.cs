@@ -1,4 +1,3 @@
-using Altevex.Prism.Controls.Behaviors;
 using System.Windows;
 using System.Windows.Controls;
 

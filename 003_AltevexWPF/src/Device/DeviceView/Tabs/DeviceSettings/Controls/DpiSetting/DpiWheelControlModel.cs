@@ -1,5 +1,6 @@
 using Prism.Mvvm;
 using System;
+using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 

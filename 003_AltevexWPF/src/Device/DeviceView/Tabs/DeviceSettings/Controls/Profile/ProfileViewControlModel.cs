@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using Prism.Commands;
 using Altevex.WPF.Device.DeviceView.Models;
 using Prism.Mvvm;
-using Altevex.AltevexApplication.Command.Device.Profiles;
-using Altevex.AltevexApplication.Database.Model;
 using Altevex.AltevexApplication.DeviceConfig.Profiles;
 using Microsoft.Extensions.Logging;
 

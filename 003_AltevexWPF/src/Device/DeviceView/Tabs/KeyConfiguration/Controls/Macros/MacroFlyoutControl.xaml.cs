@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Pages;
-using Altevex.Domain;
 
 namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros
 {

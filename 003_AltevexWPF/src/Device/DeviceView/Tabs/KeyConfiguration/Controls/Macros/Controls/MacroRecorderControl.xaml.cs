@@ -2,19 +2,8 @@ using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
-using Altevex.Domain.Enums;
-using Altevex.Domain.Extensions;
-using Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Steps.Command;
-using Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Steps.Command;
 using Prism.Commands;
 using Prism.Mvvm;
-using PsychicCore.Commands.APIs.Command.HotKey;
-using PsychicCore.Commands.Base;
-using PsychicRx.Infrastructure.Commands;
-using PsychicRx.Infrastructure.Commands.APIs.Macro;
-using PsychicRx.Infrastructure.Commands.APIs.Macro.Commands;
-using PsychicRx.Infrastructure.Commands.APIs.Macro.Commands.Data.Booleans;
-using CommandTaskCompletionSource = PsychicRx.Infrastructure.Commands.CommandTaskCompletionSource;
 
 namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Controls
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Altevex.Domain;
 
 namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Pages
 {

@@ -1,0 +1,12 @@
+using System;
+using Prism.Events;
+
+namespace Altevex.WPF.WpfApplication.UiEvents
+{
+    /// <summary>
+    /// Raised with the device id when a known device connects.
+    /// </summary>
+    public class DeviceConnectedUiEvent : PubSubEvent<Guid>
+    {
+    }
+}
