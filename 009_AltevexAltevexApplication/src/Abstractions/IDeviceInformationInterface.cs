@@ -12,5 +12,10 @@ namespace Altevex.AltevexApplication.Abstractions
 		/// The PID is passed as a string here, while some other services take an int.
 		/// </summary>
 		Task<BatteryStatus> QueryDeviceBatteryStatus(string devicePID);
+		/// <summary>
+		/// The firmware version the device reports; an implementation that cannot read it reports
+		/// the unknown version.
+		/// </summary>
+		Task<FirmwareVersion> GetPhysicalDeviceFirmwareVersion(string pid) => Task.FromResult(FirmwareVersion.UnkownVersion);
 	}
 }

@@ -19,9 +19,9 @@ public class DisplayData
     public int Width { get; set; }
 
     /// <summary>
-    /// Vertical position of the view when the device is selected on the stage; null when not set.
+    /// Vertical position of the view when the device is selected on the stage; 0 when not set.
     /// </summary>
-    public int? YPositionSelected { get; set; }
+    public float YPositionSelected { get; set; }
     public IEnumerable<IDeviceDisplayLayer> ButtonLayers { get; set; } = new List<IDeviceDisplayLayer>();
     public IEnumerable<IDeviceDisplayLayer> LedLayers { get; set; } = new List<IDeviceDisplayLayer>();
     public SpriteSheetData SpriteSheet { get; set; }

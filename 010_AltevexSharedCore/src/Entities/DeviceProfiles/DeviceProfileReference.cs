@@ -7,7 +7,7 @@ namespace Altevex.SharedCore.Entities.DeviceProfiles
     /// </summary>
     public class DeviceProfileReference
     {
-        public DeviceProfileReference(Guid profileId, string profileName, bool isActive)
+        public DeviceProfileReference(Guid profileId, string profileName, bool isActive = false)
         {
             ProfileId = profileId;
             ProfileName = profileName;

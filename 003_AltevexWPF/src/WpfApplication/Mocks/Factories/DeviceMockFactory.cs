@@ -24,6 +24,7 @@ using Altevex.SharedCore.Entities.DeviceConfiguration;
 using Altevex.SharedCore.Entities.DeviceProfiles;
 using Altevex.SharedCore.Entities.DeviceProfiles.Audio;
 using Altevex.SharedCore.Entities.DeviceState;
+using ConnectionStatus = Altevex.SharedCore.Entities.DeviceState.ConnectionStatus;
 using Altevex.SharedCore.Entities.HeadsetConfigurationModels;
 using Altevex.SharedCore.Entities.KeyAssignment;
 using Altevex.SharedCore.Entities.LightingConfiguration;
