@@ -29,7 +29,7 @@ namespace Altevex.SharedCore.Entities.LightingConfiguration
         public Dictionary<int, LedColor> LedColors { get; set; } = new Dictionary<int, LedColor>();
 
         /// <summary>
-        /// Speed in firmware units, where speed is a number from 1 to 10: 1 + EffectSpeed * 10,
+        /// Speed in firmware units, where speed is a number from 1 to 11: 1 + EffectSpeed * 10,
         /// truncated. For example 0.5 gives 6.
         /// </summary>
         public int GetEffectSpeedWithFirmwareScale()
