@@ -50,7 +50,7 @@ namespace Altevex.Tests.BackgroundProcess
             var address = Host.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             Port = (ushort)new Uri(address).Port;
             PortInFile = await Eventually(() => Task.FromResult(File.Exists(options.HttpIpcOptionsPath)
-                ? JsonConvert.DeserializeObject<HttpIpcOptions>(File.ReadAllText(options.HttpIpcOptionsPath)).Port
+                ? JsonConvert.DeserializeObject<HttpIpcOptions>(File.ReadAllText(options.HttpIpcOptionsPath))?.Port ?? 0
                 : (ushort)0), port => port != 0);
             Http = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{PortInFile}/") };
         }
