@@ -442,7 +442,8 @@ namespace Altevex.BackgroundProcess.Services
                 var fwComm = await GetFirmwareCommunicationForDevicePid(pid);
                 // The audio communication is removed by MainPid but recreated by the incoming pid.
                 await _audioDeviceHandler.Remove(PidConverter.PidStringToInt(metadata.Resource.MainPid));
-                _ = await GetAudioCommunication(pid);
+                try { _ = await GetAudioCommunication(pid); }
+                catch (PlatformNotSupportedException ex) { _logger.LogError(ex, "Audio of " + pid + " cannot be reached on this platform; it connects without it"); }
                 if (!await fwComm.SetMicMonitorEncoder(false))
                 {
                     _logger.LogError("Failed to disable Encoder wheel for " + pid);
