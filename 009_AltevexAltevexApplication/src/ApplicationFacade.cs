@@ -7,7 +7,9 @@ using MediatR;
 using Altevex.AltevexApplication.Abstractions;
 using Altevex.AltevexApplication.DeviceConfig.Models;
 using Altevex.AltevexApplication.DeviceConfig.Keyboard.Models;
+using Altevex.AltevexApplication.DeviceConfig;
 using Altevex.AltevexApplication.DeviceConfig.Lighting;
+using Altevex.AltevexApplication.DeviceConfig.Microphone.Models;
 using Altevex.AltevexApplication.ConfigureDevice.Profiles.Models;
 using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Models;
 using Altevex.AltevexApplication.DeviceConfig.Keyboard;
@@ -33,9 +35,9 @@ namespace Altevex.AltevexApplication;
 
 /// <summary>
 ///     Facade to encapsulate communication between the Altevex UI client and the altevex application library. This is the main
-///     ViewModel.
+///     ViewModel. It also answers the stored configuration of each kind (IDeviceConfigurationProvider) from the same reads.
 /// </summary>
-public class ApplicationFacade : IAltevexApplication
+public class ApplicationFacade : IAltevexApplication, IDeviceConfigurationProvider
 {
     private readonly IDeviceCatalogueStorage _deviceCatalogue;
     private readonly IDeviceStateCollections _deviceStateCollections;
@@ -250,7 +252,7 @@ public class ApplicationFacade : IAltevexApplication
         }
     }
 
-    private async Task<IDeviceSpecificConfiguration> GetDeviceFamilySettings(Guid deviceId, DeviceFamily family)
+    public async Task<IDeviceSpecificConfiguration> GetDeviceFamilySettings(Guid deviceId, DeviceFamily family)
     {
         IDeviceSpecificConfiguration deviceSpecificConfiguration;
         switch (family)
@@ -308,7 +310,7 @@ public class ApplicationFacade : IAltevexApplication
         return mouseConfiguration;
     }
 
-    private async Task<IDeviceSpecificConfiguration> GetKeyboardDeviceConfiguration(Guid deviceId)
+    public async Task<IDeviceSpecificConfiguration> GetKeyboardDeviceConfiguration(Guid deviceId)
     {
         var keyboardResource =
             _deviceStateCollections.GetDeviceMetadataByGuid(deviceId).DeviceCapabilities as
@@ -346,6 +348,52 @@ public class ApplicationFacade : IAltevexApplication
         var configuration = new ActiveKeyboardConfiguration(assignmentLayer);
 
         return new KeyboardConfiguration(staticKeyboardInformation, configuration);
+    }
+
+
+    /// <summary>
+    ///     The static microphone information of the device's metadata; the firmware is not asked.
+    /// </summary>
+    public Task<IDeviceSpecificConfiguration> GetMicrophoneConfiguration(Guid deviceId)
+    {
+        var microphoneResource =
+            _deviceStateCollections.GetDeviceMetadataByGuid(deviceId).DeviceCapabilities as StaticMicrophoneInformation;
+
+        return Task.FromResult<IDeviceSpecificConfiguration>(new MicrophoneConfiguration
+        {
+            MicrophoneInformation = microphoneResource
+        });
+    }
+
+    public async Task<KeyAssignmentSettings> GetKeyAssignmentSettings(Guid deviceId)
+    {
+        return await GetKeyAssignmentSettings(deviceId, _deviceStateCollections.GetDeviceMetadataByGuid(deviceId));
+    }
+
+    public async Task<DeviceLightInformation> GetLightConfiguration(Guid deviceId)
+    {
+        return await _lightingConfigurator.GetConfiguration(deviceId);
+    }
+
+    public async Task<DeviceProfile> GetDeviceConfigurationProfile(Guid deviceId)
+    {
+        return await GetDeviceProfile(deviceId, _deviceStateCollections.GetDeviceMetadataByGuid(deviceId));
+    }
+
+    /// <summary>
+    ///     Battery and connection as GetDeviceConfiguration reads them: from the firmware for a battery device, otherwise
+    ///     no battery and connected.
+    /// </summary>
+    public async Task<HardwareDeviceState> GetDeviceState(Guid deviceId)
+    {
+        var deviceMetadata = _deviceStateCollections.GetDeviceMetadataByGuid(deviceId);
+        return new HardwareDeviceState(
+            deviceMetadata.IsBatteryDevice
+                ? await GetBatteryInformation(deviceId, deviceMetadata.DeviceFamily)
+                : BatteryStatus.NoBattery,
+            deviceMetadata.IsBatteryDevice
+                ? await GetDeviceConnectionStatus(deviceId)
+                : ConnectionStatus.Connected);
     }
 
 

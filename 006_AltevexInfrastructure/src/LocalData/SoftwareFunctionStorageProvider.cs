@@ -3,15 +3,17 @@ using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using Altevex.Infrastructure.LocalData.Storage;
 using Altevex.AltevexApplication.Abstractions;
+using ISoftwareFunctionsProvider = Altevex.SharedCore.Abstractions.ISoftwareFunctionsProvider;
 using Altevex.SharedCore.Entities;
 
 namespace Altevex.Infrastructure.LocalData;
 
 /// <summary>
 /// Persists the software function assigned to a button, keyed by device product id and button
-/// number; at most one row per pair is expected.
+/// number; at most one row per pair is expected. It is also the provider of the software
+/// functions (ISoftwareFunctionsProvider), which has the same keying.
 /// </summary>
-public class SoftwareFunctionStorageProvider : ISoftwareFunctionStorageProvider
+public class SoftwareFunctionStorageProvider : ISoftwareFunctionStorageProvider, ISoftwareFunctionsProvider
 {
     /// <summary>
     /// The context is resolved lazily, so constructing this provider never creates the database
@@ -57,6 +59,9 @@ public class SoftwareFunctionStorageProvider : ISoftwareFunctionStorageProvider
             await _dbContext.SaveChangesAsync();
         }
     }
+
+    public Task AddSoftwareFunction(int pid, int button, SoftwareFunction function) =>
+        StoreSoftwareFunction(pid, button, function);
 
     public async Task<bool> TryRemoveSoftwareFunction(int pid, int buttonNr)
     {
