@@ -50,7 +50,7 @@ namespace Altevex.WPF
 
         protected override void RegisterTypes(IContainerRegistry containerRegistry)
         {
-            ApplicationConfiguration.PrismRegistrations.RegisterPagesForNavigation(containerRegistry);
+            WpfApplication.ApplicationConfiguration.PrismRegistrations.RegisterPagesForNavigation(containerRegistry);
         }
 
         /// <summary>
