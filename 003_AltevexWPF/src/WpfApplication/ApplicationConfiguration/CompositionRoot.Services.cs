@@ -101,11 +101,11 @@ namespace Altevex.WPF.WpfApplication.ApplicationConfiguration
             // installed ones.
             registrator.Register<LocalDevResourcesStorageOptions>(Made.Of(() => new LocalDevResourcesStorageOptions(executableDir)));
 
-            // The local store of the UI (configuration cache, software functions), migrated when a
-            // context is first made.
-            var localProfilesConnectionString = $"Data Source={Path.Combine(DirectoryPaths.DataPath(altevexAppDataDir), "localprofiles.db")}";
+            // The local store of the UI (configuration cache, software functions) in the per-user
+            // data folder, migrated when a context is first made.
             registrator.RegisterDelegate<LocalProfilesContext>(_ => new DbContextMigrator().RunMigrations(
-                new LocalProfilesContext(new DbContextOptionsBuilder<LocalProfilesContext>().UseSqlite(localProfilesConnectionString).Options)));
+                new LocalProfilesContext(new DbContextOptionsBuilder<LocalProfilesContext>()
+                    .UseSqlite($"Data Source={Path.Combine(DirectoryPaths.DataPath(altevexAppDataDir), "localprofiles.db")}").Options)));
             registrator.Register<ILocalDeviceConfigurationCache, DeviceConfigurationCacheRepository>();
             registrator.Register<ISoftwareFunctionStorageProvider, SoftwareFunctionStorageProvider>();
             registrator.Register<ISoftwareFunctionsProvider, SoftwareFunctionStorageProvider>();
