@@ -41,9 +41,9 @@ public class StaticDeviceInformation
     public List<string> GenericCapabilities { get; } = new();
 
     /// <summary>
-    /// A device that connects through a dongle (it has an associated product id) runs on battery.
+    /// A wireless device (capability "Wireless", as the background process reads it) runs on battery.
     /// </summary>
-    public bool IsBatteryDevice => !string.IsNullOrEmpty(DeviceIdentifier?.AssociatedProductId);
+    public bool IsBatteryDevice => GenericCapabilities.Contains("Wireless");
 
     /// <summary>
     /// Shared entry for a device without metadata; callers compare against it by reference.
