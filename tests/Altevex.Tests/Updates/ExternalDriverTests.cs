@@ -19,16 +19,16 @@ namespace Altevex.Tests.Updates
         public async Task The_driver_archive_is_downloaded_unpacked_and_its_installer_run()
         {
             await using var servers = await StandInServers.Start();
-            await using var provider = UpdateComposition.Build(servers.BaseUri, services => services.AddRecorder<ProcessStatusNotification>());
-            var handler = provider.GetRequiredService<IExternalDriverRequestHandler>();
+            using var host = UpdateHost.Build(servers.BaseUri, services => services.AddRecorder<ProcessStatusNotification>());
+            var handler = host.Services.GetRequiredService<IExternalDriverRequestHandler>();
             using var stop = new CancellationTokenSource();
-            await provider.GetRequiredService<ExecuteProcessBackgroundService>().StartAsync(stop.Token);
+            await host.StartHostedService<ExecuteProcessBackgroundService>(stop.Token);
             var correlationId = Guid.NewGuid();
 
             var download = await handler.DownloadAvailableUpdate(
                 new DownloadDeviceExternalDriverCommand("3a56", new Uri(servers.BaseUri, "content/driver/StandInAudioDriver.zip")), CancellationToken.None);
             await handler.PerformDriverUpdate(download.Location, correlationId);
-            var status = await provider.GetRequiredService<NotificationRecorder<ProcessStatusNotification>>()
+            var status = await host.Services.GetRequiredService<NotificationRecorder<ProcessStatusNotification>>()
                 .WaitFor(x => x.ProcessStatus.CorrelationId == correlationId, TimeSpan.FromSeconds(15));
             stop.Cancel();
 

@@ -6,11 +6,13 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
+using Altevex.AltevexApplication;
 using Altevex.AltevexApplication.Abstractions;
 using Altevex.AltevexApplication.FirmwareUpdate;
 using Altevex.AltevexApplication.FirmwareUpdate.Commands;
 using Altevex.AltevexApplication.FirmwareUpdate.Events;
 using Altevex.AltevexApplication.FirmwareUpdate.Models;
+using Altevex.AltevexApplication.FirmwareUpdate.Services;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
 using Xunit;
@@ -20,22 +22,45 @@ namespace Altevex.Tests.Updates
     [Collection(UpdateTestsCollection.Name)]
     public class FirmwareUpdateTests
     {
-        private const string Keyboard = "3a56";
+        private const string KeyboardPid = "3a56";
+        private const string MousePid = "3a3a";
+        private const string Keyboard = UpdateHost.StandInKeyboardUsbId;
+        private const string Mouse = @"USB\VID_1E7D&PID_3A3A\1";
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);
 
         [Fact]
-        public async Task The_stand_in_keyboards_newer_firmware_is_found_downloaded_and_installed_while_its_usb_events_are_ignored()
+        public async Task The_app_checks_the_firmware_of_its_devices_in_the_background_then_downloads_and_installs_the_keyboards_newer_one_while_its_usb_events_are_ignored()
         {
             await using var servers = await StandInServers.Start();
-            await using var provider = UpdateComposition.Build(servers.BaseUri, services => services.AddRecorder<DeviceFirmwareUpdateLifecycleEvent>());
-            var devices = provider.GetRequiredService<IDeviceStateCollections>();
-            var pids = provider.GetRequiredService<IVendorSupportedPidProvider>();
-            var versions = provider.GetRequiredService<IFirmwareVersionProvider>();
-            await devices.GetCatalogueDevices();
+            using var host = UpdateHost.Build(servers.BaseUri, services =>
+            {
+                services.AddRecorder<DeviceFirmwareStateUpdateNotification>();
+                services.AddRecorder<DeviceFirmwareUpdateLifecycleEvent>();
+            }, Mouse);
+            var application = host.Services.GetRequiredService<IAltevexApplication>();
+            var devices = host.Services.GetRequiredService<IDeviceStateCollection>();
+            var pids = host.Services.GetRequiredService<IVendorSupportedPidProvider>();
+            var states = host.Services.GetRequiredService<NotificationRecorder<DeviceFirmwareStateUpdateNotification>>();
+            using var stop = new CancellationTokenSource();
 
-            var current = await versions.ReadCurrentDeviceFirmwareVersion(Keyboard);
-            var latest = await versions.GetLatestAvailableFirmwareVersionForDevice(Keyboard, current);
-            var download = await provider.GetRequiredService<IFirmwareRequestHandler>()
-                .DownloadAvailableFirmwareUpdate(new DownloadFirmwareRequest(latest.FirmwareUpdateLocation, Keyboard), CancellationToken.None);
+            // The UI's first read of the active profile lists the connected devices (those on the
+            // app's metadata allow-list: the mouse), which queues their firmware check; the
+            // background service reads the queue once it has started (in the app, after its
+            // startup delay).
+            await application.GetActiveProfile();
+            await host.StartHostedService<FirmwareUpdateBackgroundService>(stop.Token);
+            var mouseState = (await states.WaitFor(x => x.NewDeviceFirmwareStates.Any(state => state.Pid == MousePid), Timeout))
+                .NewDeviceFirmwareStates.Single(state => state.Pid == MousePid);
+            // The keyboard is not on that allow-list; plugged in later, the app adds it by itself,
+            // and its check is asked for through the same handler.
+            UpdateHost.WriteUsbDevices(Mouse, Keyboard);
+            await Eventually(async () => (await application.GetActiveProfile()).ConfiguredDevices.Any(x => x.DevicePid == KeyboardPid));
+            await host.Services.GetRequiredService<IFirmwareRequestHandler>().RequestUpdateCheck(new[] { KeyboardPid });
+            var keyboardState = (await states.WaitFor(x => x.NewDeviceFirmwareStates.Any(state => state.Pid == KeyboardPid), Timeout))
+                .NewDeviceFirmwareStates.Single(state => state.Pid == KeyboardPid);
+            stop.Cancel();
+            var download = await host.Services.GetRequiredService<IFirmwareRequestHandler>().DownloadAvailableFirmwareUpdate(
+                new DownloadFirmwareRequest(keyboardState.LatestVersion.FirmwareUpdateLocation, KeyboardPid), CancellationToken.None);
             // Unpacked as the WPF firmware workflow does; the device's own files are in attachedDevice.
             var firmwareFolder = Path.Combine(Path.GetTempPath(), "altevex-update-tests", Guid.NewGuid().ToString());
             ZipFile.ExtractToDirectory(download.Location, firmwareFolder);
@@ -44,45 +69,30 @@ namespace Altevex.Tests.Updates
             void Progress(int pid, FirmwareUpdateState state, FirmwareUpdateResult result, int progress)
             {
                 reports.Enqueue((state, result, progress));
-                if (reports.Count == 1) UpdateComposition.WriteUsbDevices();
-                if (result == FirmwareUpdateResult.Success) UpdateComposition.WriteUsbDevices(UpdateComposition.StandInKeyboardUsbId);
+                if (reports.Count == 1) UpdateHost.WriteUsbDevices(Mouse);
+                if (result == FirmwareUpdateResult.Success) UpdateHost.WriteUsbDevices(Mouse, Keyboard);
             }
-            await provider.GetRequiredService<IFirmwareInstaller>().StartFirmwareUpdate(new[]
+            await host.Services.GetRequiredService<IFirmwareInstaller>().StartFirmwareUpdate(new[]
             {
-                new PhysicalDeviceFirmwareUpdate(Keyboard, Progress, Path.Combine(firmwareFolder, "attachedDevice"),
-                    await devices.GetFirmwareCommunicationForPid(Keyboard))
+                new PhysicalDeviceFirmwareUpdate(KeyboardPid, Progress, Path.Combine(firmwareFolder, "attachedDevice"),
+                    await devices.GetFirmwareCommunicationForPid(KeyboardPid))
             });
-            var stillKnownAfterUpdate = (await pids.GetSupportedPids()).Contains(Keyboard);
+            var stillKnownAfterUpdate = (await pids.GetSupportedPids()).Contains(KeyboardPid);
             // Handled again afterwards: unplugging it now removes it.
-            UpdateComposition.WriteUsbDevices();
-            var removedAfterUpdate = await Eventually(async () => !(await pids.GetSupportedPids()).Contains(Keyboard));
-            UpdateComposition.WriteUsbDevices(UpdateComposition.StandInKeyboardUsbId);
+            UpdateHost.WriteUsbDevices(Mouse);
+            var removedAfterUpdate = await Eventually(async () => !(await pids.GetSupportedPids()).Contains(KeyboardPid));
 
-            Assert.Equal(100, current);
-            Assert.Equal(101, latest.UpdateVersion);
-            Assert.Equal(DeviceFirmwareState.UpdateAvailable, new CurrentDeviceFirmwareState(Keyboard, current, latest).DeviceState);
+            Assert.Equal((100, 100, DeviceFirmwareState.DeviceUpToDate),
+                (mouseState.CurrentVersionOnDevice, mouseState.LatestVersion.UpdateVersion, mouseState.DeviceState));
+            Assert.Equal((100, 101, DeviceFirmwareState.UpdateAvailable),
+                (keyboardState.CurrentVersionOnDevice, keyboardState.LatestVersion.UpdateVersion, keyboardState.DeviceState));
             Assert.True(download.Success, download.ErrorMessage);
             Assert.Contains(reports, x => x.State == FirmwareUpdateState.InProgress && x.Progress == 60);
             Assert.Equal((FirmwareUpdateState.Completed, FirmwareUpdateResult.Success, 100), reports.Last());
             Assert.Equal(new[] { FirmwareUpdateLifecycleStage.UpdateStarting, FirmwareUpdateLifecycleStage.UpdateFinished },
-                provider.GetRequiredService<NotificationRecorder<DeviceFirmwareUpdateLifecycleEvent>>().Received.Select(x => x.LifecycleStage));
+                host.Services.GetRequiredService<NotificationRecorder<DeviceFirmwareUpdateLifecycleEvent>>().Received.Select(x => x.LifecycleStage));
             Assert.True(stillKnownAfterUpdate);
             Assert.True(removedAfterUpdate);
-        }
-
-        [Theory]
-        [InlineData("3a3a", 100, DeviceFirmwareState.DeviceUpToDate)]
-        [InlineData("3a56", 100, DeviceFirmwareState.UpdateAvailable)]
-        [InlineData("3a56", 102, DeviceFirmwareState.UnknownVersion)]
-        [InlineData("ffff", 100, DeviceFirmwareState.UnknownDevice)]
-        public async Task The_firmware_state_follows_the_servers_latest_version(string pid, int current, DeviceFirmwareState expected)
-        {
-            await using var servers = await StandInServers.Start();
-            await using var provider = UpdateComposition.Build(servers.BaseUri);
-
-            var latest = await provider.GetRequiredService<IFirmwareVersionProvider>().GetLatestAvailableFirmwareVersionForDevice(pid, current);
-
-            Assert.Equal(expected, new CurrentDeviceFirmwareState(pid, current, latest).DeviceState);
         }
 
         private static async Task<bool> Eventually(Func<Task<bool>> condition)

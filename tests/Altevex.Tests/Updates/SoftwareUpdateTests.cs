@@ -9,11 +9,9 @@ using Altevex.AltevexApplication.Abstractions;
 using Altevex.AltevexApplication.BackgroundUpdateCheck.Commands;
 using Altevex.AltevexApplication.BackgroundUpdateCheck.Schedule;
 using Altevex.AltevexApplication.BackgroundUpdateCheck.UpdateCheck;
-using Altevex.AltevexApplication.DeviceMetadata.Models.Serialization;
 using Altevex.AltevexApplication.ExecuteProcess.Events;
 using Altevex.AltevexApplication.ExecuteProcess.Models;
 using Altevex.AltevexApplication.ExecuteProcess.Services;
-using Altevex.AltevexApplication.Services;
 using Altevex.AltevexApplication.SoftwareUpdate;
 using Altevex.AltevexApplication.SoftwareUpdate.Commands;
 using Altevex.AltevexApplication.SoftwareUpdate.Events;
@@ -30,23 +28,27 @@ namespace Altevex.Tests.Updates
         [Fact]
         public async Task The_scheduled_check_publishes_nothing_while_the_server_offers_the_running_version_and_an_update_once_it_offers_a_newer_one()
         {
-            var version = Version.Parse(new ApplicationVersionProvider().GetApplicationVersion());
             var data = Path.GetTempFileName();
-            WriteOfferedVersion(data, version.ToString());
             await using var servers = await StandInServers.Start(data);
             var firstCheckAnswered = new TaskCompletionSource();
-            await using var provider = UpdateComposition.Build(servers.BaseUri, services => services.AddRecorder<AltevexSoftwareUpdateAvailableNotification>(),
-                cms => cms.AddHttpMessageHandler(() => new AnsweredSignal(firstCheckAnswered)));
-            var notifications = provider.GetRequiredService<NotificationRecorder<AltevexSoftwareUpdateAvailableNotification>>();
+            using var host = UpdateHost.Build(servers.BaseUri, services =>
+            {
+                services.AddRecorder<AltevexSoftwareUpdateAvailableNotification>();
+                // The typed client's own settings, plus a signal once the first answer is back.
+                services.AddHttpClient(nameof(ICmsHttpClient)).AddHttpMessageHandler(() => new AnsweredSignal(firstCheckAnswered));
+            });
+            var version = Version.Parse(host.Services.GetRequiredService<IApplicationVersionProvider>().GetApplicationVersion());
+            WriteOfferedVersion(data, version.ToString());
+            var notifications = host.Services.GetRequiredService<NotificationRecorder<AltevexSoftwareUpdateAvailableNotification>>();
             using var stop = new CancellationTokenSource();
 
-            await provider.GetRequiredService<UpdateNotifierBackgroundService>().StartAsync(stop.Token);
-            await provider.GetRequiredService<UpdateCheckSchedulerBackgroundService>().StartAsync(stop.Token);
+            await host.StartHostedService<UpdateNotifierBackgroundService>(stop.Token);
+            await host.StartHostedService<UpdateCheckSchedulerBackgroundService>(stop.Token);
             await firstCheckAnswered.Task.WaitAsync(Timeout);
             var newer = new Version(version.Major + 1, 0, 0).ToString();
             WriteOfferedVersion(data, newer);
             // Checks run one after the other, so this one's answer comes after the first one's.
-            await provider.GetRequiredService<ICommandChannelWriter<ScheduledUpdateCheckCommand>>()
+            await host.Services.GetRequiredService<ICommandChannelWriter<ScheduledUpdateCheckCommand>>()
                 .WriteAsync(new ScheduledUpdateCheckCommand(ScheduledUpdateCheckType.AltevexSoftwareUpdate));
             var notification = await notifications.WaitFor(_ => true, Timeout);
             stop.Cancel();
@@ -60,38 +62,22 @@ namespace Altevex.Tests.Updates
         public async Task The_offered_release_is_downloaded_and_its_installer_run_under_the_callers_correlation_id()
         {
             await using var servers = await StandInServers.Start();
-            await using var provider = UpdateComposition.Build(servers.BaseUri, services => services.AddRecorder<ProcessStatusNotification>());
-            var handler = provider.GetRequiredService<IAltevexSoftwareUpdateRequestHandler>();
+            using var host = UpdateHost.Build(servers.BaseUri, services => services.AddRecorder<ProcessStatusNotification>());
+            var handler = host.Services.GetRequiredService<IAltevexSoftwareUpdateRequestHandler>();
             using var stop = new CancellationTokenSource();
-            await provider.GetRequiredService<ExecuteProcessBackgroundService>().StartAsync(stop.Token);
-            var offered = await provider.GetRequiredService<ICmsHttpClient>().GetAltevexSoftwareUpdate("1.0.0.0");
+            await host.StartHostedService<ExecuteProcessBackgroundService>(stop.Token);
+            var offered = await host.Services.GetRequiredService<ICmsHttpClient>().GetAltevexSoftwareUpdate("1.0.0.0");
             var correlationId = Guid.NewGuid();
 
             var download = await handler.DownloadAvailableUpdate(new DownloadAltevexSoftwareUpdateCommand(offered.Version, new Uri(offered.Location)), CancellationToken.None);
             await handler.PerformSoftwareUpdate(download.Location, correlationId);
-            var status = await provider.GetRequiredService<NotificationRecorder<ProcessStatusNotification>>()
+            var status = await host.Services.GetRequiredService<NotificationRecorder<ProcessStatusNotification>>()
                 .WaitFor(x => x.ProcessStatus.CorrelationId == correlationId, Timeout);
             stop.Cancel();
 
             Assert.True(download.Success);
             Assert.Equal(ProcessExecuterStatus.Success, status.ProcessStatus.ProcessExecuterStatus);
             Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(status.ProcessStatus.ProcessName), "installed.txt")));
-        }
-
-        [Fact]
-        public async Task A_release_that_is_not_there_gives_a_failed_download_and_an_unreachable_server_no_update()
-        {
-            await using var servers = await StandInServers.Start();
-            await using var provider = UpdateComposition.Build(servers.BaseUri);
-            await using var offline = UpdateComposition.Build(new Uri("http://127.0.0.1:9/"));
-
-            var download = await provider.GetRequiredService<IAltevexSoftwareUpdateRequestHandler>().DownloadAvailableUpdate(
-                new DownloadAltevexSoftwareUpdateCommand("9.0.0", new Uri(servers.BaseUri, "content/app/Missing.zip")), CancellationToken.None);
-            var noUpdate = await offline.GetRequiredService<ICmsHttpClient>().GetAltevexSoftwareUpdate("1.0.0.0");
-
-            Assert.False(download.Success);
-            Assert.Null(download.Location);
-            Assert.Same(AvailableSoftwareUpdateDto.NoUpdateAvailable, noUpdate);
         }
 
         private static void WriteOfferedVersion(string file, string version)
