@@ -1,8 +1,6 @@
 // Stand-in for Prism 8's Prism.Events (package not served here): only the members the WPF program calls.
 using System;
 using System.Collections.Generic;
-using System.Threading;
-using System.Windows.Threading;
 
 namespace Prism.Events
 {
@@ -19,7 +17,7 @@ namespace Prism.Events
     public class EventAggregator : IEventAggregator
     {
         private readonly Dictionary<Type, EventBase> _events = new Dictionary<Type, EventBase>();
-        private readonly Dispatcher _uiDispatcher = Dispatcher.FromThread(Thread.CurrentThread);
+        private readonly object _uiDispatcher = UiThreadDispatcher.OfCurrentThread();
 
         public TEventType GetEvent<TEventType>() where TEventType : EventBase, new()
         {

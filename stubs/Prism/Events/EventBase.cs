@@ -3,21 +3,20 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Windows;
-using System.Windows.Threading;
 
 namespace Prism.Events
 {
     /// <summary>
     /// Keeps the subscriptions of one event. A subscriber is held weakly unless it asks to be kept
     /// alive, so a collected subscriber drops out; UI-thread subscribers are posted to the
-    /// dispatcher of the aggregator's thread, or to the application's.
+    /// dispatcher of the aggregator's thread, or to the application's; without WPF they are called
+    /// on the publisher's thread.
     /// </summary>
     public abstract class EventBase
     {
         private readonly List<Subscription> _subscriptions = new List<Subscription>();
 
-        internal Dispatcher UiDispatcher { get; set; }
+        internal object UiDispatcher { get; set; }
 
         private protected void AddSubscription(Delegate action, ThreadOption threadOption, bool keepSubscriberReferenceAlive, Delegate filter)
         {
@@ -65,14 +64,10 @@ namespace Prism.Events
                         continue;
                 }
 
-                if (subscription.ThreadOption == ThreadOption.UIThread)
+                if (subscription.ThreadOption == ThreadOption.UIThread &&
+                    UiThreadDispatcher.TryBeginInvoke(UiDispatcher, () => Invoke(action, arguments)))
                 {
-                    var dispatcher = UiDispatcher ?? Application.Current?.Dispatcher;
-                    if (dispatcher != null)
-                    {
-                        dispatcher.BeginInvoke(new Action(() => Invoke(action, arguments)));
-                        continue;
-                    }
+                    continue;
                 }
 
                 Invoke(action, arguments);
