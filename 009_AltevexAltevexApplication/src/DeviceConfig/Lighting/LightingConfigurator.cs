@@ -20,22 +20,22 @@ using Altevex.SharedCore.IPC.Contracts;
 namespace Altevex.AltevexApplication.DeviceConfig.Lighting;
 
 /// <summary>
-/// Reads device light state over IPC and sends light changes to the background service; every write
-/// is sent without waiting for a reply.
+/// Reads device light state from the background service and sends light changes to it, over its
+/// HTTP light configuration API (DeviceController).
 /// </summary>
 public class LightingConfigurator : ILightingConfigurator
 {
     public LightingConfigurator(IDeviceStateCollections deviceStateCollections, ILocalDeviceConfigurationCache localConfigurationCache,
         IIPcHandler<LightEffectContract> ipcClient, LocalDataStorageOptions storageOptions,
     ILogger<LightingConfigurator> logger, IOptions<DeveloperModeConfiguration> developerModeConfiguration,
-        IIPcHandler<LightConfigurationContract> lightingConfigurationIpcClient)
+        ILightConfigurationChangeClient lightConfigurationChangeClient)
     {
         _deviceStateCollections = deviceStateCollections;
         _localConfigurationCache = localConfigurationCache;
         _storageOptions = storageOptions;
         _logger = logger;
         _developerModeConfiguration = developerModeConfiguration;
-        _lightingConfigurationIpcClient = lightingConfigurationIpcClient;
+        _lightConfigurationChangeClient = lightConfigurationChangeClient;
     }
 
     private IDeviceStateCollections _deviceStateCollections;
@@ -43,7 +43,7 @@ public class LightingConfigurator : ILightingConfigurator
     private readonly LocalDataStorageOptions _storageOptions;
     private readonly ILogger<LightingConfigurator> _logger;
     private readonly IOptions<DeveloperModeConfiguration> _developerModeConfiguration;
-    private readonly IIPcHandler<LightConfigurationContract> _lightingConfigurationIpcClient;
+    private readonly ILightConfigurationChangeClient _lightConfigurationChangeClient;
     private static readonly ConcurrentDictionary<int, bool> _lightConfigDllInitializations = new();
     private static readonly SemaphoreSlim _firmwareCommDllSemaphore = new(1);
 
@@ -69,11 +69,10 @@ public class LightingConfigurator : ILightingConfigurator
             return DeviceLightInformation.NoLightInformation;
         }
 
-        // A null IPC reply is treated as NoConfig rather than an error, so a missing reply still
-        // yields metadata.
-        var configurationResult = await _lightingConfigurationIpcClient.WriteAndRead(new LightConfigurationContract(PidConverter.PidIntToString(deviceIdInt, true),
-            CommandType.Read)).ConfigureAwait(false);
-        DeviceLightConfiguration lightConfiguration = configurationResult is null ? DeviceLightConfiguration.NoConfig : configurationResult.Configuration;
+        // A failed or empty reply is treated as NoConfig rather than an error, so a missing reply
+        // still yields metadata.
+        DeviceLightConfiguration lightConfiguration = await _lightConfigurationChangeClient.Get(PidConverter.PidIntToString(deviceIdInt, true))
+            .ConfigureAwait(false) ?? DeviceLightConfiguration.NoConfig;
         // Missing display data or LED layers give an empty list, which makes non-Aimo devices
         // return NoConfig below.
         IList<Led> leds = metadata.MainDisplayData?.LedLayers?.Select(ledLayer => new Led()
@@ -103,14 +102,12 @@ public class LightingConfigurator : ILightingConfigurator
     }
 
     /// <summary>
-    /// Always returns true once the write is sent; no reply from the service is checked.
+    /// Returns whether the background service took the change.
     /// </summary>
     public async Task<bool> ChangeLightEffectConfiguration(Guid deviceId, LightEffectConfigurationChange change)
     {
         var deviceIdInt = await _deviceStateCollections.GetPidFromDeviceId(deviceId).ConfigureAwait(false);
-        var res = new LightConfigurationContract(PidConverter.PidIntToString(deviceIdInt, true), CommandType.Write, change);
-        await _lightingConfigurationIpcClient.Write(res).ConfigureAwait(false);
-        return true;
+        return await _lightConfigurationChangeClient.Set(PidConverter.PidIntToString(deviceIdInt, true), change).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -137,26 +134,19 @@ public class LightingConfigurator : ILightingConfigurator
             throw new ArgumentException("Number of Leds are not Continuous");
         }
 
-        var lightingConfigurationContract = new LightConfigurationContract(PidConverter.PidIntToString(id, true), 
-            CommandType.Write, change);
-        await _lightingConfigurationIpcClient.Write(lightingConfigurationContract).ConfigureAwait(false);
-        return true;
+        return await _lightConfigurationChangeClient.Set(PidConverter.PidIntToString(id, true), change).ConfigureAwait(false);
     }
 
     public async Task<bool> ChangeEffectSpeedConfiguration(Guid deviceId, LightEffectSpeedConfigurationChange change)
     {
         var deviceIdInt = await _deviceStateCollections.GetPidFromDeviceId(deviceId).ConfigureAwait(false);
-        var res = new LightConfigurationContract(PidConverter.PidIntToString(deviceIdInt, true), CommandType.Write, change);
-        await _lightingConfigurationIpcClient.Write(res).ConfigureAwait(false);
-        return true;
+        return await _lightConfigurationChangeClient.Set(PidConverter.PidIntToString(deviceIdInt, true), change).ConfigureAwait(false);
     }
 
     public async Task<bool> ChangeLightIntensityConfiguration(Guid deviceId, IlluminationIntensity intensity)
     {
         var deviceIdInt = await _deviceStateCollections.GetPidFromDeviceId(deviceId).ConfigureAwait(false);
-        var res = new LightConfigurationContract(PidConverter.PidIntToString(deviceIdInt, true), CommandType.Write, intensity);
-        await _lightingConfigurationIpcClient.Write(res).ConfigureAwait(false);
-        return true;
+        return await _lightConfigurationChangeClient.Set(PidConverter.PidIntToString(deviceIdInt, true), intensity).ConfigureAwait(false);
     }
 
     public Task<Dictionary<int, LedColor>> GetCurrentLedColors(Guid deviceId)
