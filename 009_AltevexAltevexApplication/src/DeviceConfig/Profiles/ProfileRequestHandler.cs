@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Altevex.AltevexApplication.Abstractions;
 using Altevex.AltevexApplication.DeviceConfig.Profiles.Abstractions;
 using Altevex.AltevexApplication.QueryDevices;
+using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.DeviceProfiles;
 
@@ -19,23 +20,36 @@ public class ProfileRequestHandler : IProfileRequestHandler
 {
     private readonly IDeviceProfileHttpClient _deviceProfileHttpClient;
     private readonly IDeviceStateCollections _deviceStateCollections;
+    private readonly IKeyAssignmentConfigurationChangeClient _keyAssignmentClient;
+    private readonly ILightConfigurationChangeClient _lightClient;
 
     public ProfileRequestHandler(IDeviceProfileHttpClient deviceProfileHttpClient,
-        IDeviceStateCollections deviceStateCollections)
+        IDeviceStateCollections deviceStateCollections, IKeyAssignmentConfigurationChangeClient keyAssignmentClient,
+        ILightConfigurationChangeClient lightClient)
     {
         _deviceProfileHttpClient = deviceProfileHttpClient;
         _deviceStateCollections = deviceStateCollections;
+        _keyAssignmentClient = keyAssignmentClient;
+        _lightClient = lightClient;
     }
 
     /// <summary>
-    /// The update carries no section, which by its contract leaves the current configuration as it
-    /// is; the new profile starts from it.
+    /// The background process stores the update in the current profile and starts the new one
+    /// from it, so the update is the device's current configuration: its assignments and lights,
+    /// and the active profile's equalizer and headset settings.
     /// </summary>
     public async Task<DeviceProfileReference> CreateNewProfileForDevice(Guid deviceId, string newProfileName)
     {
         var pid = await GetPid(deviceId);
+        var activeProfile = await _deviceProfileHttpClient.GetActiveDeviceProfile(pid);
         return await _deviceProfileHttpClient.CreateNewProfile(pid,
-            new CreateProfileCommandDto(newProfileName, new DeviceProfileConfigurationUpdateDto()));
+            new CreateProfileCommandDto(newProfileName, new DeviceProfileConfigurationUpdateDto
+            {
+                Assignments = await _keyAssignmentClient.Get(pid),
+                HeadsetSettings = activeProfile.HeadsetConfiguration,
+                Equalizer = activeProfile.Equalizer,
+                LightConfiguration = await _lightClient.Get(pid)
+            }));
     }
 
     /// <summary>
