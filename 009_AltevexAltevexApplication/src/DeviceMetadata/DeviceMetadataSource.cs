@@ -233,6 +233,7 @@ namespace Altevex.AltevexApplication.DeviceMetadata
                     DeviceFamily.Keyboard => CreateGenericDisplayLayers(genericDisplayData.ButtonLayers),
                     DeviceFamily.Dongle => CreateGenericDisplayLayers(genericDisplayData.ButtonLayers),
                     DeviceFamily.Controller => CreateGenericDisplayLayers(genericDisplayData.ButtonLayers),
+                    DeviceFamily.Headset => CreateGenericDisplayLayers(genericDisplayData.ButtonLayers),
                     _ => throw new System.NotSupportedException(),
                 };
 
@@ -290,6 +291,7 @@ namespace Altevex.AltevexApplication.DeviceMetadata
                 DeviceFamily.Keyboard => CreateKeyboardStaticInformation(source),
                 DeviceFamily.Dongle => new object(),
                 DeviceFamily.Controller => new object(),
+                DeviceFamily.Headset => new object(),
                 DeviceFamily.NoDevice => new object(),
                 _ => throw new NotSupportedException($"Unsupported device family type '{deviceFamily}'."),
             };
