@@ -12,9 +12,11 @@ namespace Altevex.SharedCore.Abstractions
         Movie = 1,
         Music = 2,
         /// <summary>
-        /// Presets without a firmware number in the code; these values are assigned here.
+        /// Simple, a new headset profile's preset, is Game, the preset the audio layer reads back
+        /// when no 3D mode is set (a number of its own would select no mode there and switch 3D
+        /// audio on instead). Auto has no firmware number in the code; its value is assigned here.
         /// </summary>
-        Simple = 3,
+        Simple = Game,
         Auto = 4
     }
 }

@@ -107,9 +107,10 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
                         await comm.GetMicMonitor()),
                     VolumeConfiguration = new ()
                     {
-                        InputMute = await comm.GetWindowsDeviceInputMute() ? MuteState.Unmuted : MuteState.Muted,
+                        // The audio layer reads "muted" as true, as its setters take it.
+                        InputMute = await comm.GetWindowsDeviceInputMute() ? MuteState.Muted : MuteState.Unmuted,
                         InputVolume = await comm.GetWindowsDeviceInputVolume(),
-                        OutputMute = await comm.GetWindowsDeviceOutputMute() ? MuteState.Unmuted : MuteState.Muted,
+                        OutputMute = await comm.GetWindowsDeviceOutputMute() ? MuteState.Muted : MuteState.Unmuted,
                         OutputVolume = await comm.GetWindowsDeviceOutputVolume(),
                     },
                 };
@@ -445,14 +446,27 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
 
         /// <summary>
         /// Change active state of the output equalizer for a device. The on/off state is kept in
-        /// the device's active profile, which the background process applies.
+        /// the device's active profile. The audio layer has no equalizer switch (GetConfiguration
+        /// reads an equalizer with a non-flat band as active), so an inactive equalizer is sent as
+        /// flat bands and an active one as the bands of the active profile.
         /// </summary>
         public async Task<bool> ChangeEqActiveState(Guid deviceId, bool isActive)
         {
             int pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
+            var comm = await _deviceStateCollections.GetAudioCommForPid(pid);
             await _mediator.Publish(HeadsetTelemetryEvent.Create(PidConverter.PidIntToString(pid, true), "EqActiveState", isActive.ToString()));
             await _deviceProfileHttpClient.UpdateEqualizerActiveState(PidConverter.PidIntToString(pid, true), isActive);
-            return true;
+            var bands = isActive
+                ? (await _deviceProfileHttpClient.GetActiveDeviceProfile(PidConverter.PidIntToString(pid, true))).Equalizer.Bands.OrderBy(x => x.Key).Select(x => x.Value.GainValue).ToArray()
+                : new double[(await comm.GetOutputEQ()).Length];
+            try
+            {
+                return await comm.SetOutputEQ(bands);
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
         }
 
         /// <summary>

@@ -8,9 +8,13 @@ namespace Altevex.SharedCore.Entities.HeadsetConfigurationModels
     /// </summary>
     public class Audio3DConfiguration
     {
-        public Audio3DConfiguration(bool state, Waves3DAudioPreset preset)
+        /// <summary>
+        /// The flag is named apart from State, so a stored State ("Active"/"Inactive") is read back
+        /// through its setter instead of being taken for this bool.
+        /// </summary>
+        public Audio3DConfiguration(bool active, Waves3DAudioPreset preset)
         {
-            State = state ? ActiveState.Active : ActiveState.Inactive;
+            State = active ? ActiveState.Active : ActiveState.Inactive;
             Preset = preset;
         }
 
