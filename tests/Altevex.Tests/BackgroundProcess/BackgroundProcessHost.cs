@@ -44,7 +44,8 @@ namespace Altevex.Tests.BackgroundProcess
 
             Host = Program.CreateHostBuilder(new string[0]).Build();
             var options = Host.Services.GetRequiredService<LocalDataStorageOptions>();
-            File.Delete(options.HttpIpcOptionsPath);
+            // A fresh machine has no data folder yet; the process creates it.
+            if (File.Exists(options.HttpIpcOptionsPath)) File.Delete(options.HttpIpcOptionsPath);
             await Host.StartAsync();
 
             var address = Host.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
