@@ -280,6 +280,8 @@ namespace Altevex.Tests.BackgroundProcess
 
         private async Task<DeviceProfileReference> NewProfile(string name, DeviceProfileConfigurationUpdateDto update = null)
         {
+            // As the app does, the active profile is read (and made, on a fresh database) first.
+            await _client.GetActiveDeviceProfile(Mouse);
             var created = await _client.CreateNewProfile(Mouse, new CreateProfileCommandDto(name, update ?? new DeviceProfileConfigurationUpdateDto()));
             Created.Add(created.ProfileId);
             return created;
