@@ -774,55 +774,27 @@ EXPORT BOOL SetZeroDebounce(int pid, int debounce) { DEVICE_SET(debounce, deboun
 
 EXPORT int GetZeroDebounce(int pid) { DEVICE_GET(debounce, 0) }
 
+/* A light value goes to the profile, or, in batch mode, to what Apply commits. */
+#define LIGHT_SET(field)                                   \
+    BOOL ok = 0;                                           \
+    device_state *d;                                       \
+    pthread_mutex_lock(&state_lock);                       \
+    d = find_device(pid);                                  \
+    if (find_profile(d, profile) != NULL)                  \
+    {                                                      \
+        light_to_change(d, profile)->field = field;        \
+        ok = 1;                                            \
+    }                                                      \
+    pthread_mutex_unlock(&state_lock);                     \
+    return ok;
+
 /* ---- Light ---- */
 
-EXPORT BOOL SetLightEffect(int pid, int profile, int effect)
-{
-    BOOL ok = 0;
-    device_state *d;
+EXPORT BOOL SetLightEffect(int pid, int profile, int effect) { LIGHT_SET(effect) }
 
-    pthread_mutex_lock(&state_lock);
-    d = find_device(pid);
-    if (find_profile(d, profile) != NULL)
-    {
-        light_to_change(d, profile)->effect = effect;
-        ok = 1;
-    }
-    pthread_mutex_unlock(&state_lock);
-    return ok;
-}
+EXPORT BOOL SetLightSpeed(int pid, int profile, int speed) { LIGHT_SET(speed) }
 
-EXPORT BOOL SetLightSpeed(int pid, int profile, int speed)
-{
-    BOOL ok = 0;
-    device_state *d;
-
-    pthread_mutex_lock(&state_lock);
-    d = find_device(pid);
-    if (find_profile(d, profile) != NULL)
-    {
-        light_to_change(d, profile)->speed = speed;
-        ok = 1;
-    }
-    pthread_mutex_unlock(&state_lock);
-    return ok;
-}
-
-EXPORT BOOL SetLightBrightness(int pid, int profile, int brightness)
-{
-    BOOL ok = 0;
-    device_state *d;
-
-    pthread_mutex_lock(&state_lock);
-    d = find_device(pid);
-    if (find_profile(d, profile) != NULL)
-    {
-        light_to_change(d, profile)->brightness = brightness;
-        ok = 1;
-    }
-    pthread_mutex_unlock(&state_lock);
-    return ok;
-}
+EXPORT BOOL SetLightBrightness(int pid, int profile, int brightness) { LIGHT_SET(brightness) }
 
 EXPORT int GetLightEffect(int pid, int profile) { PROFILE_GET(light.effect, 0) }
 

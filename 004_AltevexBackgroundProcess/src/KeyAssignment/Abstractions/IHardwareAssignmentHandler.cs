@@ -1,19 +1,10 @@
-using Altevex.SharedCore.Entities.KeyAssignment;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-
 namespace Altevex.BackgroundProcess.KeyAssignment.Abstractions
 {
     /// <summary>
-    /// Writes and reads key assignments straight in the device's firmware.
+    /// Writes and reads key assignments straight in the device's firmware. Same members as
+    /// IKeyAssignmentConfigurator.
     /// </summary>
-    public interface IHardwareAssignmentHandler
+    public interface IHardwareAssignmentHandler : IKeyAssignmentConfigurator
     {
-        /// <summary>
-        /// Applies a single function assignment to the firmware of the device identified by pid.
-        /// </summary>
-        Task SetAssignment(string pid, FunctionAssignment functionAssignment);
-
-        Task<IEnumerable<FunctionAssignment>> GetKeyAssignments(string pid);
     }
 }
