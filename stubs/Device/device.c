@@ -927,42 +927,41 @@ EXPORT BOOL UpdateLed(int pid, const unsigned char *rgb)
     return ok;
 }
 
+/* A key's value in one of the profile's per-layer key tables. */
+#define KEY_SET(table, new_value)                          \
+    BOOL ok = 0;                                           \
+    device_state *d;                                       \
+    profile_state *ps;                                     \
+    pthread_mutex_lock(&state_lock);                       \
+    d = find_device(pid);                                  \
+    ps = find_profile(d, profile);                         \
+    if (ps != NULL && valid_key(d, key, layer))            \
+    {                                                      \
+        ps->table[layer][key] = (new_value);               \
+        ok = 1;                                            \
+    }                                                      \
+    pthread_mutex_unlock(&state_lock);                     \
+    return ok;
+
+#define KEY_GET(type, table)                               \
+    type value = 0;                                        \
+    device_state *d;                                       \
+    profile_state *ps;                                     \
+    pthread_mutex_lock(&state_lock);                       \
+    d = find_device(pid);                                  \
+    ps = find_profile(d, profile);                         \
+    if (ps != NULL && valid_key(d, key, layer))            \
+    {                                                      \
+        value = ps->table[layer][key];                     \
+    }                                                      \
+    pthread_mutex_unlock(&state_lock);                     \
+    return value;
+
 /* ---- Keys: one function code per profile, layer and key ---- */
 
-EXPORT BOOL SetKeyData(int pid, int profile, unsigned char key, unsigned int function, unsigned char layer)
-{
-    BOOL ok = 0;
-    device_state *d;
-    profile_state *ps;
+EXPORT BOOL SetKeyData(int pid, int profile, unsigned char key, unsigned int function, unsigned char layer) { KEY_SET(keys, function) }
 
-    pthread_mutex_lock(&state_lock);
-    d = find_device(pid);
-    ps = find_profile(d, profile);
-    if (ps != NULL && valid_key(d, key, layer))
-    {
-        ps->keys[layer][key] = function;
-        ok = 1;
-    }
-    pthread_mutex_unlock(&state_lock);
-    return ok;
-}
-
-EXPORT unsigned int GetKeyData(int pid, int profile, unsigned char key, unsigned char layer)
-{
-    unsigned int value = 0;
-    device_state *d;
-    profile_state *ps;
-
-    pthread_mutex_lock(&state_lock);
-    d = find_device(pid);
-    ps = find_profile(d, profile);
-    if (ps != NULL && valid_key(d, key, layer))
-    {
-        value = ps->keys[layer][key];
-    }
-    pthread_mutex_unlock(&state_lock);
-    return value;
-}
+EXPORT unsigned int GetKeyData(int pid, int profile, unsigned char key, unsigned char layer) { KEY_GET(unsigned int, keys) }
 
 /* Pointer to an int per key of the layer, valid until the next call for this device. */
 EXPORT int *GetAllKeyData(int pid, int profile, unsigned char layer)
@@ -1032,40 +1031,9 @@ EXPORT BOOL GetShortCut(int pid, int profile, int key, unsigned char layer, unsi
     return ok;
 }
 
-EXPORT BOOL SetRemap(int pid, int profile, unsigned char key, unsigned char hid, unsigned char layer)
-{
-    BOOL ok = 0;
-    device_state *d;
-    profile_state *ps;
+EXPORT BOOL SetRemap(int pid, int profile, unsigned char key, unsigned char hid, unsigned char layer) { KEY_SET(remaps, hid) }
 
-    pthread_mutex_lock(&state_lock);
-    d = find_device(pid);
-    ps = find_profile(d, profile);
-    if (ps != NULL && valid_key(d, key, layer))
-    {
-        ps->remaps[layer][key] = hid;
-        ok = 1;
-    }
-    pthread_mutex_unlock(&state_lock);
-    return ok;
-}
-
-EXPORT unsigned char GetRemap(int pid, int profile, unsigned char key, unsigned char layer)
-{
-    unsigned char value = 0;
-    device_state *d;
-    profile_state *ps;
-
-    pthread_mutex_lock(&state_lock);
-    d = find_device(pid);
-    ps = find_profile(d, profile);
-    if (ps != NULL && valid_key(d, key, layer))
-    {
-        value = ps->remaps[layer][key];
-    }
-    pthread_mutex_unlock(&state_lock);
-    return value;
-}
+EXPORT unsigned char GetRemap(int pid, int profile, unsigned char key, unsigned char layer) { KEY_GET(unsigned char, remaps) }
 
 /* One HID code per key of the device. */
 EXPORT BOOL SetAllRemap(int pid, int profile, unsigned char layer, const unsigned char *hids)
