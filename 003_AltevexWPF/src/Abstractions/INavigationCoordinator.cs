@@ -50,5 +50,10 @@ namespace Altevex.WPF.Abstractions
         /// Returns from the device configuration page to the stage.
         /// </summary>
         void NavigateBackFromDeviceConfigurationView();
+
+        /// <summary>
+        /// Opens the global settings page in the overlay; its back command closes the overlay.
+        /// </summary>
+        void NavigateToGlobalSettingsPage();
     }
 }

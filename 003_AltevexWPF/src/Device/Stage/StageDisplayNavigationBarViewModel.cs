@@ -20,6 +20,8 @@ namespace Altevex.WPF.Device.Stage
         
         public DelegateCommand ShowQuickSelectorCommand { get; }
 
+        public DelegateCommand ShowGlobalSettingsCommand { get; }
+
         public StageDisplayNavigationBarViewModel(INavigationCoordinator navigationCoordinator, IEventAggregator eventAggregator)
         {
             _navigationCoordinator = navigationCoordinator;
@@ -30,6 +32,7 @@ namespace Altevex.WPF.Device.Stage
             //reference dependancy flags up in the DryIoc container because a DelegateCommand
             //requires a reference to the Application instance in which its constructed.
             ShowQuickSelectorCommand = new DelegateCommand(ShowQuickSelectorOverlay);
+            ShowGlobalSettingsCommand = new DelegateCommand(_navigationCoordinator.NavigateToGlobalSettingsPage);
 
             // The flag is driven only by these two events. If the stage is never navigated to
             // again, the controls stay hidden.

@@ -88,5 +88,10 @@ namespace Altevex.WPF.WpfApplication.Navigation
             _regionManager.RequestNavigate(AppRegions.Main, NavigationPages.StageDisplay);
             _regionManager.RequestNavigate(AppRegions.Navigation, NavigationPages.StageNavigation);
         }
+
+        public void NavigateToGlobalSettingsPage()
+        {
+            _regionManager.RequestNavigate(AppRegions.Overlay, NavigationPages.GlobalSettingsPage);
+        }
     }
 }
