@@ -88,7 +88,7 @@ namespace Altevex.WPF
             regionManager.RequestNavigate("MainRegion", nameof(Pages.StageDisplay));
             regionManager.RequestNavigate("OverlayRegion", nameof(Pages.EmptyPage));
             regionManager.RequestNavigate("NavigationBarRegion", nameof(Pages.StageNavigation));
-            regionManager.RequestNavigate("NotificationBarRegion", nameof(Pages.EmptyPage));
+            regionManager.RequestNavigate("NotificationBarRegion", nameof(Pages.NotificationBar));
             regionManager.RequestNavigate("DeviceRegion", nameof(Pages.Wpf3DControl));
         }
 

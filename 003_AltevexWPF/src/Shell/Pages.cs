@@ -15,5 +15,7 @@ namespace Altevex.WPF.Shell
         public const string EmptyPage = NavigationPages.EmptyPage;
 
         public const string Wpf3DControl = nameof(Wpf3DControl);
+
+        public const string NotificationBar = nameof(NotificationBar);
     }
 }
