@@ -31,5 +31,10 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Co
             get => (MacroRecorderControlModel)GetValue(MacroRecorderControlModelProperty);
             set => SetValue(MacroRecorderControlModelProperty, value);
         }
+
+        private void Presenter_DelayGotFocus(object sender, RoutedEventArgs e)
+        {
+            MacroRecorderControlModel?.DelayGotFocusCommand?.Execute();
+        }
     }
 }
