@@ -1,4 +1,5 @@
 using System;
+using Altevex.AltevexApplication.Models;
 using Altevex.WPF.Device.DeviceView.Models;
 using Altevex.WPF.GlobalPages.DriverInstallation.Models;
 
@@ -50,5 +51,10 @@ namespace Altevex.WPF.Abstractions
         /// Returns from the device configuration page to the stage.
         /// </summary>
         void NavigateBackFromDeviceConfigurationView();
+
+        /// <summary>
+        /// Opens the AIMO catalogue overlay on the given scene.
+        /// </summary>
+        void NavigateToAimoCataloguePage(AimoSceneModel aimoScene);
     }
 }

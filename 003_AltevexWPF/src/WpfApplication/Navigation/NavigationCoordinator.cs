@@ -1,4 +1,5 @@
 using System;
+using Altevex.AltevexApplication.Models;
 using Altevex.WPF.Abstractions;
 using Altevex.WPF.Device.DeviceView.Models;
 using Altevex.WPF.GlobalPages.DriverInstallation.Models;
@@ -87,6 +88,13 @@ namespace Altevex.WPF.WpfApplication.Navigation
         {
             _regionManager.RequestNavigate(AppRegions.Main, NavigationPages.StageDisplay);
             _regionManager.RequestNavigate(AppRegions.Navigation, NavigationPages.StageNavigation);
+        }
+
+        public void NavigateToAimoCataloguePage(AimoSceneModel aimoScene)
+        {
+            var parameters = new NavigationParameters();
+            parameters.Add(NavigationParameterKeys.AimoScene, aimoScene);
+            _regionManager.RequestNavigate(AppRegions.Overlay, NavigationPages.AimoCataloguePage, parameters);
         }
     }
 }

@@ -29,5 +29,7 @@ namespace Altevex.WPF.WpfApplication.UiEvents
         public const string DeviceConfigurationPage = "DeviceConfigurationPage";
 
         public const string DeviceConfigurationNavigationBar = "DeviceConfigurationNavigationBar";
+
+        public const string AimoCataloguePage = "AimoCataloguePage";
     }
 }

@@ -26,5 +26,10 @@ namespace Altevex.WPF.WpfApplication.UiEvents
         public const string UpdateOverviewPageModelParameter = "UpdateOverviewPageModelParameter";
 
         public const string UpdateOverviewStepModelParameter = "UpdateOverviewStepModelParameter";
+
+        /// <summary>
+        /// The scene the AIMO catalogue shows.
+        /// </summary>
+        public const string AimoScene = "AimoScene";
     }
 }

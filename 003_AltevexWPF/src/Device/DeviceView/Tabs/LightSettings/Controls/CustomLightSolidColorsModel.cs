@@ -5,6 +5,7 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.LightSettings.Controls
         private bool _isActive;
         private DefaultSolidColorsModel _defaultSolidColorsModel;
         private uint _color;
+        private HexInputControlModel _hexInputModel;
 
         /// <summary>
         /// This flag is stored separately; nothing here ties it to Color.
@@ -36,6 +37,18 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.LightSettings.Controls
             set
             {
                 SetProperty(ref _color, value);
+            }
+        }
+
+        /// <summary>
+        /// The text entry of the solid colour; its callback sends the colour to the device.
+        /// </summary>
+        public HexInputControlModel HexInputModel
+        {
+            get { return _hexInputModel; }
+            set
+            {
+                SetProperty(ref _hexInputModel, value);
             }
         }
     }
