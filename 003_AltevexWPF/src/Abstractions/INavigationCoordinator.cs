@@ -1,4 +1,5 @@
 using System;
+using Altevex.AltevexApplication.Models;
 using Altevex.WPF.Device.DeviceView.Models;
 using Altevex.WPF.GlobalPages.DriverInstallation.Models;
 
@@ -55,5 +56,10 @@ namespace Altevex.WPF.Abstractions
         /// Opens the global settings page in the overlay; its back command closes the overlay.
         /// </summary>
         void NavigateToGlobalSettingsPage();
+
+        /// <summary>
+        /// Opens the AIMO catalogue overlay on the given scene.
+        /// </summary>
+        void NavigateToAimoCataloguePage(AimoSceneModel aimoScene);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Altevex.AltevexApplication.Models;
 using Altevex.WPF.Abstractions;
 using Altevex.WPF.Device.DeviceView.Models;
 using Altevex.WPF.GlobalPages.DriverInstallation.Models;
@@ -92,6 +93,13 @@ namespace Altevex.WPF.WpfApplication.Navigation
         public void NavigateToGlobalSettingsPage()
         {
             _regionManager.RequestNavigate(AppRegions.Overlay, NavigationPages.GlobalSettingsPage);
+        }
+
+        public void NavigateToAimoCataloguePage(AimoSceneModel aimoScene)
+        {
+            var parameters = new NavigationParameters();
+            parameters.Add(NavigationParameterKeys.AimoScene, aimoScene);
+            _regionManager.RequestNavigate(AppRegions.Overlay, NavigationPages.AimoCataloguePage, parameters);
         }
     }
 }

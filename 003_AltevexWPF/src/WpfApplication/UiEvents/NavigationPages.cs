@@ -31,5 +31,7 @@ namespace Altevex.WPF.WpfApplication.UiEvents
         public const string DeviceConfigurationNavigationBar = "DeviceConfigurationNavigationBar";
 
         public const string GlobalSettingsPage = "GlobalSettingsPage";
+
+        public const string AimoCataloguePage = "AimoCataloguePage";
     }
 }
