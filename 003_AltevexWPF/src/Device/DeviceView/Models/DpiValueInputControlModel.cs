@@ -52,12 +52,12 @@ namespace Altevex.WPF.Device.DeviceView.Models
             _dpiValueChanged = dpiValueChangedHandler;
 
             // Assigning through the property also refreshes the text Value.
-            CurrentDpiValueX = dpiConfigurationModel?.Levels?.Where(level => level.IsCurrent)?.First()?.ValueX ?? 0;
+            CurrentDpiValueX = dpiConfigurationModel?.Levels?.Where(level => level.IsCurrent)?.FirstOrDefault()?.ValueX ?? 0;
         }
 
         public void UpdateConfiguratiom(DpiConfigurationModel dpiConfigurationModel)
         {
-            CurrentDpiValueX = dpiConfigurationModel?.Levels?.Where(level => level.IsCurrent)?.First()?.ValueX ?? 0;
+            CurrentDpiValueX = dpiConfigurationModel?.Levels?.Where(level => level.IsCurrent)?.FirstOrDefault()?.ValueX ?? 0;
         }
 
         protected override void HandleTextChange()

@@ -104,9 +104,7 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.DeviceSettings.Controls.DpiSetting
                 (value) => HandleDpiValueChangeFromInputField(value)
             );
 
-            // First() throws if no level is marked current; the null-conditionals only cover a
-            // null configuration or level list.
-            DpiLevelModel currentLevel = dpiConfigurationModel?.Levels?.Where(level => level.IsCurrent)?.First();
+            DpiLevelModel currentLevel = dpiConfigurationModel?.Levels?.Where(level => level.IsCurrent)?.FirstOrDefault();
 
             DpiWheelControlModel = new DpiWheelControlModel()
             {
