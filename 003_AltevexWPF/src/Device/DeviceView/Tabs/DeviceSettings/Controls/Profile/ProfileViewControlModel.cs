@@ -59,7 +59,7 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.DeviceSettings.Controls.Profile
             }
 
             // CanAddProfile is only re-queried when RaiseCanExecuteChanged is called, as done
-            // after adding.
+            // after adding and deleting.
             AddProfileCommand = new DelegateCommand(async () => await AddProfile(), CanAddProfile);
         }
 
@@ -146,8 +146,9 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.DeviceSettings.Controls.Profile
                 ActiveProfile = newProfile;
                 AddProfileCommand.RaiseCanExecuteChanged();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _logger.LogError(ex, "Error while trying to add profile");
             }
         }
 
@@ -169,6 +170,7 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.DeviceSettings.Controls.Profile
                     // Reassigning the filtered sequence raises the change notification; the
                     // sequence is deferred and re-evaluated on each enumeration.
                     DeviceProfiles = DeviceProfiles.Where(p => p.ProfileId != guid);
+                    AddProfileCommand.RaiseCanExecuteChanged();
                     }
                     // The outer delete command runs even when the id is null, after the local list
                     // has been updated.
