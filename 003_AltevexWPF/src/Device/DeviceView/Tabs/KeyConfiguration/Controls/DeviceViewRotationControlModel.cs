@@ -50,9 +50,9 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls
                 .FirstOrDefault(d => d.Identifier == Altevex.Controls.Models.Enums.RotationState.SubViewThree.ToString())?.Identifier
                 ?? string.Empty;
 
-            // These fixed titles replace the values read above for the left and main slots. The
-            // right and bottom titles still come from the display data.
-            LeftSideText = _leftSideTitle = "Side View";
+            // These fixed titles replace the values read above for the main slot and, when it is
+            // present, the left slot. The right and bottom titles still come from the display data.
+            LeftSideText = _leftSideTitle = string.IsNullOrWhiteSpace(_leftSideTitle) ? string.Empty : "Side View";
             MainText = _mainTitle = "Top View";
         }
 
