@@ -259,11 +259,12 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls
         /// </summary>
         private bool IsCurrentLayer()
         {
-            // Indexes Layers[Gaming] without checking for it, so in EasyShift a key whose Layers
-            // lacks Gaming throws KeyNotFoundException.
+            // Layers[Gaming] is read only when present, so in EasyShift a key whose Layers lacks
+            // Gaming is not treated as the Gaming switch.
             return ( Layers?.ContainsKey( CurrentLayer ) ?? false ) && ( ( Layers[CurrentLayer].IsLayerSwitch &&
                                                                            ( CurrentLayer != ButtonLayers.Primary ) ) ||
                                                                          ( ( CurrentLayer == ButtonLayers.EasyShift ) &&
+                                                                           Layers.ContainsKey( ButtonLayers.Gaming ) &&
                                                                            ( Layers[ButtonLayers.Gaming].IsLayerSwitch ) ) )
                                                                         ;
         }
