@@ -78,10 +78,10 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls
             set
             {
                 SetProperty( ref _macroList, value );
-                // Any() is true when the list has items, so IsMacroListEmpty is true for a
-                // non-empty list and false for an empty one. The flag is only set here; adding or
+                // IsMacroListEmpty is true for an empty list and false for a non-empty one.
+                // The flag is only set here; adding or
                 // removing items later does not update it.
-                IsMacroListEmpty = _macroList.Any();
+                IsMacroListEmpty = !_macroList.Any();
             }
         }
 
