@@ -96,7 +96,7 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros
                 }
 
                 // A pending action without a delay takes the group delay, or goes out with zero
-                // when there is none; an action that already has a delay here is not added.
+                // when there is none; an action that already has a delay here is added as it is.
                 if (keyAction.Delay == 0)
                 {
                     if (macroRecordGroup.GroupDelay == null)
@@ -108,6 +108,10 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros
                         keyAction.Delay = Convert.ToUInt32(saveRealDelays ? macroRecordGroup.GroupDelay.RealDelay : macroRecordGroup.GroupDelay.StaticDelay);
                         dto.LoopActions.Add(keyAction);
                     }
+                }
+                else if (keyAction.Key != null)
+                {
+                    dto.LoopActions.Add(keyAction);
                 }
             }
             
