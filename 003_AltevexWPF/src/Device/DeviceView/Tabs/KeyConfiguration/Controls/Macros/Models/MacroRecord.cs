@@ -28,7 +28,7 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Mo
         }
 
         /// <summary>
-        /// Delay constructor. Value is set before _isStaticDelay, which is never set here, so the
+        /// Delay constructor. Value is set before _isStaticDelay, so the
         /// setter first writes the chosen number into RealDelay. StaticDelay and RealDelay are then
         /// set explicitly afterwards, which overwrites that write.
         /// </summary>
@@ -37,6 +37,7 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Mo
             Value = (isStaticDelay ? staticDelay : realDelay).ToString();
             StaticDelay = staticDelay;
             RealDelay = realDelay;
+            _isStaticDelay = isStaticDelay;
             RecordType = recordType;
         }
 
