@@ -167,13 +167,14 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Pa
 
         /// <summary>
         /// Swaps in a new collection instead of clearing, so bindings see a property change.
-        /// SaveCommand is not re-queried here.
+        /// SaveCommand is re-queried here as well.
         /// </summary>
         private void ClearMacro()
         {
             MacroRecorderControlModel.MacroRecordGroups = new ObservableCollection<MacroRecordGroup>();
 
             ClearMacroCommand.RaiseCanExecuteChanged();
+            SaveCommand?.RaiseCanExecuteChanged();
         }
 
         /// <summary>
@@ -318,14 +319,17 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Pa
                 IsNameEntered = !string.IsNullOrWhiteSpace(MacroName);
                 ToggleRecordingCommand.RaiseCanExecuteChanged();
 
-                // Each non-blank edit toggles recording, so the state flips with every keystroke
-                // in the name box, not just the first.
+                // A non-blank edit starts recording if it is not already running, so later
+                // keystrokes in the name box do not flip the state.
                 if (IsNameEntered)
                 {
                     NameInformation.HideInfo();
                     
                     SaveCommand?.RaiseCanExecuteChanged();
-                    ToggleRecording();
+                    if (!MacroRecorderControlModel.IsRecording)
+                    {
+                        ToggleRecording();
+                    }
                 }
                 else
                 {
