@@ -118,11 +118,15 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Pa
         }
 
         /// <summary>
-        /// Needs a selection; a null SelectedMacro throws. When storage reports failure, the list
-        /// and selection stay unchanged.
+        /// Does nothing without a selection. When storage reports failure, the list and selection
+        /// stay unchanged.
         /// </summary>
         private async Task DeleteMacro()
         {
+            if (SelectedMacro == null)
+            {
+                return;
+            }
 
             if (!await _macroStorageProvider.RemoveMacro(SelectedMacro.MacroId))
             {
@@ -141,6 +145,10 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Pa
         /// </summary>
         private void DuplicateMacro()
         {
+            if (SelectedMacro == null)
+            {
+                return;
+            }
             var parameters = new NavigationParameters();
             parameters.Add(NavigationParameterKeys.DuplicateMacroRecordGroupListParameter, SelectedMacro.MacroRecordGroupList);
             _regionManager.RequestNavigate(NavigationRegions.MacroEditorMainRegion, NavigationPages.MacroEditor, parameters);
