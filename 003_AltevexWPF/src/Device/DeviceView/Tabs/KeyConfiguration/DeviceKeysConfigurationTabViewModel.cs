@@ -533,10 +533,11 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration
             var completionSource = new TaskCompletionSource<bool>();
             try
             {
-                // With no container visual or no info element list there is nothing to project, so
+                // With no container visual or no info elements there is nothing to project, so
                 // the task completes at once with false instead of waiting on callbacks that would
                 // never come.
-                if (ContainerVisual == null || DeviceKeyAssignmentContainerControlModel?.ConnectorLinesContainerModel?.ConnectorLineInfoElementModels == null)
+                if (ContainerVisual == null || DeviceKeyAssignmentContainerControlModel?.ConnectorLinesContainerModel?.ConnectorLineInfoElementModels == null
+                    || !DeviceKeyAssignmentContainerControlModel.ConnectorLinesContainerModel.ConnectorLineInfoElementModels.Any())
                 {
                     completionSource.TrySetResult(false);
                     return completionSource.Task;
