@@ -37,10 +37,10 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.LightSettings.Controls
 
             // Snaps up to the next multiple of 0.05 when off the grid. For example, 0.12 becomes
             // 0.15, while 0.15 becomes 0.20. No clamping is done here.
-            var remainder = LightIntensityControlModel.Intensity % IntensityIncrement;
+            var remainder = (decimal)LightIntensityControlModel.Intensity % (decimal)IntensityIncrement;
             if (remainder != 0)
             {
-                LightIntensityControlModel.Intensity += (IntensityIncrement - remainder);
+                LightIntensityControlModel.Intensity += (double)((decimal)IntensityIncrement - remainder);
             }
             else
             {
