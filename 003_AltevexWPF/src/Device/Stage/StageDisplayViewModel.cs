@@ -212,11 +212,13 @@ namespace Altevex.WPF.Device.Stage
                         return;
                     }
 
-                    // This path publishes an error but does not call GoBackToStage, so the stage
-                    // is not restored and the controls stay hidden.
+                    // This path publishes an error and restores the stage through GoBackToStage,
+                    // which shows the controls again.
                     if (configuration.DeviceProfile.DeviceFamilySettings == null)
                     {
                         await _mediator.Publish(new ErrorNotification($"Device family configuration for PID {configuration.ProductId} was null."));
+
+                        GoBackToStage("Please make sure that your device is connected");
 
                         return;
                     }
