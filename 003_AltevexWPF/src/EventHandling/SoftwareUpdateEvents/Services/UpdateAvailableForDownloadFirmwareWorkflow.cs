@@ -436,8 +436,8 @@ namespace Altevex.WPF.EventHandling.SoftwareUpdateEvents.Services
         }
 
         /// <summary>
-        /// Deletes only top-level files; subfolders such as "dongle" and "attachedDevice" keep
-        /// their files until extraction overwrites them. A missing folder is a no-op.
+        /// Deletes all files and subfolders, such as "dongle" and "attachedDevice", before
+        /// extraction. A missing folder is a no-op.
         /// </summary>
         private void ClearFirmwareDirectory(string filePath)
         {
@@ -448,6 +448,10 @@ namespace Altevex.WPF.EventHandling.SoftwareUpdateEvents.Services
             foreach (var file in directoryInfo.GetFiles())
             {
                 file.Delete();
+            }
+            foreach (var directory in directoryInfo.GetDirectories())
+            {
+                directory.Delete(true);
             }
         }
 
