@@ -97,7 +97,14 @@ namespace Altevex.WPF.EventHandling.SoftwareUpdateEvents.UpdateWorkflows
                 _wavesIcon.State = Altevex.Controls.Molecules.UpdateStatusIconState.Active;
                 // The outcome of the install arrives later as a ProcessStatusEvent tagged with
                 // _processId.
-                await _requestHandler.PerformDriverUpdate(downloadResult.Location, _processId);
+                try
+                {
+                    await _requestHandler.PerformDriverUpdate(downloadResult.Location, _processId);
+                }
+                catch (Exception)
+                {
+                    ShowErrorPage("An error occurred during the driver software installation");
+                }
             }
             else
             {
