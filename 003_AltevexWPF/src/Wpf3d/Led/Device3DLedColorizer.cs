@@ -100,7 +100,7 @@ namespace Altevex.WPF.Wpf3d.Led
                 var lightArgument = new SetLEDColorEventArgs
                 {
                     DeviceId = DeviceId,
-                    Brightness = ledColor.Value.Color.A / 255f,
+                    Brightness = (float)(ledColor.Value.Color.A / 255f * animationBrightness),
                     LEDColor = ColorUtils.DrawingColorToMediaColor(ledColor.Value.Color),
                     LedID = ledId,
                     SmoothTransition = smoothTransition
