@@ -15,7 +15,7 @@ namespace Altevex.WPF.Wpf3d.RenderDevice.RenderLayers.Features
 
         private float _alpha;
         private float _fadeDelay;
-        private bool _fadeIn;
+        private bool _fadeIn = true;
         private float _fadeDarkness;
         private bool _fadeToDarkness;
         private float _fadeAlpha = 1f;
