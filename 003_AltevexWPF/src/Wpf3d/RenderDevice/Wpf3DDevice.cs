@@ -52,7 +52,7 @@ namespace Altevex.WPF.Wpf3d.RenderDevice
         /// <summary>
         /// Detaches every view before attaching the chosen one, so only one view is ever shown. An
         /// unknown identifier throws after the views are removed, leaving nothing attached. The
-        /// stored mode is applied without a transition.
+        /// stored mode, or the Disconnected look while disconnected, is applied without a transition.
         /// </summary>
         public void SetToDeviceView(string identifier)
         {
@@ -62,7 +62,7 @@ namespace Altevex.WPF.Wpf3d.RenderDevice
             }
 
             _currentViewRef = _deviceViews[identifier];
-            _currentViewRef.SetRenderModeState(_currentRenderModeState, false);
+            _currentViewRef.SetRenderModeState(_currentConnectionState ? _currentRenderModeState : Wpf3DDeviceViewBase.DeviceRenderModeState.Disconnected, false);
             ModelVisual3D.Children.Add(_currentViewRef.ModelVisual3D);
         }
 
