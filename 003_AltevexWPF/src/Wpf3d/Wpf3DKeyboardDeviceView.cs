@@ -31,7 +31,7 @@ namespace Altevex.WPF.Wpf3d
         private KeyboardLEDAssignmentMode _keyboardLEDAssignmentMode;
         private List<int> _AreaLEDIds;
 
-        private int _mouseOverLEDId;
+        private int _mouseOverLEDId = -1;
         private bool _mouseOverDevice;
         
         public Wpf3DKeyboardDeviceView(Wpf3DDeviceImagePool imagePool, Device3DKeyboardDeviceRenderModel model, System.Windows.Controls.Viewport3D viewPort) : base(model, viewPort)
