@@ -261,8 +261,8 @@ namespace Altevex.WPF.Wpf3d
 
         /// <summary>
         /// The smooth branch fades background, outline and buttons too; the instant branch only
-        /// touches LEDs except in Disconnected, so an instant switch leaves those layers as they
-        /// were.
+        /// touches LEDs, and shows the background again in Neutral and LEDLit. Except in
+        /// Disconnected, an instant switch leaves outline and buttons as they were.
         /// </summary>
         public override void SetRenderModeState(DeviceRenderModeState renderModeState, bool smoothTransition)
         {
@@ -333,6 +333,7 @@ namespace Altevex.WPF.Wpf3d
                         {
                             led.SetInvisible();
                         }
+                        _backgroundLayer.SetVisible();
                         break;
 
                     case DeviceRenderModeState.KeyAssignment:
@@ -347,6 +348,7 @@ namespace Altevex.WPF.Wpf3d
                         {
                             led.FadeIn();
                         }
+                        _backgroundLayer.SetVisible();
                         break;
                                
                     case DeviceRenderModeState.Disconnected:

@@ -217,6 +217,8 @@ namespace Altevex.WPF.Wpf3d
                         {
                             led.SetVisible();
                         }
+                        _backgroundLayer.SetVisible();
+                        _keyboardOverlayLayer.SetVisible();
                         _backgroundLayer.SetForegroundDark(false);
                         _keyboardOverlayLayer.SetDark(false);
                         break;
@@ -226,6 +228,8 @@ namespace Altevex.WPF.Wpf3d
                         {
                             led.SetInvisible();
                         }
+                        _backgroundLayer.SetVisible();
+                        _keyboardOverlayLayer.SetVisible();
                         _backgroundLayer.SetForegroundDark(true);
                         _keyboardOverlayLayer.SetDark(true);
                         break;
@@ -235,6 +239,8 @@ namespace Altevex.WPF.Wpf3d
                         {
                             led.SetVisible();
                         }
+                        _backgroundLayer.SetVisible();
+                        _keyboardOverlayLayer.SetVisible();
                         _backgroundLayer.SetForegroundDark(false);
                         _keyboardOverlayLayer.SetDark(false);
                         break;

@@ -234,6 +234,7 @@ namespace Altevex.WPF.Wpf3d
                         {
                             led.SetInvisible();
                         }
+                        _backgroundLayer.SetVisible();
                         _backgroundLayer.SetToForeground();
                         // false asks for the light foreground look, matching FadeForegroundToLight
                         // in the smooth branch.
@@ -248,6 +249,7 @@ namespace Altevex.WPF.Wpf3d
                         {
                             led.FadeOut();
                         }
+                        _backgroundLayer.SetVisible();
                         _backgroundLayer.SetToForeground();
                         _backgroundLayer.SetForegroundDark(true);
                         _buttonOutlineLayer.SetVisible();
@@ -258,6 +260,7 @@ namespace Altevex.WPF.Wpf3d
                         {
                             led.FadeIn();
                         }
+                        _backgroundLayer.SetVisible();
                         _backgroundLayer.SetToBackground();
                         _buttonOutlineLayer.SetInvisible();
                         SetAllButtonsState(DeviceButtonState.Invisible, DeviceButtonState.Invisible);

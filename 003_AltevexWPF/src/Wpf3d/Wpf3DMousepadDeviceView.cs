@@ -221,6 +221,7 @@ namespace Altevex.WPF.Wpf3d
                         {
                             led.SetInvisible();
                         }
+                        _backgroundLayer.SetVisible();
                         _backgroundLayer.SetToForeground();
                         _backgroundLayer.SetForegroundDark(false);
                         _buttonOutlineLayer.SetInvisible();
@@ -232,6 +233,7 @@ namespace Altevex.WPF.Wpf3d
                         {
                             led.SetInvisible();
                         }
+                        _backgroundLayer.SetVisible();
                         _backgroundLayer.SetToForeground();
                         _backgroundLayer.SetForegroundDark(true);
                         _buttonOutlineLayer.SetVisible();
@@ -242,6 +244,7 @@ namespace Altevex.WPF.Wpf3d
                             // LEDs are shown at once here rather than faded in.
                             led.SetVisible();
                         }
+                        _backgroundLayer.SetVisible();
                         _backgroundLayer.SetToBackground();
                         _buttonOutlineLayer.SetInvisible();
                         break;
