@@ -66,13 +66,13 @@ namespace Altevex.WPF.WpfApplication.Mocks
                 ProfileName = realProfile.ProfileName
             };
             altevexProfile.ConfiguredDevices.AddRange(realProfile.ConfiguredDevices);
-            // Real scenes are added here and again below, so a profile with real scenes lists each
-            // one twice; with none only the mocked scene appears.
+            // Real scenes are added here; the mocked scene is added below only when there are
+            // none.
             altevexProfile.AvailableAimoScenes.AddRange(realProfile.AvailableAimoScenes);
             // Mocked devices come after the real ones in the profile.
             altevexProfile.ConfiguredDevices.AddRange(_mockedDeviceOverviews);
-            var availableAimoScenes = new List<AimoSceneModel>(realProfile.AvailableAimoScenes);
-            if (availableAimoScenes.Count == 0) availableAimoScenes.Add(_mockedAimoScene);
+            var availableAimoScenes = new List<AimoSceneModel>();
+            if (!realProfile.AvailableAimoScenes.Any()) availableAimoScenes.Add(_mockedAimoScene);
             altevexProfile.AvailableAimoScenes.AddRange(availableAimoScenes);
             return altevexProfile;
         }
