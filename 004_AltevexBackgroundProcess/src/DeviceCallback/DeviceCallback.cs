@@ -60,11 +60,11 @@ namespace Altevex.BackgroundProcess.DeviceCallback
         public int? ActiveProfile { get; private set; }
         /// <summary>
         /// Message type is chosen by the leading byte; unknown reports still produce a message with
-        /// ActionType None and all values null.
+        /// ActionType Unknown and all values null.
         /// </summary>
         public static DeviceCallbackChannelMessage CreateFromByteArray(int pid, byte[] info)
         {
-            CallbackActionType callbackActionType = CallbackActionType.None;
+            CallbackActionType callbackActionType = CallbackActionType.Unknown;
             ConnectionValue? connectionValue = null;
             WheelValue? encoderWheelValue = null;
             WheelValue? volumeWheelValue = null;
