@@ -64,9 +64,9 @@ namespace Altevex.BackgroundProcess.DeviceConfig
             var batteryLevel = await fwComm.GetBattery();
             var deviceStatus = (DeviceStatus) (await fwComm.GetDeviceStatus());
 
-            // Any status above Asleep counts as connected; at or below it, a nonzero battery level
+            // Any status above StandByIdle counts as connected; at or below it, a nonzero battery level
             // still counts as connected, so only level 0 reads as disconnected.
-            var connectionStatus = deviceStatus > DeviceStatus.Asleep
+            var connectionStatus = deviceStatus > DeviceStatus.StandByIdle
                 ? ConnectionStatus.Connected
                 : batteryLevel > 0 ? ConnectionStatus.Connected : ConnectionStatus.Disconnected;
 
