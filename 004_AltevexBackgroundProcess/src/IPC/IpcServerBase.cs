@@ -123,6 +123,10 @@ namespace Altevex.BackgroundProcess.IPC
                 {
                     RestartServer();
                 }
+                catch (OperationCanceledException) when (token.IsCancellationRequested)
+                {
+                    break;
+                }
                 catch (Exception e)
                 {
                     _logger.LogError("error while reading message", e, e.Message);
