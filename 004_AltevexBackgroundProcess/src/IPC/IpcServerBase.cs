@@ -88,7 +88,16 @@ namespace Altevex.BackgroundProcess.IPC
         
         public async Task ParseMessage(string msg)
         {
-            var contract = JsonConvert.DeserializeObject<T>(msg);
+            T contract;
+            try
+            {
+                contract = JsonConvert.DeserializeObject<T>(msg);
+            }
+            catch (JsonException e)
+            {
+                _logger.LogError(e, "Failed to parse message " + Environment.NewLine + $"'{msg}'");
+                return;
+            }
 
             if (contract != null)
             {

@@ -109,7 +109,16 @@ namespace Altevex.BackgroundProcess.IPC
 
         private void ParseMessage(string msg)
         {
-            var contract = JsonConvert.DeserializeObject<LightEffectContract>(msg);
+            LightEffectContract contract;
+            try
+            {
+                contract = JsonConvert.DeserializeObject<LightEffectContract>(msg);
+            }
+            catch (JsonException e)
+            {
+                _logger.LogError(e, "Failed to parse message " + Environment.NewLine + $"'{msg}'");
+                return;
+            }
             if (contract == null)
             {
                 return;

@@ -115,7 +115,16 @@ namespace Altevex.BackgroundProcess.IPC
         
         private async Task ParseMessage(string msg)
         {
-            var contract = JsonConvert.DeserializeObject<MetadataUpdateContract>(msg);
+            MetadataUpdateContract contract;
+            try
+            {
+                contract = JsonConvert.DeserializeObject<MetadataUpdateContract>(msg);
+            }
+            catch (JsonException e)
+            {
+                _logger.LogError(e, "Failed to parse message " + Environment.NewLine + $"'{msg}'");
+                return;
+            }
             if (contract == null)
             {
                 return;
