@@ -84,6 +84,9 @@ namespace Altevex.BackgroundProcess.IPC
                 {
                     RestartServer();
                 }
+                catch (OperationCanceledException)
+                {
+                }
                 
                 Thread.Sleep(ThreadSleep);
             }
