@@ -27,6 +27,7 @@ namespace Altevex.BackgroundProcess.IPC
             catch (InvalidOperationException e)
             {
                 Write(null);
+                return;
             }
             
             Write(new PortNegotiationContract{Port = port});
