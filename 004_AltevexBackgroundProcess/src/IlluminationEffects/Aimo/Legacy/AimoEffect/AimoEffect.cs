@@ -489,7 +489,8 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoEffect
                         curentFrame++;
                         // A clone is queued because the frame array is overwritten on the next
                         // pass while the render thread may still hold the queued one.
-                        frameBuffer.Enqueue((Color[,])frame.Clone());
+                        lock (frameBuffer)
+                            frameBuffer.Enqueue((Color[,])frame.Clone());
                         Thread.Sleep(33);
                     }
 
@@ -546,7 +547,9 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoEffect
                 {
                     if (frameBuffer.Count > 0)
                     {
-                        var tmp = frameBuffer.Dequeue();
+                        Color[,] tmp;
+                        lock (frameBuffer)
+                            tmp = frameBuffer.Dequeue();
                         if (tmp != null)
                         {
                             Engine.Render(tmp, false);
