@@ -215,9 +215,10 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoEffect
             // Once the target is essentially reached, a new target and a new duration are chosen.
             // scalingTime falls within 122 to 157, so timeScaling is roughly scalingTime times
             // longestLineInRect minus scalingTime times 28.
-            if (distance < minY / 10f || distance < 1)
+            if (distance < minY / 10f || distance < 1 || timeScaling == 0)
             {
-                RollNewTravelLocation(minTravelDistance, maxTravelDistance);
+                if (timeScaling != 0)
+                    RollNewTravelLocation(minTravelDistance, maxTravelDistance);
                 distance = currentPosition.DistanceTo(travelPosition);
 
                 int min = 0;
@@ -265,7 +266,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoEffect
             // A cosine falloff gives 1 at the centre and 0 at one radius (15) and beyond. For
             // example, a distance of 7.5 gives about 0.71. The two hues are then alpha-weighted by
             // this factor.
-            double distanceFactor = (float)Math.Max(0, Math.Cos(distance / radius * (Math.PI /2)));
+            double distanceFactor = (float)Math.Max(0, Math.Cos(Math.Min(distance, radius) / radius * (Math.PI /2)));
 
             var distPlace = Color.FromArgb((int)(distanceFactor * 255), color2);
             var distPlace2 = Color.FromArgb(255 - (int)(distanceFactor * 255), color1);
@@ -406,7 +407,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoEffect
                 minY = 0;
                 maxY = theoreticalFrameSize.Height;
 
-                longestLineInRect = (new Point(minX, minY)).DistanceTo(new Point(0, 0));
+                longestLineInRect = (new Point(minX, minY)).DistanceTo(new Point(maxX, maxY));
                 Console.WriteLine(String.Format("Max Distance: {0}", longestLineInRect));
             }
             catch (Exception)
