@@ -46,10 +46,9 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoFX.Addit
 
         public static PointList FitIntoSize(this PointList points, Size newSize, Size oldSize, bool isPartial)
         {
-            // Integer division happens before the value is widened to double, so any ratio below 1
-            // becomes 0.
-            double factorWidth = newSize.Width / oldSize.Width;
-            double factorHeight = newSize.Height / oldSize.Height;
+            // The division is done in double, so ratios below 1 are kept.
+            double factorWidth = (double)newSize.Width / oldSize.Width;
+            double factorHeight = (double)newSize.Height / oldSize.Height;
 
             double factor = Math.Min(factorWidth, factorHeight);
 

@@ -116,8 +116,6 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoFX.Rende
             resizedPoints = new PointList();
             PositionedPoints = new PointList();
 
-            // FitIntoSize uses integer division. Example: a width of 300 in a layout 600 wide
-            // gives factor 0 and collapses every point onto the origin.
             PositionedPoints = PointListEx.FitIntoSize(points, newSize, oldSize, true);
 
             PositionedPoints = PositionedPoints.MoveIntoPosition(newPos);
