@@ -106,8 +106,8 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoFX.Addit
 
         public static RectList FitIntoSize(this RectList rects, Size newSize, Size oldSize)
         {
-            double factorWidth = newSize.Width / oldSize.Width;
-            double factorHeight = newSize.Height / oldSize.Height;
+            double factorWidth = (double)newSize.Width / oldSize.Width;
+            double factorHeight = (double)newSize.Height / oldSize.Height;
 
             // Uses the larger factor, but Resize inverts factors above 1, so this still shrinks.
             double factor = Math.Max(factorWidth, factorHeight);
