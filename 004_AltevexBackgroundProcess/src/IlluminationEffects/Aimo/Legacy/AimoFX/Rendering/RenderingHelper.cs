@@ -73,11 +73,10 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoFX.Rende
             isStarted = false;
             mut.ReleaseMutex();
 
-            // Only threads currently in the Running state are aborted and joined; a sleeping
-            // thread reports WaitSleepJoin and is skipped.
+            // Every started thread that is still alive, running or sleeping, is aborted and joined.
             foreach (var item in Devices)
             {
-                if (deviceThreads[item].ThreadState == System.Threading.ThreadState.Running)
+                if (deviceThreads[item].IsAlive)
                 {
                     deviceThreads[item].Abort();
                     deviceThreads[item].Join();
@@ -237,9 +236,10 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoFX.Rende
 
                         try
                         {
-                            // The projected colors are computed but not stored on the device in
-                            // the flat-frame path.
+                            // The projected colors are computed and stored on the device.
                             var colors = device.Projector.ProjectToRenderArray(frame, out var brightness, pseudo);
+
+                            device.ProjectedColorArray = colors;
                         }
                         catch (Exception e)
                         {
