@@ -71,7 +71,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo
         /// </summary>
         public void MoveLight()
         {
-            if( (CurrentPosition.DistanceTo(_positionToTravelTo) < 1) ||
+            if( !_stopwatch.IsRunning || (CurrentPosition.DistanceTo(_positionToTravelTo) < 1) ||
                 _stopwatch.Elapsed.TotalMilliseconds >= _millisecondsToTravel)
             {
                 _startPosition = _positionToTravelTo;
