@@ -447,10 +447,15 @@ namespace Altevex.BackgroundProcess.LightConfiguration.Services
             {
                 // Runs after success, early return and failure alike, so the device is never left
                 // in batch mode and the lock is always released.
-                await fwComm.SetBatchEnable(false);
-            
-                semaphore.Release();
-                _logger.LogInformation("Exited critical section");
+                try
+                {
+                    await fwComm.SetBatchEnable(false);
+                }
+                finally
+                {
+                    semaphore.Release();
+                    _logger.LogInformation("Exited critical section");
+                }
             }
         }
 
