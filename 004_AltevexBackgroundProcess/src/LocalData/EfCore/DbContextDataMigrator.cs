@@ -205,17 +205,18 @@ namespace Altevex.BackgroundProcess.LocalData.EfCore
         /// <returns></returns>
         private SharedCore.Entities.DeviceProfiles.KeyAssignment.LegacyKeyAssignmentConfiguration GetAssignmentConfiguration(string primaryDevicePid, string secondaryDevicePid)
         {
-            // Unlike lighting, any non-null assignment cache is accepted, even an empty one.
+            // Like lighting, a cache without any key assignments counts as absent, so the
+            // secondary pid is tried.
             var cache = _localDeviceConfigurationCache.GetCachedKeyAssignmentConfiguration(primaryDevicePid).Result;
             
-            if(cache != null)
+            if(cache?.KeyAssignments != null && cache.KeyAssignments.Any())
             {
                 return cache;
             }
             
             cache = _localDeviceConfigurationCache.GetCachedKeyAssignmentConfiguration(secondaryDevicePid).Result;
             
-            if(cache != null)
+            if(cache?.KeyAssignments != null && cache.KeyAssignments.Any())
             {
                 return cache;
             }
