@@ -171,7 +171,7 @@ namespace Altevex.BackgroundProcess.Services
             LightEffectSpeedConfigurationChange speedConfigurationChange,
             BackgroundServiceMetadataDto metadata)
         {
-            // speed in firmware calls is represented as a number between 1-10
+            // speed in firmware calls is represented as a number between 1-11
             var iSpeed = 1 + (int)(speedConfigurationChange.Speed * 10);
 
             if (metadata.DeviceFamily == DeviceFamily.Aspire)
@@ -528,10 +528,11 @@ namespace Altevex.BackgroundProcess.Services
             // This throws if the list is empty.
             var rawLedColors = await fwComm.GetLedData(leds.Select(l => l.Id).Max() + 1) ?? new List<Color>();
 
-            // Zip pairs LEDs with colours by list position, not by Id, and it stops at the shorter
-            // sequence. If the firmware returns null, the result is an empty dictionary.
-            return leds.Zip(rawLedColors, (led, color) => new { leds = led, colors = color })
-                       .ToDictionary(x => x.leds.Id, x => new LedColor(x.leds.Id, x.colors));
+            // Each LED takes the colour at the index of its Id; LEDs whose Id lies outside the
+            // returned data are left out. If the firmware returns null, the result is an empty dictionary.
+            var colorList = rawLedColors.ToList();
+            return leds.Where(l => l.Id >= 0 && l.Id < colorList.Count)
+                       .ToDictionary(l => l.Id, l => new LedColor(l.Id, colorList[l.Id]));
         }
     }
 }
