@@ -247,7 +247,7 @@ namespace Altevex.Controls.Molecules
             NameInputBox control = dependencyObject as NameInputBox;
             // A null list means no name counts as taken. The match ignores case, so "Report" is
             // rejected when the list holds "report".
-            control.IsInvalidName = control.InvalidNameList != null && control.InvalidNameList.Any(n => n.ToLower() == control.NewName.ToLower());
+            control.IsInvalidName = control.InvalidNameList != null && control.InvalidNameList.Any(n => n?.ToLower() == control.NewName?.ToLower());
             control.ConfirmNameButton.IsEnabled = !control.IsInvalidName;
         }
 
