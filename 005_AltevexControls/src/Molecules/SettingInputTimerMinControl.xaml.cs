@@ -86,7 +86,13 @@ namespace Altevex.Controls.Molecules
 
         private void txtInputData_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            if (!IsValidNumber())
+            string text = this.txtInputData.Text ?? string.Empty;
+            int start = this.txtInputData.SelectionStart;
+            string proposed = text.Remove(start, this.txtInputData.SelectionLength).Insert(start, e.Text);
+            int number;
+            // Only the upper bound is checked: a prefix below MinValue, like "1" on the way to
+            // "15", is still valid input.
+            if (!int.TryParse(proposed, out number) || number > MaxValue)
             {
                 // Marking the input handled keeps the typed characters out of the box.
                 e.Handled = true;
@@ -95,9 +101,14 @@ namespace Altevex.Controls.Molecules
 
         private void txtInputData_Pasting(object sender, DataObjectPastingEventArgs e)
         {
-            if (!IsValidNumber())
+            string text = this.txtInputData.Text ?? string.Empty;
+            int start = this.txtInputData.SelectionStart;
+            string proposed = text.Remove(start, this.txtInputData.SelectionLength).Insert(start, e.DataObject.GetData(DataFormats.Text) as string ?? string.Empty);
+            int number;
+            if (!int.TryParse(proposed, out number) || number > MaxValue)
             {
-                e.Handled = true;
+                // Handled alone does not stop a paste; cancelling the command does.
+                e.CancelCommand();
                 return;
             }
 
