@@ -36,12 +36,12 @@ namespace Altevex.Infrastructure.IPC
                 // N.B The first try may fail immediately after the local server came online try one more time
                 var response = await _httpClient
                     .PostAsync(fullEndpointPath, content).ConfigureAwait(false);
-                // Non-success status codes throw HttpRequestException, which this first catch does
-                // not handle, so it returns without a retry.
+                // Non-success status codes throw HttpRequestException, which this first catch
+                // handles so the request is tried once more.
                 response.EnsureSuccessStatusCode();
                 return true;
             }
-            catch (TaskCanceledException e)
+            catch (Exception e) when (e is TaskCanceledException || e is HttpRequestException)
             {
                 // A timeout suggests the cached server address is stale, so it is refreshed before
                 // the second attempt.
