@@ -83,6 +83,11 @@ namespace Altevex.Infrastructure.IPC
                 _logger.LogWarning(tce, "Set keyassignment config request failed, invalidating server address cache");
                 await _serverAddressProvider.RefreshServerAddress().ConfigureAwait(false);
             }
+            catch (System.Exception e)
+            {
+                _logger.LogError(e, $"Unable to change keyassignment configuration on device {pid}");
+                return false;
+            }
 
             // retry once with new address
             fullPath = await ConstructFullEndpointPath(pid).ConfigureAwait(false);
