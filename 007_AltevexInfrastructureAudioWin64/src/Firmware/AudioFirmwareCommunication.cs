@@ -65,15 +65,23 @@ namespace Altevex.Infrastructure.Audio.Win64.Firmware
             await _hidDevice.InitializeAsync();
 
             // The token comes from a local source that nothing else holds, so the read loop runs
-            // until the process ends or ReadAsync throws.
+            // until the process ends.
             var cancellationTokenSource = new CancellationTokenSource();
             _readTaskCancellationToken = cancellationTokenSource.Token;
             _hidReaderTask = Task.Run(async () =>
             {
                 while (!_readTaskCancellationToken.IsCancellationRequested)
                 {
-                    var result = await _hidDevice.ReadAsync();
-                    ProcessPayload(result);
+                    try
+                    {
+                        var result = await _hidDevice.ReadAsync();
+                        ProcessPayload(result);
+                    }
+                    catch (Exception ex)
+                    {
+                        System.Console.WriteLine(ex.Message);
+                        _connectionStatus = DeviceState.ConnectionStatus.Disconnected;
+                    }
                     // Short pause between reads so the loop does not spin when reports arrive back
                     // to back.
                     await Task.Delay(10);
