@@ -49,7 +49,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         public async Task<bool> Initialize(string renderId, string captureId)
         {
             // Must be called in order to start the API
-            var audioRegKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Multimedia\Audio", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
+            var audioRegKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Multimedia\Audio", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
 
             // Set User Ducking preference
             // This needs to be done via the registry for Waves to initialize properly
