@@ -129,29 +129,34 @@ namespace Altevex.Infrastructure.Win64
             if (_handlers.ContainsKey(keyPid))
             {
                 await _semaphoreSlim.WaitAsync();
-                // Checked again under the lock because a concurrent remove or update may have run
-                // between the first check and the wait.
-                if (_handlers.ContainsKey(keyPid))
+                try
                 {
-                    deleted = _handlers.TryRemove(keyPid, out var firmwareCommunication);
-                    if (deleted)
+                    // Checked again under the lock because a concurrent remove or update may have run
+                    // between the first check and the wait.
+                    if (_handlers.ContainsKey(keyPid))
                     {
-                        _logger.LogInformation(
-                            $"Disposed FwComm instance for key: "
-                            + PidConverter.PidIntToString(keyPid, true)
-                            + " with instance PID: "
-                            + PidConverter.PidIntToString(firmwareCommunication.DevicePid, true)
-                        );
-                        // The callback goes before Dispose, so a module being torn down no longer
-                        // has a registered callback.
-                        _callbackFactory.RemoveCallback(keyPid);
-                        firmwareCommunication.Dispose();
+                        deleted = _handlers.TryRemove(keyPid, out var firmwareCommunication);
+                        if (deleted)
+                        {
+                            _logger.LogInformation(
+                                $"Disposed FwComm instance for key: "
+                                + PidConverter.PidIntToString(keyPid, true)
+                                + " with instance PID: "
+                                + PidConverter.PidIntToString(firmwareCommunication.DevicePid, true)
+                            );
+                            // The callback goes before Dispose, so a module being torn down no longer
+                            // has a registered callback.
+                            _callbackFactory.RemoveCallback(keyPid);
+                            firmwareCommunication.Dispose();
+                        }
                     }
                 }
-
-                // Not in a finally block: an exception from RemoveCallback or Dispose would leave
-                // the semaphore held and block every later create, update and remove.
-                _semaphoreSlim.Release();
+                finally
+                {
+                    // Released in a finally block so an exception from RemoveCallback or Dispose
+                    // does not leave the semaphore held.
+                    _semaphoreSlim.Release();
+                }
             }
 
             return deleted;
@@ -183,8 +188,9 @@ namespace Altevex.Infrastructure.Win64
                             $"Updating FwComm instance for key {PidConverter.PidIntToString(key, true)} and new pid {newPid}"
                         );
 
-                        // The old module is disposed before the replacement is built; if every
-                        // retry fails, the key still maps to the disposed instance.
+                        // The entry is removed and the old module disposed before the replacement
+                        // is built; if every retry fails, the key has no entry.
+                        _handlers.TryRemove(key, out _);
                         firmwareCommunication.Dispose();
                         _callbackFactory.RemoveCallback(key);
 
@@ -250,13 +256,14 @@ namespace Altevex.Infrastructure.Win64
                 throw new FileNotFoundException(Path.Combine(dllPath, dllName) + " could not be found");
             }
 
+            FirmwareCommunication firmware = null;
             try
             {
                 _logger.LogInformation(
                     $"Creating FirmwareCommunication for "
                     + PidConverter.PidIntToString(pid, true)
                 );
-                var firmware = new FirmwareCommunication(dllName, dllPath, pid, _fwCommLogger);
+                firmware = new FirmwareCommunication(dllName, dllPath, pid, _fwCommLogger);
 
                 if (_callbackFactory != null)
                 {
@@ -312,6 +319,7 @@ namespace Altevex.Infrastructure.Win64
                     e,
                     $"Error while initializing firmware communication module for device PID {pid} and dll '{dllName}'."
                 );
+                firmware?.Dispose();
                 throw;
             }
         }
