@@ -160,7 +160,7 @@ public partial class FirmwareCommunication : IFirmwareCommunication
 
     protected virtual void Dispose(bool disposing)
     {
-        _logger.LogInformation("Disposing FirmwareCommunication for " + PidConverter.PidIntToString(DevicePid, true));
+        _logger?.LogInformation("Disposing FirmwareCommunication for " + PidConverter.PidIntToString(DevicePid, true));
 
         if (_isUpdatingFirmware)
         {
@@ -187,7 +187,7 @@ public partial class FirmwareCommunication : IFirmwareCommunication
 
             _disposed = true;
         }
-        _logger.LogInformation("Done disposing FirmwareCommunication for " + PidConverter.PidIntToString(DevicePid, true));
+        _logger?.LogInformation("Done disposing FirmwareCommunication for " + PidConverter.PidIntToString(DevicePid, true));
     }
 
     ~FirmwareCommunication()
@@ -818,7 +818,7 @@ public partial class FirmwareCommunication : IFirmwareCommunication
 
     public void OnDeviceDisconnected()
     {
-        _logger.LogInformation("OnDeviceDisconnected for " + PidConverter.PidIntToString(DevicePid, true));
+        _logger?.LogInformation("OnDeviceDisconnected for " + PidConverter.PidIntToString(DevicePid, true));
 
         if (_onDeviceDisconnected == null)
         {
