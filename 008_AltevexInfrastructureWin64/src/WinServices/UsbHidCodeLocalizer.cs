@@ -157,8 +157,8 @@ namespace Altevex.Infrastructure.Win64.WinServices
                 lParam |= (uint)((shift & 0x01) << 24);
             }
 
-            var sb = new StringBuilder();
-            // The buffer has default capacity but 512 is passed as its size.
+            var sb = new StringBuilder(512);
+            // The buffer capacity matches the 512 passed as its size.
             Kernel32.GetKeyNameText((int)lParam, sb, 512);
 
             return sb.ToString();
