@@ -113,9 +113,17 @@ namespace Altevex.AltevexApplication.DeviceConfig.KeyAssignment
         public async Task<IKeyAssignment> GetKeyAssignmentConfiguration(Guid deviceId, int keyNo, KeyAssignmentLayer layer)
         {
             var pid = await _deviceStateCollections.GetPidFromDeviceId(deviceId);
+            var metadata = _deviceStateCollections.GetDeviceMetadataByGuid(deviceId);
             var fwComm = await _deviceStateCollections.GetFirmwareCommunicationForPid(pid);
+            if(metadata.DeviceFamily == DeviceFamily.Mouse && layer != KeyAssignmentLayer.Base)
+            {
+                var baseBtnCount = (byte)metadata.MainDisplayData.ButtonLayers.Count();
+                keyNo = (byte)(keyNo + baseBtnCount - (byte)1);
+                layer = KeyAssignmentLayer.Windows;
+            }
             var keyNumber = (byte) keyNo;
-            // Unlike the write path, no mouse layer address conversion is done here.
+            // As in the write path, mouse non-base layers are read from the Windows layer at a
+            // shifted key address.
             var code = await fwComm.GetKeyData(keyNumber, (byte) layer);
             
             // Must be tested before CodeRepresentsShortcut, because every masked keyboard key also
