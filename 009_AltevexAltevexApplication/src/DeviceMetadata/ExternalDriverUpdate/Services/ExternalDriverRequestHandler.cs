@@ -121,7 +121,7 @@ namespace Altevex.AltevexApplication.DeviceMetadata.ExternalDriverUpdate.Service
         {
             string installerName = Path.GetFileName(sourceAcrhivePath).Split(".")[0];
             string destinationPath = Path.Combine(Path.GetTempPath(), installerName);
-            ZipFile.ExtractToDirectory(sourceAcrhivePath, destinationPath, false);
+            ZipFile.ExtractToDirectory(sourceAcrhivePath, destinationPath, true);
 
             return destinationPath;
         }
