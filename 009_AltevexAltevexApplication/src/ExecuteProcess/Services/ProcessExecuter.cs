@@ -1,4 +1,5 @@
 using Altevex.AltevexApplication.ExecuteProcess.Models;
+using System;
 using System.Diagnostics;
 using System.IO;
 
@@ -28,9 +29,9 @@ namespace Altevex.AltevexApplication.ExecuteProcess.Services
             FileInfo fileInfo = new FileInfo(processPath);
             ProcessStartInfo startInfo = null;
 
-            // The comparison is case-sensitive, so a file ending in ".MSI" takes the direct-start
-            // branch.
-            if (fileInfo.Extension == ".msi")
+            // The comparison is case-insensitive, so a file ending in ".MSI" also goes through
+            // msiexec.
+            if (string.Equals(fileInfo.Extension, ".msi", StringComparison.OrdinalIgnoreCase))
             {
                 // The working directory is set to the installer's folder so the bare file name in
                 // the arguments resolves.
