@@ -26,7 +26,7 @@ namespace Altevex.AltevexApplication.FirmwareUpdate.Models
         public string Pid { get; }
         public int CurrentVersionOnDevice { get; }
         public DeviceFirmwareState DeviceState { get; }
-        public bool IsDeviceStateUpdateAvailable => DeviceState != DeviceFirmwareState.NoMetadata && DeviceState != DeviceFirmwareState.UnknownVersion && DeviceState != DeviceFirmwareState.DeviceUpToDate;
+        public bool IsDeviceStateUpdateAvailable => DeviceState != DeviceFirmwareState.UnknownDevice && DeviceState != DeviceFirmwareState.UnknownVersion && DeviceState != DeviceFirmwareState.DeviceUpToDate;
         public AvailableDeviceFirmware LatestVersion { get; }
 
         /// <summary>
