@@ -47,6 +47,8 @@ namespace Altevex.AltevexApplication.FirmwareUpdate.Services
                     .ConfigureAwait(false);
             }
 
+            try
+            {
             foreach (var physicalDeviceFirmwareUpdate in physicalDeviceFirmwareUpdates)
             {
                 // Completed by the progress callback, which turns the callback-based update into
@@ -60,7 +62,7 @@ namespace Altevex.AltevexApplication.FirmwareUpdate.Services
                 }
 
                 // The firmware path may be a directory or a single file; if it is neither, the
-                // method throws before UpdateFinished is published.
+                // method throws, and UpdateFinished is still published.
                 if (!Directory.Exists(physicalDeviceFirmwareUpdate.FirmwarePath) &&
                     !File.Exists(physicalDeviceFirmwareUpdate.FirmwarePath))
                 {
@@ -144,10 +146,13 @@ namespace Altevex.AltevexApplication.FirmwareUpdate.Services
                     break;
                 }
             }
-
+            }
+            finally
+            {
             foreach (var pid in distinctPids)
             {
                 await _mediator.Publish(new DeviceFirmwareUpdateLifecycleEvent(pid, FirmwareUpdateLifecycleStage.UpdateFinished)).ConfigureAwait(false);
+            }
             }
         }
     }

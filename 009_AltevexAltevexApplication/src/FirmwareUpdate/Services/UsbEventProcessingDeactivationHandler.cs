@@ -35,8 +35,8 @@ namespace Altevex.AltevexApplication.FirmwareUpdate.Services
                     break;
                 case FirmwareUpdateLifecycleStage.UpdateFinished:
                     _logger.LogInformation("Removing device " + notification.PrimaryPid + " from USB event exclusion list");
-                    // Only UpdateFinished restores handling, so a batch that ends in an exception
-                    // leaves USB handling disabled for its PIDs.
+                    // Only UpdateFinished restores handling; the installer publishes it even when a
+                    // batch ends in an exception.
                     _deviceStateCollection.ReenableUsbEventHandling(notification.PrimaryPid);
                     break;
                 default:
