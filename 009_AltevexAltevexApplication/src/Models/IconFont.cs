@@ -228,7 +228,7 @@ namespace Altevex.AltevexApplication.Models
 	    public const int SmallSettings = 0xe930;
 	    public const int Power = 0xe931;
 	    public const int Retry = 0xe93c;
-	    public const int Reset = 0xE928C;
+	    public const int Reset = 0xE928;
 	    public const int SendMessage = 0xe948;
         public const int Profile = 0xe996;
         public const int ProfileAlt = 0xe997;
