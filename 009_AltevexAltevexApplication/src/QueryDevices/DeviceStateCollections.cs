@@ -83,7 +83,7 @@ public class DeviceStateCollections : IDeviceStateCollections, IDeviceStateColle
         var usbDevices = await GetUsbDevices();
         var result = new List<DeviceOverview>();
 
-        foreach (var usbDevice in usbDevices)
+        foreach (var usbDevice in usbDevices.ToList())
         {
             // Single throws if the catalogue has no entry, or has several entries, for a known USB
             // device's pid. The whole listing then fails rather than skipping that device.
@@ -360,12 +360,13 @@ public class DeviceStateCollections : IDeviceStateCollections, IDeviceStateColle
 
         foreach (var deviceMetadata in newCatalogueDevices)
         {
-            // An entry is skipped if it shares either ProductId or AssociatedProductId with an
-            // existing entry. Two different devices with the same dongle pid therefore keep only
-            // the first.
+            // An entry is skipped if it shares either ProductId or a non-empty AssociatedProductId
+            // with an existing entry. Two different devices with the same dongle pid therefore keep
+            // only the first.
             if (!_catalogueDevices.Any(x =>
                     x.DeviceIdentifier.ProductId == deviceMetadata.DeviceIdentifier.ProductId ||
-                    x.DeviceIdentifier.AssociatedProductId == deviceMetadata.DeviceIdentifier.AssociatedProductId))
+                    (!string.IsNullOrEmpty(deviceMetadata.DeviceIdentifier.AssociatedProductId) &&
+                     x.DeviceIdentifier.AssociatedProductId == deviceMetadata.DeviceIdentifier.AssociatedProductId)))
             {
                 _catalogueDevices.Add(deviceMetadata);
             }
@@ -631,9 +632,9 @@ public class DeviceStateCollections : IDeviceStateCollections, IDeviceStateColle
             }
         }
 
-        // The same pid is passed as both the primary and the alternate pid. Metadata may match on
-        // AssociatedProductId, so this can differ from the catalogue ProductId used elsewhere.
-        await _deviceHandler.Update(UsbDevice.ConvertDevicePidToInteger(pid), UsbDevice.ConvertDevicePidToInteger(pid),
+        // The catalogue ProductId is the primary pid, as elsewhere, and the given pid is the
+        // alternate pid.
+        await _deviceHandler.Update(UsbDevice.ConvertDevicePidToInteger(metadata.DeviceIdentifier.ProductId), UsbDevice.ConvertDevicePidToInteger(pid),
             metadata.HardwarePlatform.PlatformDllPath, metadata.HardwarePlatform.DeviceDllName);
     }
     #endregion
