@@ -123,13 +123,14 @@ namespace Altevex.SharedCore.CommonServices
                         // We handle repeated events fired when unplugging a device.
                         if (deviceEvent.Type == type)
                         {
-                            // Past the TTL, the event is dropped without updating the stored time.
-                            if ((DateTimeOffset.UtcNow - deviceEvent.EventTimestamp).TotalMilliseconds > CacheTtlMs)
+                            // Within the TTL, the event is dropped without updating the stored time.
+                            if ((DateTimeOffset.UtcNow - deviceEvent.EventTimestamp).TotalMilliseconds <= CacheTtlMs)
                             {
                                 return;
                             }
 
                             _connectionEventDictionary[pid] = (type, DateTimeOffset.UtcNow);
+                            _ = _onUsbDeviceChanged((vid, pid), type);
                             return;
                         }
 
