@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
+using Altevex.BackgroundProcess.IlluminationEffects;
 using Altevex.BackgroundProcess.LightConfiguration.Services;
 using Altevex.BackgroundProcess.Metadata;
 using Altevex.SharedCore.Abstractions;
@@ -159,6 +160,29 @@ namespace Altevex.Tests.BackgroundProcess
             var before = Leds();
             await Task.Delay(150);
             return !before.SequenceEqual(Leds());
+        }
+    }
+
+    /// <summary>
+    /// The AIMO effect's picture as its renderer reads it frame by frame (AimoEffect with the
+    /// LightContainer and lights it drives).
+    /// </summary>
+    public class AimoEffectFrameTests
+    {
+        [Fact]
+        public async Task Aimo_lights_move_so_the_frame_changes_before_the_colours_first_rotate()
+        {
+            var effect = new AimoEffect();
+            var frames = new List<Color[]>();
+            // Four frames, fewer than the effect's colour rotation, which comes after the sixth.
+            for (var i = 0; i < 4; i++)
+            {
+                effect.Update();
+                frames.Add(effect.ColorFrame.Cast<Color>().ToArray());
+                await Task.Delay(effect.FrameTime);
+            }
+
+            Assert.Contains(frames.Skip(1), frame => !frame.SequenceEqual(frames[0]));
         }
     }
 
