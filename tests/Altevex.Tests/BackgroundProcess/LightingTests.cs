@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
+using Altevex.BackgroundProcess.DeviceProfiles.Abstractions;
+using Altevex.BackgroundProcess.DeviceProfiles.Models;
 using Altevex.BackgroundProcess.IlluminationEffects;
 using Altevex.BackgroundProcess.LightConfiguration.Services;
 using Altevex.BackgroundProcess.Metadata;
@@ -255,6 +258,43 @@ namespace Altevex.Tests.BackgroundProcess
                 _ => Task.FromResult(true),
             });
             return (new LightingConfigurator(NullLogger<LightingConfigurator>.Instance, null, null, null), firmware, metadata);
+        }
+    }
+
+    /// <summary>
+    /// A headset's light changes, each applied as one batch set of the configuration kept in its
+    /// profile under a lock per PID (LightingConfigurator).
+    /// </summary>
+    public class LightBatchSetTests
+    {
+        [Fact]
+        public async Task A_batch_set_failing_while_the_headset_is_gone_does_not_keep_its_later_batch_sets_out()
+        {
+            var metadata = new BackgroundServiceMetadataDto
+            {
+                PID = "7e51",
+                MainPid = "7e51",
+                DeviceFamily = DeviceFamily.Headset,
+                LightCapabilities = new LightCapabilitiesDto
+                {
+                    LightCanBeConfigured = true,
+                    FirmwareEffects = new List<LightEffectType>(),
+                    Aimo = new AimoCapabilitiesDto { LedPositions = new List<AimoLedDto> { new AimoLedDto { Id = 0 }, new AimoLedDto { Id = 1 } } },
+                },
+            };
+            var gone = true;
+            // While the headset is gone every firmware call fails, leaving batch mode included.
+            var firmware = CallRecorder<IFirmwareCommunication>.Create((method, args) =>
+                gone ? Task.FromException<bool>(new IOException("Device not found")) : Task.FromResult(true));
+            var profiles = CallRecorder<IReadOnlyProfileRepository>.Create((method, args) => Task.FromResult(new DeviceProfile(null)));
+            var configurator = new LightingConfigurator(NullLogger<LightingConfigurator>.Instance, null, profiles.Object, null);
+
+            await Assert.ThrowsAsync<IOException>(() => configurator.ChangeSpeedConfiguration(firmware.Object, new LightEffectSpeedConfigurationChange(0.3), metadata));
+            gone = false;
+            await configurator.ChangeSpeedConfiguration(firmware.Object, new LightEffectSpeedConfigurationChange(0.3), metadata);
+
+            Assert.Single(firmware.Recorder.CallsTo("Apply"));
+            Assert.Equal("4", firmware.Recorder.CallsTo("SetLightSpeed").Last());
         }
     }
 
