@@ -95,6 +95,29 @@ namespace Altevex.Tests.Updates
             Assert.True(removedAfterUpdate);
         }
 
+        /// <summary>A batch that stops at a firmware path that does not exist still ends the update, so the device's USB events are handled again.</summary>
+        [Fact]
+        public async Task A_firmware_update_whose_firmware_path_does_not_exist_fails_and_unplugging_the_device_afterwards_is_handled()
+        {
+            await using var servers = await StandInServers.Start();
+            using var host = UpdateHost.Build(servers.BaseUri, null, Mouse);
+            var pids = host.Services.GetRequiredService<IVendorSupportedPidProvider>();
+            await host.Services.GetRequiredService<IAltevexApplication>().GetActiveProfile();
+            UpdateHost.WriteUsbDevices(Mouse, Keyboard);
+            var knownBeforeUpdate = await Eventually(async () => (await pids.GetSupportedPids()).Contains(KeyboardPid));
+            var missingFolder = Path.Combine(Path.GetTempPath(), "altevex-update-tests", Guid.NewGuid().ToString());
+
+            await Assert.ThrowsAsync<ArgumentException>(() => host.Services.GetRequiredService<IFirmwareInstaller>().StartFirmwareUpdate(new[]
+            {
+                new PhysicalDeviceFirmwareUpdate(KeyboardPid, (_, _, _, _) => { }, missingFolder, null)
+            }));
+            UpdateHost.WriteUsbDevices(Mouse);
+            var removedAfterUpdate = await Eventually(async () => !(await pids.GetSupportedPids()).Contains(KeyboardPid));
+
+            Assert.True(knownBeforeUpdate);
+            Assert.True(removedAfterUpdate);
+        }
+
         private static async Task<bool> Eventually(Func<Task<bool>> condition)
         {
             for (var i = 0; i < 100 && !await condition(); i++)
