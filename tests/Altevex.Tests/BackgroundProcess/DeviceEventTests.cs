@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Altevex.AltevexApplication.Abstractions;
 using Altevex.BackgroundProcess.Abstractions;
 using Altevex.Infrastructure.IPC;
 using Altevex.Infrastructure.LocalData;
@@ -172,6 +173,19 @@ namespace Altevex.Tests.BackgroundProcess
             {
                 _host.PlugIn(BackgroundProcessHost.Keyboard);
             }
+        }
+
+        /// <summary>With no local server listening, the lifetime message is tried again once after a refresh of the address and gives false, not an exception.</summary>
+        [Fact]
+        public async Task A_client_lifetime_message_to_a_server_that_is_not_listening_is_tried_twice_and_gives_false()
+        {
+            var (provider, recorder) = CallRecorder<ILocalServerAddressProvider>.Create((method, _) =>
+                method.Name == nameof(ILocalServerAddressProvider.GetServerAddress) ? Task.FromResult("http://127.0.0.1:1") : Task.CompletedTask);
+            var lifetime = new ClientLifetimeHttpClient(new HttpClient(), NullLogger<ClientLifetimeHttpClient>.Instance, provider);
+
+            var sent = await lifetime.Set(ClientLifetime.StartupSuccessful);
+
+            Assert.Equal((false, 1), (sent, recorder.CallsTo(nameof(ILocalServerAddressProvider.RefreshServerAddress)).Count()));
         }
 
         /// <summary>
