@@ -56,8 +56,8 @@ namespace Altevex.BackgroundProcess.LocalData.EfCore
             _deviceProfileRepository = new DeviceProfileRepository(context, _profileLogger);
             _localDeviceConfigurationCache = new DeviceConfigurationCacheRepository(context, _cacheLogger);
             // Blocks on the async call; this method is synchronous.
-            var drggMaster = _deviceProfileRepository.GetActiveDeviceProfile("3a3b").Result;
-            if (drggMaster == null)
+            var activeProfile = _deviceProfileRepository.GetActiveDeviceProfile("3a3b").Result;
+            if (activeProfile == null)
             {
                 _logger.LogError("Unable to retrieve active profile for device 3a3b");
                 _configurationProfileDataMigrated = true; //give up forever here
@@ -66,7 +66,7 @@ namespace Altevex.BackgroundProcess.LocalData.EfCore
             
             // A profile with a non-default light mode counts as already migrated, so the legacy
             // data is left alone.
-            if(drggMaster.LightConfiguration != null && drggMaster.LightConfiguration.ConfiguredLightMode != default(SharedCore.Entities.LightingConfiguration.LightConfigMode))
+            if(activeProfile.LightConfiguration != null && activeProfile.LightConfiguration.ConfiguredLightMode != default(SharedCore.Entities.LightingConfiguration.LightConfigMode))
             {
                 _logger.LogInformation("Profile already has lightconfiguration for pid 3a3b");
                 _configurationProfileDataMigrated = true; //give up forever here
@@ -75,7 +75,7 @@ namespace Altevex.BackgroundProcess.LocalData.EfCore
             
             // Any existing assignment also counts as migrated, even when lighting is still
             // default.
-            if(drggMaster.AssignmentConfiguration != null && drggMaster.AssignmentConfiguration.FunctionAssignments.Any())
+            if(activeProfile.AssignmentConfiguration != null && activeProfile.AssignmentConfiguration.FunctionAssignments.Any())
             {
                 _logger.LogInformation("Profile already has assignments 3a3b");
                 _configurationProfileDataMigrated = true; //give up forever here
@@ -115,14 +115,14 @@ namespace Altevex.BackgroundProcess.LocalData.EfCore
             }
 
             // Both parts are replaced on the in-memory profile before anything is saved.
-            drggMaster.AssignmentConfiguration = new AssignmentProfileConfiguration(assignmentDictionary);
-            drggMaster.LightConfiguration = lightConfiguration;
+            activeProfile.AssignmentConfiguration = new AssignmentProfileConfiguration(assignmentDictionary);
+            activeProfile.LightConfiguration = lightConfiguration;
             //save changes
             try
             {
                 // The profile is saved before the legacy rows are deleted, so a failure here
                 // leaves the old rows in place.
-                _deviceProfileRepository.UpdateCurrentDeviceProfile(drggMaster.ProfileMetadata.DevicePid, drggMaster).Wait();
+                _deviceProfileRepository.UpdateCurrentDeviceProfile(activeProfile.ProfileMetadata.DevicePid, activeProfile).Wait();
                 
                 
                 // AsTracking is needed so Remove below deletes the loaded entity; only the first
