@@ -30,7 +30,7 @@ namespace Altevex.BackgroundProcess.Controllers
 		}
 
 		[HttpGet]
-		public IActionResult Bacon()
+		public IActionResult Ping()
 		{
 			return Ok("Yep");
 		}
