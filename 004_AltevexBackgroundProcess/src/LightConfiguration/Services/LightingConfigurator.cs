@@ -222,7 +222,7 @@ namespace Altevex.BackgroundProcess.LightConfiguration.Services
             if (metadata.DeviceFamily == DeviceFamily.Headset)
             {
                 await InitializeConfigurationDll(metadata.MainPid.PidStringToInt(), fwComm, metadata).ConfigureAwait(false);
-                var (currentState, _unused0) = await GetOrInitCachedConfig(metadata);
+                var (currentState, _) = await GetOrInitCachedConfig(metadata);
                 // This assigns LedColors on the config object returned by the profile lookup.
                 currentState.CustomLightSettings.LedColors = deviceLedColors;
 
@@ -274,7 +274,7 @@ namespace Altevex.BackgroundProcess.LightConfiguration.Services
         {
             await InitializeConfigurationDll(metadata.MainPid.PidStringToInt(), fwComm, metadata);
 
-            var (currentState, _unused0) = await GetOrInitCachedConfig(metadata).ConfigureAwait(false);
+            var (currentState, _) = await GetOrInitCachedConfig(metadata).ConfigureAwait(false);
             // The stored speed is the 0..1 fraction, so it is compared with the requested
             // fraction, not with speedAsInteger.
             if (currentState.CustomLightSettings.EffectSpeed == speedConfigurationChange.Speed)
