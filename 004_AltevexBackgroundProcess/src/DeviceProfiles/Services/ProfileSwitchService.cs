@@ -238,9 +238,9 @@ namespace Altevex.BackgroundProcess.DeviceProfiles.Services
             // example, keys {0, 2, 5} become bands 0, 1 and 2.
             return Enumerable.Range(0, eqBandsNumber).Select(x =>
             {
-                double score = 0;
+                double flatGain = 0;
 
-                return new EqualizerBand(x, score);
+                return new EqualizerBand(x, flatGain);
             });
         }
     }
