@@ -151,10 +151,7 @@ namespace Altevex.Infrastructure.IPC
 
             // A null JSON body can't become an int, so Newtonsoft throws here instead of returning
             // zero.
-            var profileSlotCount =
-                JsonConvert.DeserializeObject<int>(content);
-
-            return profileSlotCount;
+            return JsonConvert.DeserializeObject<int>(content);
         }
 
         public async Task<int> GetActiveHardwareProfile(string pid)
@@ -167,12 +164,8 @@ namespace Altevex.Infrastructure.IPC
 
             var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
-            // The result is the active hardware slot, although the variable is named after the
-            // slot count.
-            var profileSlotCount =
-                JsonConvert.DeserializeObject<int>(content);
-
-            return profileSlotCount;
+            // The result is the active hardware slot.
+            return JsonConvert.DeserializeObject<int>(content);
         }
 
         public async Task<DeviceProfileReference> CreateNewProfile(string pid, CreateProfileCommandDto createCommand)
