@@ -86,8 +86,7 @@ namespace Altevex.WPF.Wpf3d.Factories
                 Height = 0,
             };
 
-            var dummyDeviceView = new Wpf3DDeviceViewBase(renderModel, viewport);
-            return dummyDeviceView;
+            return new Wpf3DDeviceViewBase(renderModel, viewport);
         }
 
         /// <summary>
@@ -118,8 +117,7 @@ namespace Altevex.WPF.Wpf3d.Factories
             var leds = displayDataModel.LedLayers.Select(x => new Device3DLEDLayer { ID = x.Id, Layer = x.Name, PosX = x.PosX, PosY = x.PosY });
             renderModel.LEDLayers.AddRange(leds);
 
-            var keyboardDeviceView = new Wpf3DKeyboardDeviceView(pool, renderModel, viewport);
-            return keyboardDeviceView;
+            return new Wpf3DKeyboardDeviceView(pool, renderModel, viewport);
         }
 
         /// <summary>
@@ -157,8 +155,7 @@ namespace Altevex.WPF.Wpf3d.Factories
             });
             renderModel.ButtonLayers.AddRange(buttons);
 
-            var mouseDeviceView = new Wpf3DMouseDeviceView(pool, renderModel, viewport);
-            return mouseDeviceView;
+            return new Wpf3DMouseDeviceView(pool, renderModel, viewport);
         }
 
         /// <summary>
@@ -194,8 +191,7 @@ namespace Altevex.WPF.Wpf3d.Factories
             });
             renderModel.ButtonLayers.AddRange(buttons);
 
-            var mouseDeviceView = new Wpf3DMousepadDeviceView(pool, renderModel, viewport);
-            return mouseDeviceView;
+            return new Wpf3DMousepadDeviceView(pool, renderModel, viewport);
         }
 
         /// <summary>
@@ -205,8 +201,7 @@ namespace Altevex.WPF.Wpf3d.Factories
         {
             //We don't yet have a different microphone render device.
             //Instead, we can just use the mouse's one
-            var microphoneDeviceView = CreateMouseDeviceView(deviceAssetsPath, displayData, viewport);
-            return microphoneDeviceView;
+            return CreateMouseDeviceView(deviceAssetsPath, displayData, viewport);
         }
 
         /// <summary>
@@ -246,8 +241,7 @@ namespace Altevex.WPF.Wpf3d.Factories
             // The sprite sheet drives the headset rotation animation.
             renderModel.RotateAnimation = displayDataModel.SpriteSheet;
 
-            var headsetDeviceView = new Wpf3DHeadsetDeviceView(pool, renderModel, viewport);
-            return headsetDeviceView;
+            return new Wpf3DHeadsetDeviceView(pool, renderModel, viewport);
         }
     }
 }
