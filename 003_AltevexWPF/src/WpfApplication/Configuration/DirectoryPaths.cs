@@ -13,14 +13,12 @@ namespace Altevex.WPF.WpfApplication.Configuration
 
         public static string DataPath(string rootPath)
         {
-            var path = CombineAndEnsure(rootPath, Data);
-            return path;
+            return CombineAndEnsure(rootPath, Data);
         }
 
         public static string LogPath(string rootPath)
         {
-            var path = CombineAndEnsure(rootPath, Logs);
-            return path;
+            return CombineAndEnsure(rootPath, Logs);
         }
 
         /// <summary>

@@ -190,9 +190,7 @@ namespace Altevex.WPF.EventHandling.SoftwareUpdateEvents.UpdateWorkflows
         private UpdateOverviewPageModel CreateErrorPageModel(string message, DelegateCommand onCancel, DelegateCommand onRetry)
         {
             var step = UpdateOverviewActionNeededStepModel.SomethingWentWrongAction(message, onCancel, onRetry);
-            var pageModel = new UpdateOverviewPageModel(new List<UpdateOverviewStepModel> { step });
-
-            return pageModel;
+            return new UpdateOverviewPageModel(new List<UpdateOverviewStepModel> { step });
         }
 
 
@@ -201,8 +199,7 @@ namespace Altevex.WPF.EventHandling.SoftwareUpdateEvents.UpdateWorkflows
             var step = UpdateOverviewActionNeededStepModel.SomethingWentWrongAction(message, onCancel, onRetry);
             // Null, empty or whitespace warnings become null.
             step.WarningMessage = string.IsNullOrWhiteSpace(warningMessage) ? null : warningMessage;
-            var pageModel = new UpdateOverviewPageModel(new List<UpdateOverviewStepModel> { step });
-            return pageModel;
+            return new UpdateOverviewPageModel(new List<UpdateOverviewStepModel> { step });
         }
 
         private UpdateOverviewPageModel CreateSuccessPageModel()
@@ -211,9 +208,7 @@ namespace Altevex.WPF.EventHandling.SoftwareUpdateEvents.UpdateWorkflows
             // navigating.
             var step = UpdateOverviewResultStepModel.CreateUpdateResultSuccessStepWithSingleIcon("Software was updated sucessfully.", _updateIcon);
 
-            var pageModel = new UpdateOverviewPageModel(new List<UpdateOverviewStepModel> { step });
-
-            return pageModel;
+            return new UpdateOverviewPageModel(new List<UpdateOverviewStepModel> { step });
         }
 
     }
