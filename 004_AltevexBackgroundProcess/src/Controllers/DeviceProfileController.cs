@@ -210,8 +210,7 @@ namespace Altevex.BackgroundProcess.Controllers
         {
             try
             {
-                var profiles = await _profileRepository.GetDeviceProfiles(pid);
-                return profiles;
+                return await _profileRepository.GetDeviceProfiles(pid);
             }
             catch (Exception e)
             {

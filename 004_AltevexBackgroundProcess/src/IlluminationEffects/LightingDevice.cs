@@ -57,7 +57,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects
             var meta = metadataContainer.Resource;
             // LED positions are ordered by Id so that list index n is LED n; without the sort the
             // colour order would follow the metadata order.
-            var res = new LightingDevice(
+            return new LightingDevice(
                         PidConverter.PidStringToInt(meta.PID),
                         PidConverter.PidStringToInt(meta.DonglePid),
                         metadataVersion: meta.Version,
@@ -74,7 +74,6 @@ namespace Altevex.BackgroundProcess.IlluminationEffects
                             meta.LightCapabilities.Aimo.Height),
                         mainPid: PidConverter.PidStringToInt(meta.MainPid)
                     );
-            return res;
         }
     }
 }

@@ -147,8 +147,7 @@ namespace Altevex.BackgroundProcess.LocalData
             {
                 return null;
             }
-            var result = records.OrderBy(x => x.Timestamp).First();
-            return result;
+            return records.OrderBy(x => x.Timestamp).First();
         }
 
         private void MigrateDatabase()

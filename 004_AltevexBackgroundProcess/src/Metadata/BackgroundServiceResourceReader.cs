@@ -54,8 +54,7 @@ namespace Altevex.BackgroundProcess.Metadata
             // Grouping by PID and folding keeps the higher Version; on a tie the earlier file wins
             // because the comparison is strict.
             var lookup = allResources.ToLookup(x => x.Resource.PID);
-            var filtered = lookup.Select(x => x.Aggregate((high, current) => current.Resource.Version > high.Resource.Version ? current : high));
-            return filtered;
+            return lookup.Select(x => x.Aggregate((high, current) => current.Resource.Version > high.Resource.Version ? current : high));
         }
 
         private async Task<BackgroundServiceMetadataDto> ReadResource(string filePath)
@@ -67,8 +66,7 @@ namespace Altevex.BackgroundProcess.Metadata
                 NullValueHandling = NullValueHandling.Ignore
             };
 
-            var metadata = JsonConvert.DeserializeObject<BackgroundServiceMetadataDto>(contents, settings);
-            return metadata;
+            return JsonConvert.DeserializeObject<BackgroundServiceMetadataDto>(contents, settings);
         }
     }
 }

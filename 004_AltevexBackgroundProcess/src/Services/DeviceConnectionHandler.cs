@@ -342,8 +342,7 @@ namespace Altevex.BackgroundProcess.Services
 
         private async Task<IAudioCommunication> GetAudioCommunication(string devicePid)
         {
-            var audioComm = await _audioDeviceHandler.GetOrCreate(devicePid);
-            return audioComm;
+            return await _audioDeviceHandler.GetOrCreate(devicePid);
         }
 
         private async Task ChannelReaderLoop(CancellationToken cancellationToken)
@@ -847,8 +846,7 @@ namespace Altevex.BackgroundProcess.Services
         {
             // SingleOrDefault throws if two catalogue entries share the pid, including duplicates
             // added by GetMetadataForDevicePid.
-            var metadata = _knownDevices.SingleOrDefault(x => x.Resource.PID == pid || x.Resource.DonglePid == pid);
-            return metadata;
+            return _knownDevices.SingleOrDefault(x => x.Resource.PID == pid || x.Resource.DonglePid == pid);
         }
         private bool DeviceIsOnExclusionList(string devicePid)
         {

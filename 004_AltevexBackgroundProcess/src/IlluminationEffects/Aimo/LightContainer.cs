@@ -61,8 +61,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo
             var compColor = Color.FromArgb((int)compAlpha, border);
             var realColor = Color.FromArgb((int)realAlpha, center);
 
-            Color color = realColor.BlendByAlpha(compColor);
-            return color;
+            return realColor.BlendByAlpha(compColor);
         }
 
         public void NextColor()

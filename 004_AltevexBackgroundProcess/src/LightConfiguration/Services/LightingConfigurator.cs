@@ -91,8 +91,7 @@ namespace Altevex.BackgroundProcess.LightConfiguration.Services
                 return knownConfig;
             }
             
-            int brightnessInt = await fwComm.GetLightBrightness();
-            var brightness = brightnessInt;
+            int brightness = await fwComm.GetLightBrightness();
             // The maximum is clamped to 1..255 so the division below never divides by zero. For
             // example, brightness 128 with a maximum of 255 gives about 0.5, and the intensity is
             // active whenever the brightness is above 0.

@@ -22,8 +22,7 @@ namespace Altevex.BackgroundProcess.LocalData.Entities
         /// </summary>
         public DeviceProfiles.Models.DeviceProfile GetDeviceProfileFromPayload()
         {
-            var result = JsonConvert.DeserializeObject<Altevex.BackgroundProcess.DeviceProfiles.Models.DeviceProfile>(DeviceProfile);
-            return result;
+            return JsonConvert.DeserializeObject<Altevex.BackgroundProcess.DeviceProfiles.Models.DeviceProfile>(DeviceProfile);
         }
 
         /// <summary>
