@@ -124,8 +124,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Headset
                         IsTrebleBoosEnabled = await comm.GetTrebleBoostOnOff(),
                         TrebleBoostLevel = await comm.GetTrebleBoostLevel(),
                     });
-                var configuration = new HeadsetConfiguration(headsetSettings, equalizer);
-                return configuration;
+                return new HeadsetConfiguration(headsetSettings, equalizer);
             }
             catch (NullReferenceException ex)
             {

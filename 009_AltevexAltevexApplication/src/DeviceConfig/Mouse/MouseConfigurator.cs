@@ -124,9 +124,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Mouse
         public async Task<bool> ChangeDpiLevelConfiguration(Guid deviceId, int selectedDpiLevel)
         {
             var fwComm = await GetDeviceComunication(deviceId);
-            bool isSucessfulShare = await fwComm.SetDpiLevel(selectedDpiLevel);
-
-            return isSucessfulShare;
+            return await fwComm.SetDpiLevel(selectedDpiLevel);
         }
 
         /// <summary>
@@ -138,9 +136,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.Mouse
         public async Task<bool> ChangePollingRateConfiguration(Guid deviceId, int change)
         {
             var fwComm = await GetDeviceComunication(deviceId);
-            bool IsSucessfulShare = await fwComm.SetPollingRate(change);
-
-            return IsSucessfulShare;
+            return await fwComm.SetPollingRate(change);
         }
 
         /// <summary>
