@@ -34,7 +34,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoEffect.E
 
         #region Ring
 
-        private List<Ring2> rings;
+        private List<DpiRing> rings;
 
         private int ringId;
         private Point _MIDDLE_POINT = new Point(96, 60);
@@ -54,7 +54,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoEffect.E
 
         public DpiEvent(string[] pids)
         {
-            rings = new List<Ring2>();
+            rings = new List<DpiRing>();
             var rect = AimoFX.Engine.GetRectOfActualFrame(pids);
             ringMaxSize = Math.Max(rect.Width, rect.Height);
             _MIDDLE_POINT = new Point(rect.Left + rect.Width / 2, rect.Top + rect.Height / 2);
@@ -79,14 +79,14 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoEffect.E
                 mut.WaitOne();
                 // Up rings start at size 1 and grow; down rings start at the maximum size and
                 // shrink.
-                rings.Add(new Ring2(ringId, 1, ringColor,true, 1));
+                rings.Add(new DpiRing(ringId, 1, ringColor,true, 1));
                 mut.ReleaseMutex();
             }
             else
             {
                 Console.WriteLine("Adding down ring");
                 mut.WaitOne();
-                rings.Add(new Ring2(ringId, ringMaxSize, ringColor,true, -1));
+                rings.Add(new DpiRing(ringId, ringMaxSize, ringColor,true, -1));
                 mut.ReleaseMutex();
             }
             ringId++;

@@ -7,7 +7,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoEffect.E
     /// Holds one DPI ring: fixed id, colour and direction (1 growing, -1 shrinking) with a mutable
     /// size and active flag.
     /// </summary>
-    public class Ring2
+    public class DpiRing
     {
         /*
          * Circles:
@@ -50,7 +50,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoEffect.E
             set { this.inactiveTick = value; }
         }
 
-        public Ring2(int id, int size, Color ringColor, bool isActive, int direction)
+        public DpiRing(int id, int size, Color ringColor, bool isActive, int direction)
         {
             InactiveTick = 1;
 		    this.id = id;
