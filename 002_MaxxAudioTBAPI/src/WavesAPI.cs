@@ -838,14 +838,14 @@ namespace MaxxAudioTB_API
 
             // For a single-endpoint definition this returns that endpoint; for Both with Default
             // it stays Both.
-            EndPointInternal endPoint = ExtractEndPoint(ref control, ExternalEndPoint, (uint)parameter);
+            EndPointInternal endPoint = ExtractEndPoint(ref control, ExternalEndPoint, parameter);
 
             if (control.IsCapture)
             {
                 // Capture parameters ignore the endpoint and return false when the capture
                 // connection is not open.
                 if (IntPtr.Zero != m_WFXHandleTypeA_Capture)
-                    bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_SetParameter(m_WFXHandleTypeA_Capture, (uint)parameter, value);
+                    bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_SetParameter(m_WFXHandleTypeA_Capture, parameter, value);
             }
             else
             {
@@ -877,7 +877,7 @@ namespace MaxxAudioTB_API
             if (type == Type.SFX || type == Type.Both)
             {
                 //SFX Type can get both NX and A parameters
-                bResSet = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_SetParameter(m_WFXHandleTypeC_NX_Game, (uint)parameter, value);
+                bResSet = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_SetParameter(m_WFXHandleTypeC_NX_Game, parameter, value);
 
                 // Parameter 2420 is mirrored to 2419 with the same value. The result of that
                 // second write replaces the first, so a failed 2420 write can still report true.
@@ -892,7 +892,7 @@ namespace MaxxAudioTB_API
             if (type == Type.MFX || type == Type.Both)
             {
                 //MFX Type get just A parameters
-                bResSet = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_SetParameter(m_WFXHandleTypeA_Render_Game, (uint)parameter, value);
+                bResSet = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_SetParameter(m_WFXHandleTypeA_Render_Game, parameter, value);
             }
             return bResSet;
         }
@@ -903,12 +903,12 @@ namespace MaxxAudioTB_API
             if (type == Type.SFX || type == Type.Both)
             {
                 //SFX Type can get both NX and A parameters
-                bResSet = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_SetParameter(m_WFXHandleTypeC_NX_Chat, (uint)parameter, value);
+                bResSet = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_SetParameter(m_WFXHandleTypeC_NX_Chat, parameter, value);
             }
             if (type == Type.MFX || type == Type.Both)
             {
                 //MFX Type get just A parameters
-                bResSet = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_SetParameter(m_WFXHandleTypeA_Render_Chat, (uint)parameter, value);
+                bResSet = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_SetParameter(m_WFXHandleTypeA_Render_Chat, parameter, value);
             }
 
             return bResSet;
@@ -955,7 +955,7 @@ namespace MaxxAudioTB_API
             // Capture reads ignore the resolved endpoint.
             if (control.IsCapture)
             {
-                bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_GetParameter(m_WFXHandleTypeA_Capture, (uint)parameter, ref value);
+                bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_GetParameter(m_WFXHandleTypeA_Capture, parameter, ref value);
             }
             else
             {
@@ -964,11 +964,11 @@ namespace MaxxAudioTB_API
                     //SFX Type can get both NX and A parameters
                     if (EndPoint.Game == externalEndPoint)
                     {
-                        bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_GetParameter(m_WFXHandleTypeC_NX_Game, (uint)parameter, ref value);
+                        bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_GetParameter(m_WFXHandleTypeC_NX_Game, parameter, ref value);
                     }
                     if (EndPoint.Chat == externalEndPoint)
                     {
-                        bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_GetParameter(m_WFXHandleTypeC_NX_Chat, (uint)parameter, ref value);
+                        bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_GetParameter(m_WFXHandleTypeC_NX_Chat, parameter, ref value);
                     }
                 }
                 else if (control.Type == Type.MFX)
@@ -976,11 +976,11 @@ namespace MaxxAudioTB_API
                     //MFX Type get just A parameters
                     if (EndPoint.Game == externalEndPoint)
                     {
-                        bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_GetParameter(m_WFXHandleTypeA_Render_Game, (uint)parameter, ref value);
+                        bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_GetParameter(m_WFXHandleTypeA_Render_Game, parameter, ref value);
                     }
                     if (EndPoint.Chat == externalEndPoint)
                     {
-                        bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_GetParameter(m_WFXHandleTypeA_Render_Chat, (uint)parameter, ref value);
+                        bRes = MaxxAudioAPOShellCS.Native.WavesFXAPI.WavesFX_GetParameter(m_WFXHandleTypeA_Render_Chat, parameter, ref value);
                     }
                 }
             }
