@@ -116,7 +116,7 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.DeviceSettings.Controls.KeyboardCon
 
             if (setting is AutomaticStandbyConfigurationModel config)
             {
-                AutomaticStandbySetting.Configuration = (AutomaticStandbyConfigurationModel)config;
+                AutomaticStandbySetting.Configuration = config;
             }
         }
         /// <summary>
