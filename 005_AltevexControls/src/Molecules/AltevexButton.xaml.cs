@@ -62,7 +62,7 @@ namespace Altevex.Controls.Molecules
 
         public Object Icon
         {
-            get { return (Object)GetValue(IconProperty); }
+            get { return GetValue(IconProperty); }
             set { SetValue(IconProperty, value); }
         }
 

@@ -239,7 +239,7 @@ namespace Altevex.Controls.Molecules
 
         private void SetFocus()
         {
-            (RenameBox as TextBox).Focus();
+            RenameBox.Focus();
         }
 
         private static void NameChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
