@@ -151,7 +151,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Services
         {
             // Takes byte 1 of the shortcut as the key, so 0x06000400 maps to the keyboard preset
             // built from key 0x04.
-            return (int)SimplePreset.CreateKeyCodeSequence((int)EasySwitchKeyGroupId.KeyboardKeys, (byte)((shortcutCode & 0xFF00) >> 8));
+            return SimplePreset.CreateKeyCodeSequence((int)EasySwitchKeyGroupId.KeyboardKeys, (byte)((shortcutCode & 0xFF00) >> 8));
         }
 
         #endregion
