@@ -26,7 +26,7 @@ namespace UpdateServers
         public IResult Latest(IEnumerable<string> pids)
         {
             var asked = new HashSet<string>(pids.Select(x => x.Trim()), StringComparer.OrdinalIgnoreCase);
-            var array = new JsonArray(Newest().Where(x => asked.Contains(x.Key)).Select(x => (JsonNode)x.Value).ToArray());
+            var array = new JsonArray(Newest().Where(x => asked.Contains(x.Key)).Select(x => x.Value).ToArray());
 
             return Results.Text(array.ToJsonString(), "application/json");
         }
