@@ -253,7 +253,7 @@ namespace Altevex.BackgroundProcess.Services
                     IFirmwareCommunication comm = await _deviceHandler.GetOrCreate(device.Pid, device.MainPid, device.DllPath, device.DllName, false).ConfigureAwait(false);
                     if (enable)
                     {
-                        await comm.SetLightEffect(9);
+                        await comm.SetLightEffect(AimoFxId);
                     }
                     await comm.SetLedDirectControl(enable);
                 }

@@ -7,6 +7,7 @@ using Altevex.BackgroundProcess.KeyAssignment;
 using Altevex.BackgroundProcess.SignalR;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Abstractions.SignalR;
+using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Messaging.Channels;
 using System;
 using System.Collections.Generic;
@@ -266,7 +267,7 @@ namespace Altevex.BackgroundProcess.Services
             // Steps by a fixed 0.05, so twenty detents cover the whole 0 to 1 range. Any value
             // other than WheelDown counts as up. The result is clamped: 0.97 turned up gives 1.02,
             // stored as 1, and 0.03 turned down gives -0.02, stored as 0.
-            var newValue = encoderWheelValue == WheelValue.WheelDown ? oldValue - 0.05 : oldValue + 0.05;
+            var newValue = encoderWheelValue == WheelValue.WheelDown ? oldValue - SharedStaticFields.EncoderWheelStepSize : oldValue + SharedStaticFields.EncoderWheelStepSize;
 
             return Math.Clamp(newValue, minVal, maxVal);
         }

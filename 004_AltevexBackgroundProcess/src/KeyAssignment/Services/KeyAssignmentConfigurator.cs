@@ -7,6 +7,7 @@ using Altevex.BackgroundProcess.Abstractions;
 using Altevex.BackgroundProcess.DeviceProfiles.Abstractions;
 using Altevex.BackgroundProcess.DeviceProfiles.Models;
 using Altevex.BackgroundProcess.KeyAssignment.Abstractions;
+using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.KeyAssignment;
 using Altevex.SharedCore.Messaging.Channels;
@@ -107,7 +108,7 @@ namespace Altevex.BackgroundProcess.KeyAssignment.Services
         {
             // Button 0 on the normal layer, function code built from 11 and 128.
             var micMonitorDefaultAssignment = new FunctionAssignment(0, ButtonLayers.Normal, new AssignmentFunction(
-                KeyAssignmentHelper.CreateKeyCodeSequence((byte) 11, (byte) 128), null));
+                KeyAssignmentHelper.CreateKeyCodeSequence((byte) 11, (byte) SoftwareFunctionType.MicMonitoring), null));
 
             // Goes through SetAssignment so the default is written to the profile and, where the
             // capabilities allow, to hardware.
