@@ -7,6 +7,7 @@ using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Abstractions;
 using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Models;
 using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Models.FunctionDescriptions;
 using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Models.FunctionDescriptions.Abstractions;
+using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.SimplePresets;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.KeyAssignment;
@@ -209,7 +210,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Services
         /// </summary>
         private int SpecialKeyboardKeyToSimpleKeyAssignment(int specialCode)
         {
-            byte firstByte = 12;
+            byte firstByte = (byte)EasySwitchKeyGroupId.KeyboardKeys;
             var secondByte = (specialCode & 0xff0000) >> 16;
             byte keycode = 0;
 
@@ -261,7 +262,7 @@ namespace Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Services
         {
             var keyAssignment = (shortcutCode & 0xff00) >> 8;
 
-            return SimplePreset.CreateKeyCodeSequence(12, (byte)keyAssignment);
+            return SimplePreset.CreateKeyCodeSequence((byte)EasySwitchKeyGroupId.KeyboardKeys, (byte)keyAssignment);
         }
     }
 }
