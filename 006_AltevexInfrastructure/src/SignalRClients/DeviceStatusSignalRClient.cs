@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
 using Altevex.AltevexApplication.Abstractions;
 using Altevex.SharedCore.Abstractions.SignalR;
+using Altevex.SharedCore.IPC;
 
 #endregion
 
@@ -50,9 +51,9 @@ namespace Altevex.Infrastructure.SignalRClients
 
                     // Handlers are registered only after StartAsync succeeds, so a failed attempt
                     // leaves none on a connection that is then discarded.
-                    _hubConnection.On<ConnectionStatusChangeSignalRMessage>("SendConnectionStatusChange", connectionChangeAction);
-                    _hubConnection.On<ProfileChangeSignalRMessage>("SendProfileChange", profileChangeAction);
-                    _hubConnection.On<DpiLevelChangeSignalRMessage>("SendDpiLevelChange", dpiLevelChangeAction);
+                    _hubConnection.On<ConnectionStatusChangeSignalRMessage>(SignalRMessageNames.ConnectionMessage, connectionChangeAction);
+                    _hubConnection.On<ProfileChangeSignalRMessage>(SignalRMessageNames.ProfileMessage, profileChangeAction);
+                    _hubConnection.On<DpiLevelChangeSignalRMessage>(SignalRMessageNames.DpiLevelMessage, dpiLevelChangeAction);
 
                     // If all is OK, exit the loop.
                     break;

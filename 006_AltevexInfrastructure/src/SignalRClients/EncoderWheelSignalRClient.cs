@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
 using Altevex.AltevexApplication.Abstractions;
 using Altevex.SharedCore.Abstractions.SignalR;
+using Altevex.SharedCore.IPC;
 
 #endregion
 
@@ -42,7 +43,7 @@ namespace Altevex.Infrastructure.SignalRClients
                     // Handlers are attached only once the connection has started.
                     await _hubConnection.StartAsync(cancellationToken);
 
-                    _hubConnection.On<EncoderWheelSignalRMessage>("SendEncoderWheelCallback", encoderWheelAction);
+                    _hubConnection.On<EncoderWheelSignalRMessage>(SignalRMessageNames.EncoderWheelMessage, encoderWheelAction);
 
                     // If all is OK, exit the loop.
                     break;
