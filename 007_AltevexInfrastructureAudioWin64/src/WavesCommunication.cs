@@ -69,7 +69,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.SetParameter(1116, Convert.ToDouble(on), WavesAPI.EndPoint.global);
+                return WavesApiInstance.SetParameter(Parameters.NoiseGateOnOff, Convert.ToDouble(on), WavesAPI.EndPoint.global);
             });
         }
 
@@ -84,7 +84,7 @@ namespace Altevex.Infrastructure.Audio.Win64
                 return await Task.Run(() =>
                 {
                     // Noise Gate is obscenely sensitive
-                    return WavesApiInstance.SetParameter(1122, Lerp(-140, -30, value), WavesAPI.EndPoint.global);
+                    return WavesApiInstance.SetParameter(Parameters.NoiseGateThreshold, Lerp(-140, -30, value), WavesAPI.EndPoint.global);
                 });
             }
             catch (Exception e)
@@ -99,7 +99,7 @@ namespace Altevex.Infrastructure.Audio.Win64
             return await Task.Run(() =>
             {
                 // Any value other than exactly 1 reads as off.
-                return WavesApiInstance.GetParameter(1116, WavesAPI.EndPoint.active) == 1;
+                return WavesApiInstance.GetParameter(Parameters.NoiseGateOnOff, WavesAPI.EndPoint.active) == 1;
             });
         }
         public async Task<double> GetNoiseGateLevel()
@@ -107,7 +107,7 @@ namespace Altevex.Infrastructure.Audio.Win64
             var retFloat = await Task.Run(() =>
             {
                 // Noise Gate is obscenely sensitive
-                return WavesApiInstance.GetParameter(1122, WavesAPI.EndPoint.active);
+                return WavesApiInstance.GetParameter(Parameters.NoiseGateThreshold, WavesAPI.EndPoint.active);
             });
             // Inverse of the set mapping, so -85 comes back as 0.5; values outside -140..-30 give
             // results outside 0..1.
@@ -121,21 +121,21 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.SetParameter(150, on, WavesAPI.EndPoint.global);
+                return WavesApiInstance.SetParameter(Parameters.GameDialogBoostOnOff, on, WavesAPI.EndPoint.global);
             });
         }
         public async Task<bool> SetGameDialogieBoostLevel(double level)
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.SetParameter(151, Lerp(GameDialogMin, GameDialogMax, level), WavesAPI.EndPoint.global);
+                return WavesApiInstance.SetParameter(Parameters.GameDialogBoostIntensity, Lerp(GameDialogMin, GameDialogMax, level), WavesAPI.EndPoint.global);
             });
         }
         public async Task<bool> GetGameDialogueBoost()
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.GetParameter(150, WavesAPI.EndPoint.active) == 1;
+                return WavesApiInstance.GetParameter(Parameters.GameDialogBoostOnOff, WavesAPI.EndPoint.active) == 1;
             });
         }
 
@@ -143,7 +143,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             var retFloat = await Task.Run(() =>
             {
-                return WavesApiInstance.GetParameter(151, WavesAPI.EndPoint.active);
+                return WavesApiInstance.GetParameter(Parameters.GameDialogBoostIntensity, WavesAPI.EndPoint.active);
             });
             return Unlerp(GameDialogMin, GameDialogMax, retFloat);
         }
@@ -156,7 +156,7 @@ namespace Altevex.Infrastructure.Audio.Win64
 
             return await Task.Run(() =>
             {
-                return WavesApiInstance.SetParameter(2772, lerpedVal, WavesAPI.EndPoint.mic);
+                return WavesApiInstance.SetParameter(Parameters.GameChatMix, lerpedVal, WavesAPI.EndPoint.mic);
             });
         }
 
@@ -164,7 +164,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             var retFloat = await Task.Run(() =>
             {
-                return WavesApiInstance.GetParameter(2772, WavesAPI.EndPoint.mic);
+                return WavesApiInstance.GetParameter(Parameters.GameChatMix, WavesAPI.EndPoint.mic);
             });
             return Unlerp(-1, 1, retFloat);
         }
@@ -214,7 +214,7 @@ namespace Altevex.Infrastructure.Audio.Win64
             {
                 // Copied into a local per iteration so each lambda captures its own id, not the
                 // loop variable.
-                uint parameter = Convert.ToUInt32(1167 + i * WavesCommunication.GameDialogMin);
+                uint parameter = Convert.ToUInt32(Parameters.MicrophoneEQBand1Gain + i * WavesCommunication.GameDialogMin);
                 t.Add(Task.Run(() =>
                 {
                     return WavesApiInstance.GetParameter(parameter, WavesAPI.EndPoint.global);
@@ -232,7 +232,7 @@ namespace Altevex.Infrastructure.Audio.Win64
             List<double> bandValues = new List<double>();
             for (int band = 0; band < WavesCommunication.GameDialogMin; band++)
             {
-                uint parameter = Convert.ToUInt32(47 + band * WavesCommunication.GameDialogMin);
+                uint parameter = Convert.ToUInt32(Parameters.GameEQBand1Gain + band * WavesCommunication.GameDialogMin);
                 double value = await Task.Run(() =>
                 {
                     return WavesApiInstance.GetParameter(parameter, WavesAPI.EndPoint.active);
@@ -277,7 +277,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.GetParameter(2785, WavesAPI.EndPoint.global);
+                return WavesApiInstance.GetParameter(Parameters.SHHVolume, WavesAPI.EndPoint.global);
             });
         }
 
@@ -327,7 +327,7 @@ namespace Altevex.Infrastructure.Audio.Win64
             var t = new List<Task>();
             for (int band = 0; band < eqBands.Length; band++)
             {
-                uint parameter = Convert.ToUInt32(1167 + band * WavesCommunication.GameDialogMin);
+                uint parameter = Convert.ToUInt32(Parameters.MicrophoneEQBand1Gain + band * WavesCommunication.GameDialogMin);
                 double bandValue = eqBands[band];
                 t.Add(Task.Run(() =>
                 {
@@ -343,7 +343,7 @@ namespace Altevex.Infrastructure.Audio.Win64
             // Only the upper bound is checked; a negative band makes Convert.ToUInt32 throw
             // OverflowException.
             if (eqBand >= WavesCommunication.GameDialogMin) throw new ArgumentException("eqBands has incorrect length");
-            uint parameter = Convert.ToUInt32(47 + eqBand * WavesCommunication.GameDialogMin);
+            uint parameter = Convert.ToUInt32(Parameters.GameEQBand1Gain + eqBand * WavesCommunication.GameDialogMin);
             return await Task.Run(() =>
             {
                 return WavesApiInstance.SetParameter(
@@ -374,7 +374,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.SetParameter(2785, level, WavesAPI.EndPoint.global);
+                return WavesApiInstance.SetParameter(Parameters.SHHVolume, level, WavesAPI.EndPoint.global);
             });
         }
 
@@ -478,7 +478,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.SetParameter(6, on, WavesAPI.EndPoint.global);
+                return WavesApiInstance.SetParameter(Parameters.GameBassBoostOnOff, on, WavesAPI.EndPoint.global);
             });
         }
         public async Task<bool> SetBassBoostLevel(double level)
@@ -486,21 +486,21 @@ namespace Altevex.Infrastructure.Audio.Win64
             return await Task.Run(() =>
             {
                 // 0..1 maps onto 0..100, e.g. 0.25 gives 25.
-                return WavesApiInstance.SetParameter(4, Lerp(0.0, 100.0, level), WavesAPI.EndPoint.global);
+                return WavesApiInstance.SetParameter(Parameters.GameBassBoostIntensity, Lerp(0.0, 100.0, level), WavesAPI.EndPoint.global);
             });
         }
         public async Task<bool> SetTrebleBoostOnOff(double on)
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.SetParameter(9, on, WavesAPI.EndPoint.global);
+                return WavesApiInstance.SetParameter(Parameters.GameTrebleBoostOnOff, on, WavesAPI.EndPoint.global);
             });
         }
         public async Task<bool> SetTrebleBoostLevel(double level)
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.SetParameter(7, Lerp(0.0, 100.0, level), WavesAPI.EndPoint.global);
+                return WavesApiInstance.SetParameter(Parameters.GameTrebleBoostIntensity, Lerp(0.0, 100.0, level), WavesAPI.EndPoint.global);
             });
         }
         public async Task<bool> GetBassBoostOnOff()
@@ -508,14 +508,14 @@ namespace Altevex.Infrastructure.Audio.Win64
             return await Task.Run(() =>
             {
                 // Any positive value counts as on.
-                return WavesApiInstance.GetParameter(6, WavesAPI.EndPoint.global) > 0;
+                return WavesApiInstance.GetParameter(Parameters.GameBassBoostOnOff, WavesAPI.EndPoint.global) > 0;
             });
         }
         public async Task<double> GetBassBoostLevel()
         {
             var retFloat = await Task.Run(() =>
             {
-                return WavesApiInstance.GetParameter(4, WavesAPI.EndPoint.global);
+                return WavesApiInstance.GetParameter(Parameters.GameBassBoostIntensity, WavesAPI.EndPoint.global);
             });
             return Unlerp(0.0, 100.0, retFloat);
         }
@@ -523,14 +523,14 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.GetParameter(9, WavesAPI.EndPoint.global) > 0;
+                return WavesApiInstance.GetParameter(Parameters.GameTrebleBoostOnOff, WavesAPI.EndPoint.global) > 0;
             });
         }
         public async Task<double> GetTrebleBoostLevel()
         {
             var retFloat = await Task.Run(() =>
             {
-                return WavesApiInstance.GetParameter(7, WavesAPI.EndPoint.global);
+                return WavesApiInstance.GetParameter(Parameters.GameTrebleBoostIntensity, WavesAPI.EndPoint.global);
             });
             return Unlerp(0.0, 100.0, retFloat);
         }
