@@ -177,15 +177,15 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             bool w3dGame = (await Task.Run(() =>
             {
-                return WavesApiInstance.GetSubPreset(1);
+                return WavesApiInstance.GetSubPreset(SubPresets.SUBTYPE_NX_GAME);
             }));
             bool w3dMusic = (await Task.Run(() =>
             {
-                return WavesApiInstance.GetSubPreset(3);
+                return WavesApiInstance.GetSubPreset(SubPresets.SUBTYPE_NX_MUSIC);
             }));
             bool w3dMovie = (await Task.Run(() =>
             {
-                return WavesApiInstance.GetSubPreset(2);
+                return WavesApiInstance.GetSubPreset(SubPresets.SUBTYPE_NX_MOVIE);
             }));
             // Note the sub-preset numbers are not in enum order: Game is 1, Movie 2, Music 3.
             if (w3dGame) return Waves3DAudioPreset.Game;
@@ -198,7 +198,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.GetSubPreset(0);
+                return WavesApiInstance.GetSubPreset(SubPresets.SUBTYPE_NX_ON_OFF);
             });
         }
 
@@ -249,15 +249,15 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             bool shhLegacy = (await Task.Run(() =>
             {
-                return WavesApiInstance.GetSubPreset(5);
+                return WavesApiInstance.GetSubPreset(SubPresets.SUBTYPE_SHH_LEGACY);
             }));
             bool shhFootSteps = (await Task.Run(() =>
             {
-                return WavesApiInstance.GetSubPreset(6);
+                return WavesApiInstance.GetSubPreset(SubPresets.SUBTYPE_SHH_1);
             }));
             bool shhStealth = (await Task.Run(() =>
             {
-                return WavesApiInstance.GetSubPreset(7);
+                return WavesApiInstance.GetSubPreset(SubPresets.SUBTYPE_SHH_2);
             }));
             if (shhLegacy) return SuperHumanHearingPreset.Legacy;
             if (shhFootSteps) return SuperHumanHearingPreset.FootSteps;
@@ -269,7 +269,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.GetSubPreset(4);
+                return WavesApiInstance.GetSubPreset(SubPresets.SUBTYPE_SHH_ON_OFF);
             });
         }
 
@@ -291,13 +291,13 @@ namespace Altevex.Infrastructure.Audio.Win64
             switch (setting)
             {
                 case Waves3DAudioPreset.Game:
-                    subtype = 1;
+                    subtype = SubPresets.SUBTYPE_NX_GAME;
                     break;
                 case Waves3DAudioPreset.Movie:
-                    subtype = 2;
+                    subtype = SubPresets.SUBTYPE_NX_MOVIE;
                     break;
                 case Waves3DAudioPreset.Music:
-                    subtype = 3;
+                    subtype = SubPresets.SUBTYPE_NX_MUSIC;
                     break;
                 default:
                     subtype = 0;
@@ -313,7 +313,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.SetSubPreset(0, active);
+                return WavesApiInstance.SetSubPreset(SubPresets.SUBTYPE_NX_ON_OFF, active);
             });
         }
 
@@ -382,7 +382,7 @@ namespace Altevex.Infrastructure.Audio.Win64
         {
             return await Task.Run(() =>
             {
-                return WavesApiInstance.SetSubPreset(4, on);
+                return WavesApiInstance.SetSubPreset(SubPresets.SUBTYPE_SHH_ON_OFF, on);
             });
         }
 
@@ -397,13 +397,13 @@ namespace Altevex.Infrastructure.Audio.Win64
             switch (preset)
             {
                 case SuperHumanHearingPreset.Legacy:
-                    subtype = 5;
+                    subtype = SubPresets.SUBTYPE_SHH_LEGACY;
                     break;
                 case SuperHumanHearingPreset.FootSteps:
-                    subtype = 6;
+                    subtype = SubPresets.SUBTYPE_SHH_1;
                     break;
                 case SuperHumanHearingPreset.Stealth:
-                    subtype = 7;
+                    subtype = SubPresets.SUBTYPE_SHH_2;
                     break;
                 default:
                     subtype = 0;
