@@ -179,7 +179,7 @@ namespace Altevex.Tests.UiJobs
             // The background process's own build output, next to this test project's.
             var testOutput = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             var output = Path.GetFullPath(Path.Combine(testOutput.FullName, "..", "..", "..", "..", "..",
-                "004_AltevexBackgroundProcess", "bin", testOutput.Parent.Name, testOutput.Name));
+                "Altevex.BackgroundProcess", "bin", testOutput.Parent.Name, testOutput.Name));
             var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(output, "Altevex.BackgroundProcess.dll")}\"")
             {
                 WorkingDirectory = output,
