@@ -19,7 +19,6 @@ namespace Altevex.WPF.GlobalPages.Notification
         private InfoFlagDetails _shownFlag;
         private string _title;
         private string _message;
-        private bool _isError;
         private bool _isVisible;
 
         public NotificationBarViewModel(IEventAggregator eventAggregator)
@@ -38,12 +37,6 @@ namespace Altevex.WPF.GlobalPages.Notification
         {
             get => _message;
             set => SetProperty(ref _message, value);
-        }
-
-        public bool IsError
-        {
-            get => _isError;
-            set => SetProperty(ref _isError, value);
         }
 
         public bool IsVisible
@@ -75,7 +68,6 @@ namespace Altevex.WPF.GlobalPages.Notification
             _shownFlag = infoFlag;
             Title = infoFlag.Title;
             Message = infoFlag.Message;
-            IsError = infoFlag.IsError;
             IsVisible = true;
 
             if (infoFlag.Duration.HasValue)

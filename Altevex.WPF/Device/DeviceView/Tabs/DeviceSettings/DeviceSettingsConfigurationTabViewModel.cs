@@ -31,7 +31,6 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.DeviceSettings
         private readonly IConfigurationChangeBus _configurationChangeBus;
 
         private SettingContainerControlModel _settingContainer;
-        private MouseSettingsControlModel _mouseSettings;
         private DpiSettingWheelControlModel _dpiSettingWheel;
         private InfoBoxModel _infoBox;
         private ISettingsFlyoutControlModel _settingsBox;
@@ -49,15 +48,6 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.DeviceSettings
         {
             get => _settingContainer;
             set => SetProperty(ref _settingContainer, value);
-        }
-
-        /// <summary>
-        /// The container as mouse settings; null for any other device.
-        /// </summary>
-        public MouseSettingsControlModel MouseSettings
-        {
-            get => _mouseSettings;
-            set => SetProperty(ref _mouseSettings, value);
         }
 
         /// <summary>
@@ -114,19 +104,16 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.DeviceSettings
             switch (config)
             {
                 case MouseConfigurationModel mouse:
-                    MouseSettings = new MouseSettingsControlModel(mouse, _mouseConfigurator);
-                    SettingContainer = MouseSettings;
+                    SettingContainer = new MouseSettingsControlModel(mouse, _mouseConfigurator);
                     DpiSettingWheel = ReferenceEquals(mouse.DpiConfigurationOptions, DpiConfigurationModel.Invalid)
                         ? DpiSettingWheelControlModel.Invalid
                         : new DpiSettingWheelControlModel(mouse.DeviceId, mouse.DpiConfigurationOptions, _configurationChangeBus);
                     break;
                 case KeyboardConfigurationModel keyboard:
-                    MouseSettings = null;
                     SettingContainer = new KeyboardSettingsControlModel(keyboard, _keyboardConfigurator);
                     DpiSettingWheel = DpiSettingWheelControlModel.Invalid;
                     break;
                 default:
-                    MouseSettings = null;
                     SettingContainer = new SettingContainerControlModel(config);
                     DpiSettingWheel = DpiSettingWheelControlModel.Invalid;
                     break;
