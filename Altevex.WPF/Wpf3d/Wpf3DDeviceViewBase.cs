@@ -70,8 +70,8 @@ namespace Altevex.WPF.Wpf3d
             DpiScale dpiScale = visual == null ? new DpiScale(1, 1) : VisualTreeHelper.GetDpi(visual);
 
             Point zeroPointInVisual = new Point(0, 0);
-            Point overlayOrigin = visual == null ? _viewPortRef.PointToScreen(zeroPointInVisual) : visual.PointToScreen(zeroPointInVisual);
             Point viewPortOrigin = _viewPortRef.PointToScreen(zeroPointInVisual);
+            Point overlayOrigin = visual == null ? viewPortOrigin : visual.PointToScreen(zeroPointInVisual);
             // Offset between the overlay and the viewport, converted from physical pixels to DIPs.
             // For example, a 150 px gap at 1.5 DPI scale gives an offset of 100.
             int pixelOffsetX = (int)((overlayOrigin.X - viewPortOrigin.X) / dpiScale.DpiScaleX);

@@ -71,9 +71,7 @@ namespace Altevex.WPF.WpfApplication.Mocks
             altevexProfile.AvailableAimoScenes.AddRange(realProfile.AvailableAimoScenes);
             // Mocked devices come after the real ones in the profile.
             altevexProfile.ConfiguredDevices.AddRange(_mockedDeviceOverviews);
-            var availableAimoScenes = new List<AimoSceneModel>();
-            if (!realProfile.AvailableAimoScenes.Any()) availableAimoScenes.Add(_mockedAimoScene);
-            altevexProfile.AvailableAimoScenes.AddRange(availableAimoScenes);
+            if (!realProfile.AvailableAimoScenes.Any()) altevexProfile.AvailableAimoScenes.Add(_mockedAimoScene);
             return altevexProfile;
         }
 
