@@ -86,13 +86,7 @@ namespace Altevex.Controls.Molecules
 
         private void txtInputData_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            string text = this.txtInputData.Text ?? string.Empty;
-            int start = this.txtInputData.SelectionStart;
-            string proposed = text.Remove(start, this.txtInputData.SelectionLength).Insert(start, e.Text);
-            int number;
-            // Only the upper bound is checked: a prefix below MinValue, like "1" on the way to
-            // "15", is still valid input.
-            if (!int.TryParse(proposed, out number) || number > MaxValue)
+            if (!AcceptsInsertion(e.Text))
             {
                 // Marking the input handled keeps the typed characters out of the box.
                 e.Handled = true;
@@ -101,11 +95,7 @@ namespace Altevex.Controls.Molecules
 
         private void txtInputData_Pasting(object sender, DataObjectPastingEventArgs e)
         {
-            string text = this.txtInputData.Text ?? string.Empty;
-            int start = this.txtInputData.SelectionStart;
-            string proposed = text.Remove(start, this.txtInputData.SelectionLength).Insert(start, e.DataObject.GetData(DataFormats.Text) as string ?? string.Empty);
-            int number;
-            if (!int.TryParse(proposed, out number) || number > MaxValue)
+            if (!AcceptsInsertion(e.DataObject.GetData(DataFormats.Text) as string ?? string.Empty))
             {
                 // Handled alone does not stop a paste; cancelling the command does.
                 e.CancelCommand();
@@ -117,6 +107,20 @@ namespace Altevex.Controls.Molecules
             // As with typing, the command runs only when the current text passes the range check.
             if (Command != null && Command.CanExecute(CommandParameter))
                 Command.Execute(CommandParameter);
+        }
+
+        /// <summary>
+        /// Whether the text with the inserted characters in place of the selection is a number no
+        /// greater than MaxValue. Only the upper bound is checked: a prefix below MinValue, like "1"
+        /// on the way to "15", is still valid input.
+        /// </summary>
+        private bool AcceptsInsertion(string inserted)
+        {
+            string text = this.txtInputData.Text ?? string.Empty;
+            int start = this.txtInputData.SelectionStart;
+            string proposed = text.Remove(start, this.txtInputData.SelectionLength).Insert(start, inserted);
+            int number;
+            return int.TryParse(proposed, out number) && number <= MaxValue;
         }
 
         /// <summary>
