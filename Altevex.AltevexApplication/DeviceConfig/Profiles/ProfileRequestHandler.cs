@@ -19,12 +19,12 @@ namespace Altevex.AltevexApplication.DeviceConfig.Profiles;
 public class ProfileRequestHandler : IProfileRequestHandler
 {
     private readonly IDeviceProfileHttpClient _deviceProfileHttpClient;
-    private readonly IDeviceStateCollections _deviceStateCollections;
+    private readonly IDeviceStateCollection _deviceStateCollections;
     private readonly IKeyAssignmentConfigurationChangeClient _keyAssignmentClient;
     private readonly ILightConfigurationChangeClient _lightClient;
 
     public ProfileRequestHandler(IDeviceProfileHttpClient deviceProfileHttpClient,
-        IDeviceStateCollections deviceStateCollections, IKeyAssignmentConfigurationChangeClient keyAssignmentClient,
+        IDeviceStateCollection deviceStateCollections, IKeyAssignmentConfigurationChangeClient keyAssignmentClient,
         ILightConfigurationChangeClient lightClient)
     {
         _deviceProfileHttpClient = deviceProfileHttpClient;
@@ -40,7 +40,7 @@ public class ProfileRequestHandler : IProfileRequestHandler
     /// </summary>
     public async Task<DeviceProfileReference> CreateNewProfileForDevice(Guid deviceId, string newProfileName)
     {
-        var pid = await GetPid(deviceId);
+        var pid = await _deviceStateCollections.GetPidStringFromDeviceId(deviceId);
         var activeProfile = await _deviceProfileHttpClient.GetActiveDeviceProfile(pid);
         return await _deviceProfileHttpClient.CreateNewProfile(pid,
             new CreateProfileCommandDto(newProfileName, new DeviceProfileConfigurationUpdateDto
@@ -67,22 +67,22 @@ public class ProfileRequestHandler : IProfileRequestHandler
 
     public async Task ChangeProfile(Guid deviceId, Guid profileId)
     {
-        await _deviceProfileHttpClient.SwitchProfile(await GetPid(deviceId), profileId);
+        await _deviceProfileHttpClient.SwitchProfile(await _deviceStateCollections.GetPidStringFromDeviceId(deviceId), profileId);
     }
 
     public async Task Rename(Guid deviceId, Guid profileId, string newName)
     {
-        await _deviceProfileHttpClient.RenameProfile(await GetPid(deviceId), profileId, newName);
+        await _deviceProfileHttpClient.RenameProfile(await _deviceStateCollections.GetPidStringFromDeviceId(deviceId), profileId, newName);
     }
 
     public async Task DeleteProfile(Guid deviceId, Guid guid)
     {
-        await _deviceProfileHttpClient.DeleteProfile(await GetPid(deviceId), guid);
+        await _deviceProfileHttpClient.DeleteProfile(await _deviceStateCollections.GetPidStringFromDeviceId(deviceId), guid);
     }
 
     public async Task ChangeHardwareProfile(Guid deviceId, int hardwareProfileSlot)
     {
-        await _deviceProfileHttpClient.SwitchToHardwareProfile(await GetPid(deviceId), hardwareProfileSlot);
+        await _deviceProfileHttpClient.SwitchToHardwareProfile(await _deviceStateCollections.GetPidStringFromDeviceId(deviceId), hardwareProfileSlot);
     }
 
     /// <summary>
@@ -95,10 +95,5 @@ public class ProfileRequestHandler : IProfileRequestHandler
         var activeSlot = await _deviceProfileHttpClient.GetActiveHardwareProfile(pid);
         return Enumerable.Range(0, slotCount)
             .Select(slot => new DeviceHardwareProfileReference(slot, slot == activeSlot)).ToList();
-    }
-
-    private async Task<string> GetPid(Guid deviceId)
-    {
-        return PidConverter.PidIntToString(await _deviceStateCollections.GetPidFromDeviceId(deviceId), true);
     }
 }
