@@ -53,15 +53,6 @@ namespace Altevex.Infrastructure.Audio.Win64
             return await GetOrCreate(PidConverter.PidStringToInt(keyPid), pid);
         }
 
-        /// <summary>
-        /// The library path and name are not used: audio goes through TBWinAudio and Waves, not
-        /// through a per-device library. The pid is both the cache key and the device.
-        /// </summary>
-        public async Task<IAudioCommunication> GetOrCreate(int pid, string dllPath, string dllName)
-        {
-            return await GetOrCreate(pid, PidConverter.PidIntToString(pid));
-        }
-
         private async Task<IAudioCommunication> GetOrCreate(int keyPid, string pid)
         {
             // This is double-checked locking. The lock-free read serves the common cached case,

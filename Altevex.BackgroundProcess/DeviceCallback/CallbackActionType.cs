@@ -14,9 +14,5 @@ namespace Altevex.BackgroundProcess.DeviceCallback
         VolumeWheel,
         MicMute,
         DpiChange,
-        /// <summary>
-        /// Another name for Unknown: a report of no known type.
-        /// </summary>
-        None = Unknown,
     }
 }

@@ -12,12 +12,6 @@ namespace Altevex.SharedCore.Abstractions
 
         Task<IAudioCommunication> GetOrCreate(string pid);
 
-        /// <summary>
-        /// Called like IDeviceHandler.GetOrCreate. Audio loads no per-device library, so the
-        /// library path and name are not used; the pid is both key and device.
-        /// </summary>
-        Task<IAudioCommunication> GetOrCreate(int pid, string dllPath, string dllName);
-
         Task<bool> Remove(int keyPid);
     }
 }

@@ -7,10 +7,6 @@ namespace Altevex.BackgroundProcess.DeviceConfig.DeviceState
         /// </summary>
         Disconnected,
 		StandByIdle,
-		Active,
-        /// <summary>
-        /// Another name for StandByIdle: the device is asleep.
-        /// </summary>
-        Asleep = StandByIdle
+		Active
 	}
 }
