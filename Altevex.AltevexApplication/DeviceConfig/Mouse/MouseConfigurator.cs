@@ -159,9 +159,9 @@ namespace Altevex.AltevexApplication.DeviceConfig.Mouse
         /// <param name="deviceId">The device id.</param>
         /// <param name="change">The change.</param>
         /// <returns>Always <c>false</c>.</returns>
-        public async Task<bool> ChangeZeroDebounceConfiguration(Guid deviceId, bool change)
+        public Task<bool> ChangeZeroDebounceConfiguration(Guid deviceId, bool change)
         {
-            return await Task.Run(() => false);
+            return Task.FromResult(false);
         }
 
         /// <summary>

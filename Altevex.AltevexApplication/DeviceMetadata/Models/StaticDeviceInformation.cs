@@ -43,7 +43,7 @@ public class StaticDeviceInformation
     /// <summary>
     /// A wireless device (capability "Wireless", as the background process reads it) runs on battery.
     /// </summary>
-    public bool IsBatteryDevice => GenericCapabilities.Contains("Wireless");
+    public bool IsBatteryDevice => GenericCapabilities.Contains(Capabilities.Generic.Battery);
 
     /// <summary>
     /// Shared entry for a device without metadata; callers compare against it by reference.
