@@ -128,13 +128,10 @@ namespace Altevex.SharedCore.CommonServices
                             {
                                 return;
                             }
-
-                            _connectionEventDictionary[pid] = (type, DateTimeOffset.UtcNow);
-                            _ = _onUsbDeviceChanged((vid, pid), type);
-                            return;
                         }
 
-                        // A change of type, such as added after removed, is always reported.
+                        // A change of type, such as added after removed, is always reported, and
+                        // so is a repeat past the TTL.
                         _connectionEventDictionary[pid] = (type, DateTimeOffset.UtcNow);
 
                         // Fire-and-forget, so the lock is not held while the callback runs; its
