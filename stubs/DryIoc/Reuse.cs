@@ -57,16 +57,16 @@ namespace DryIoc
     /// <summary>How a service is made.</summary>
     public class Made
     {
-        private Made(FactoryMethodSelector factoryMethod)
+        private Made()
         {
-            FactoryMethod = factoryMethod;
         }
 
-        /// <summary>The constructor choice; null for a made from an expression.</summary>
-        internal FactoryMethodSelector FactoryMethod { get; }
-
-        /// <summary>Makes services with the constructor that <paramref name="factoryMethod"/> selects.</summary>
-        public static Made Of(FactoryMethodSelector factoryMethod) => new Made(factoryMethod);
+        /// <summary>
+        /// Makes services with the constructor that <paramref name="factoryMethod"/> selects (the
+        /// stand-in has one choice, <see cref="FactoryMethod.ConstructorWithResolvableArguments"/>,
+        /// so the selector is not kept).
+        /// </summary>
+        public static Made Of(FactoryMethodSelector factoryMethod) => new Made();
 
         /// <summary>Makes the service by evaluating <paramref name="serviceReturningExpr"/>, such as <c>() => new X(a, b)</c>.</summary>
         public static TypedMade<TService> Of<TService>(Expression<Func<TService>> serviceReturningExpr) =>
@@ -77,7 +77,7 @@ namespace DryIoc
         {
             private readonly Lazy<Func<TService>> _factory;
 
-            internal TypedMade(Expression<Func<TService>> serviceReturningExpr) : base(null)
+            internal TypedMade(Expression<Func<TService>> serviceReturningExpr)
             {
                 _factory = new Lazy<Func<TService>>(serviceReturningExpr.Compile);
             }

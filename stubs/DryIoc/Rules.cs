@@ -43,8 +43,8 @@ namespace DryIoc
     /// concrete-type resolution (WithConcreteTypeDynamicRegistrations, WithAutoConcreteTypeResolution),
     /// Func/Lazy of unregistered services (WithFuncAndLazyWithoutRegistration) and
     /// WithDefaultIfAlreadyRegistered(Replace). The others are what Microsoft DI does anyway
-    /// (last registration wins, disposable transients are tracked, no expression compiler) and
-    /// are carried as values.
+    /// (last registration wins, disposable transients are tracked, no expression compiler, the
+    /// constructor choice) and return the rules unchanged.
     /// </summary>
     public sealed class Rules
     {
@@ -55,26 +55,16 @@ namespace DryIoc
         /// <summary>No concrete-type resolution, registrations append.</summary>
         public static readonly Rules Default = new Rules();
 
-        internal Made Made { get; private set; }
-        internal bool ThrowIfStateRequired { get; private set; }
         internal bool ConcreteTypeDynamicRegistrations { get; private set; }
         internal Func<Type, object, bool> ConcreteTypeDynamicRegistrationCondition { get; private set; }
         internal IReuse ConcreteTypeDynamicRegistrationReuse { get; private set; }
         internal bool AutoConcreteTypeResolution { get; private set; }
         internal Func<Request, bool> AutoConcreteTypeResolutionCondition { get; private set; }
         internal bool FuncAndLazyWithoutRegistration { get; private set; }
-        internal bool TrackingDisposableTransients { get; private set; }
-        internal bool UseFastExpressionCompiler { get; private set; } = true;
         internal IfAlreadyRegistered DefaultIfAlreadyRegistered { get; private set; } = IfAlreadyRegistered.AppendNotKeyed;
-        internal FactorySelector FactorySelector { get; private set; }
 
-        /// <summary>The made applied to registrations without one of their own.</summary>
-        public Rules With(Made made, bool throwIfStateRequired = false) =>
-            Copy(r =>
-            {
-                r.Made = made;
-                r.ThrowIfStateRequired = throwIfStateRequired;
-            });
+        /// <summary>The made applied to registrations without one of their own (the stand-in always picks the constructor so; no change).</summary>
+        public Rules With(Made made, bool throwIfStateRequired = false) => this;
 
         /// <summary>
         /// Unregistered concrete classes are made on demand when <paramref name="condition"/>
@@ -99,17 +89,17 @@ namespace DryIoc
         /// <summary>Func&lt;T&gt; and Lazy&lt;T&gt; resolve even when T is not registered (yet).</summary>
         public Rules WithFuncAndLazyWithoutRegistration() => Copy(r => r.FuncAndLazyWithoutRegistration = true);
 
-        /// <summary>Disposable transients are disposed with their scope (Microsoft DI does so).</summary>
-        public Rules WithTrackingDisposableTransients() => Copy(r => r.TrackingDisposableTransients = true);
+        /// <summary>Disposable transients are disposed with their scope (Microsoft DI does so; no change).</summary>
+        public Rules WithTrackingDisposableTransients() => this;
 
-        /// <summary>No expression compiler of the container's own (the stand-in has none).</summary>
-        public Rules WithoutFastExpressionCompiler() => Copy(r => r.UseFastExpressionCompiler = false);
+        /// <summary>No expression compiler of the container's own (the stand-in has none; no change).</summary>
+        public Rules WithoutFastExpressionCompiler() => this;
 
         /// <summary>What a repeated registration of a service does.</summary>
         public Rules WithDefaultIfAlreadyRegistered(IfAlreadyRegistered rule) => Copy(r => r.DefaultIfAlreadyRegistered = rule);
 
-        /// <summary>How one of several registrations is picked.</summary>
-        public Rules WithFactorySelector(FactorySelector rule) => Copy(r => r.FactorySelector = rule);
+        /// <summary>How one of several registrations is picked (the last one wins in Microsoft DI; no change).</summary>
+        public Rules WithFactorySelector(FactorySelector rule) => this;
 
         /// <summary>Picks the last registration of a service (Microsoft DI does so).</summary>
         public static FactorySelector SelectLastRegisteredFactory() => new FactorySelector(nameof(SelectLastRegisteredFactory));
