@@ -2,8 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Globalization;
 
 namespace Prism.Common
 {
@@ -14,21 +12,6 @@ namespace Prism.Common
 
         protected ParametersBase()
         {
-        }
-
-        /// <summary>Takes the pairs of a query such as <c>?a=1&amp;b=x</c> (values stay strings).</summary>
-        protected ParametersBase(string query)
-        {
-            if (string.IsNullOrWhiteSpace(query))
-                return;
-
-            foreach (var pair in query.TrimStart('?').Split('&', StringSplitOptions.RemoveEmptyEntries))
-            {
-                var separator = pair.IndexOf('=');
-                var key = Uri.UnescapeDataString(separator < 0 ? pair : pair.Substring(0, separator));
-                var value = separator < 0 ? string.Empty : Uri.UnescapeDataString(pair.Substring(separator + 1));
-                Add(key, value);
-            }
         }
 
         /// <summary>The value of the first entry with the key, or null.</summary>
@@ -48,8 +31,8 @@ namespace Prism.Common
         public void Add(string key, object value) => _entries.Add(new KeyValuePair<string, object>(key, value));
 
         /// <summary>
-        /// The value of the first entry with the key as <typeparamref name="T"/>; a string (from a
-        /// query) is converted. False when the key is absent or the value does not fit.
+        /// The value of the first entry with the key as <typeparamref name="T"/>. False when the
+        /// key is absent or the value is not a <typeparamref name="T"/>.
         /// </summary>
         public bool TryGetValue<T>(string key, out T value)
         {
@@ -92,19 +75,6 @@ namespace Prism.Common
                     return true;
                 case null:
                     return !typeof(T).IsValueType || Nullable.GetUnderlyingType(typeof(T)) != null;
-                case string text:
-                    var converter = TypeDescriptor.GetConverter(typeof(T));
-                    if (!converter.CanConvertFrom(typeof(string)))
-                        return false;
-                    try
-                    {
-                        value = (T)converter.ConvertFromString(null, CultureInfo.InvariantCulture, text);
-                        return true;
-                    }
-                    catch (Exception e) when (e is FormatException || e is NotSupportedException || e.InnerException is FormatException)
-                    {
-                        return false;
-                    }
                 default:
                     return false;
             }

@@ -10,10 +10,6 @@ namespace Prism.Regions
         public NavigationParameters()
         {
         }
-
-        internal NavigationParameters(string query) : base(query)
-        {
-        }
     }
 
     /// <summary>What a navigation is about: its target, parameters and navigation service.</summary>
@@ -28,7 +24,7 @@ namespace Prism.Regions
 
         public IRegionNavigationService NavigationService { get; }
 
-        /// <summary>The navigation target as requested (the name, with any query).</summary>
+        /// <summary>The navigation target as requested (its name).</summary>
         public Uri Uri { get; }
 
         public NavigationParameters Parameters { get; }

@@ -109,9 +109,7 @@ namespace Prism.Regions
 
         public void RequestNavigate(string source, NavigationParameters navigationParameters)
         {
-            var queryStart = source.IndexOf('?');
-            var targetName = queryStart < 0 ? source : source.Substring(0, queryStart);
-            var parameters = new NavigationParameters(queryStart < 0 ? null : source.Substring(queryStart));
+            var parameters = new NavigationParameters();
             if (navigationParameters != null)
             {
                 foreach (var parameter in navigationParameters)
@@ -119,12 +117,12 @@ namespace Prism.Regions
             }
 
             var context = new NavigationContext(this, new Uri(source, UriKind.RelativeOrAbsolute), parameters);
-            var targetType = _navigationTargets?.FindNavigationTarget(targetName);
+            var targetType = _navigationTargets?.FindNavigationTarget(source);
 
             var view = _region.Views.FirstOrDefault(v =>
-                    (v.GetType() == targetType || v.GetType().Name == targetName || v.GetType().FullName == targetName) &&
+                    (v.GetType() == targetType || v.GetType().Name == source || v.GetType().FullName == source) &&
                     IsNavigationTarget(v, context))
-                ?? CreateView(targetName, targetType);
+                ?? CreateView(source, targetType);
             if (view == null)
                 return;
 
