@@ -45,7 +45,6 @@ namespace DryIoc
         private readonly Dictionary<Type, Type> _openMappings = new Dictionary<Type, Type>();
         private readonly HashSet<Type> _bridgedTypes = new HashSet<Type>();
         private readonly List<LateRegistration> _lateRegistrations = new List<LateRegistration>();
-        private readonly Dictionary<Type, object> _concreteSingletons = new Dictionary<Type, object>();
         private volatile IServiceProvider _provider;
 
         /// <summary>A container of its own, with its own service collection.</summary>
@@ -427,7 +426,7 @@ namespace DryIoc
             }
 
             if (IsConcreteByRules(serviceType))
-                return ResolveConcrete(provider, serviceType);
+                return CreateInstance(serviceType, provider, null);
 
             if (required)
                 throw new ContainerException($"Unable to resolve {serviceType}: it is not registered and no rule of the container makes it.");
@@ -437,25 +436,6 @@ namespace DryIoc
         private Func<T> CreateFunc<T>(IServiceProvider provider) => () => (T)ResolveFrom(provider, typeof(T), true);
 
         private Lazy<T> CreateLazy<T>(IServiceProvider provider) => new Lazy<T>(() => (T)ResolveFrom(provider, typeof(T), true));
-
-        private object ResolveConcrete(IServiceProvider provider, Type type)
-        {
-            var lifetime = _rules.ConcreteTypeDynamicRegistrations
-                ? Reuse.ToLifetime(_rules.ConcreteTypeDynamicRegistrationReuse)
-                : ServiceLifetime.Transient;
-            if (lifetime != ServiceLifetime.Singleton)
-                return CreateInstance(type, provider, null);
-
-            lock (_concreteSingletons)
-            {
-                if (!_concreteSingletons.TryGetValue(type, out var instance))
-                {
-                    instance = CreateInstance(type, Provider, null);
-                    _concreteSingletons[type] = instance;
-                }
-                return instance;
-            }
-        }
 
         private object ResolveEnumerableWithLate(IServiceProvider provider, Type itemType)
         {

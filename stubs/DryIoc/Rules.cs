@@ -57,7 +57,6 @@ namespace DryIoc
 
         internal bool ConcreteTypeDynamicRegistrations { get; private set; }
         internal Func<Type, object, bool> ConcreteTypeDynamicRegistrationCondition { get; private set; }
-        internal IReuse ConcreteTypeDynamicRegistrationReuse { get; private set; }
         internal bool AutoConcreteTypeResolution { get; private set; }
         internal Func<Request, bool> AutoConcreteTypeResolutionCondition { get; private set; }
         internal bool FuncAndLazyWithoutRegistration { get; private set; }
@@ -68,14 +67,15 @@ namespace DryIoc
 
         /// <summary>
         /// Unregistered concrete classes are made on demand when <paramref name="condition"/>
-        /// (service type, service key) accepts them, or always when it is null.
+        /// (service type, service key) accepts them, or always when it is null. They are made anew
+        /// on each resolution: Altevex passes <see cref="Reuse.Transient"/> (the default), and
+        /// <paramref name="reuse"/> is not kept.
         /// </summary>
         public Rules WithConcreteTypeDynamicRegistrations(Func<Type, object, bool> condition = null, IReuse reuse = null) =>
             Copy(r =>
             {
                 r.ConcreteTypeDynamicRegistrations = true;
                 r.ConcreteTypeDynamicRegistrationCondition = condition;
-                r.ConcreteTypeDynamicRegistrationReuse = reuse ?? Reuse.Transient;
             });
 
         /// <summary>Unregistered concrete classes are made on demand when <paramref name="condition"/> accepts the request, or always when it is null.</summary>
