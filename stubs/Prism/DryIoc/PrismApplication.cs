@@ -31,8 +31,8 @@ namespace Prism.DryIoc
             _shell = CreateShell();
             if (_shell != null)
             {
+                // Its change callback joins the region hosts made so far (RegionManager.UpdateRegions).
                 RegionManager.SetRegionManager(_shell, _containerExtension.Resolve<IRegionManager>());
-                RegionManager.UpdateRegions();
                 MainWindow = _shell;
             }
 
