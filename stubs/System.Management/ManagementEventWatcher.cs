@@ -42,7 +42,6 @@ namespace System.Management
         private static readonly TimeSpan PollInterval = TimeSpan.FromMilliseconds(500);
 
         private readonly string _eventClass;
-        private readonly bool _watchesUsbDevices;
         private readonly object _lock = new object();
         private Timer _timer;
         private HashSet<string> _devices;
@@ -50,11 +49,12 @@ namespace System.Management
         /// <summary>
         /// Takes a WQL event query such as
         /// "SELECT * FROM __InstanceCreationEvent WITHIN 2 WHERE TargetInstance ISA 'Win32_USBControllerDevice'".
+        /// Only the event class is read: the target is taken to be Win32_USBControllerDevice, the
+        /// one class the program watches (DeviceUsbReader).
         /// </summary>
         public ManagementEventWatcher(string query)
         {
             _eventClass = UsbDeviceList.ClassOf(query);
-            _watchesUsbDevices = query.IndexOf(UsbDeviceList.ControllerDeviceClass, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         public event EventArrivedEventHandler EventArrived;
@@ -109,11 +109,6 @@ namespace System.Management
                     ? _devices.Except(now).ToList()
                     : new List<string>();
                 _devices = now;
-            }
-
-            if (!_watchesUsbDevices)
-            {
-                return;
             }
 
             foreach (var device in changed)
