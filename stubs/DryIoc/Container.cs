@@ -58,9 +58,6 @@ namespace DryIoc
             _services = services ?? throw new ArgumentNullException(nameof(services));
         }
 
-        /// <summary>The container's rules.</summary>
-        public Rules Rules => _rules;
-
         #region Registrations
 
         public void Register<TService, TImplementation>(IReuse reuse = null, Setup setup = null)

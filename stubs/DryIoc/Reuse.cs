@@ -19,9 +19,6 @@ namespace DryIoc
         /// <summary>One instance for the container.</summary>
         public static readonly IReuse Singleton = new LifetimeReuse(ServiceLifetime.Singleton);
 
-        /// <summary>One instance per scope.</summary>
-        public static readonly IReuse Scoped = new LifetimeReuse(ServiceLifetime.Scoped);
-
         /// <summary>The Microsoft DI lifetime of a reuse; null gives <paramref name="fallback"/>.</summary>
         internal static ServiceLifetime ToLifetime(IReuse reuse, ServiceLifetime fallback = ServiceLifetime.Transient) =>
             reuse is LifetimeReuse lifetimeReuse ? lifetimeReuse.Lifetime : fallback;

@@ -36,8 +36,6 @@ namespace System.Management
             _instances = instances;
         }
 
-        public int Count => _instances.Count;
-
         public IEnumerator<ManagementBaseObject> GetEnumerator()
         {
             return _instances.GetEnumerator();

@@ -49,7 +49,7 @@ namespace System.Management
         }
 
         /// <summary>
-        /// A Win32_USBControllerDevice for the device: Dependent is
+        /// A Win32_USBControllerDevice for the device with the one property the program reads: Dependent is
         /// \\HOST\root\cimv2:Win32_PnPEntity.DeviceID="USB\\VID_1E7D&amp;PID_3A56\\..." (backslashes
         /// doubled inside the quotes, as in a WMI path).
         /// </summary>
@@ -58,7 +58,6 @@ namespace System.Management
             var dependent = $"\\\\{Environment.MachineName}\\root\\cimv2:Win32_PnPEntity.DeviceID=\"{deviceId.Replace("\\", "\\\\")}\"";
             return new ManagementBaseObject(ControllerDeviceClass, new Dictionary<string, object>
             {
-                ["Antecedent"] = $"\\\\{Environment.MachineName}\\root\\cimv2:Win32_USBController.DeviceID=\"USB\\\\ROOT_HUB\"",
                 ["Dependent"] = dependent,
             });
         }

@@ -8,8 +8,8 @@ namespace Prism.DryIoc
 {
     /// <summary>
     /// An application started by Prism. On start-up it makes the container extension, registers
-    /// Prism's services (the container itself, an event aggregator unless the container has
-    /// one, and the region manager) and the application's types, makes the shell, attaches the region manager to it and calls
+    /// Prism's services (an event aggregator unless the container has one, and the region
+    /// manager) and the application's types, makes the shell, attaches the region manager to it and calls
     /// <see cref="OnInitialized"/>, which shows the shell.
     /// </summary>
     public abstract class PrismApplication : Application
@@ -51,8 +51,6 @@ namespace Prism.DryIoc
 
         private static void RegisterRequiredTypes(IContainerExtension containerExtension)
         {
-            containerExtension.RegisterInstance(typeof(IContainerExtension), containerExtension);
-            containerExtension.RegisterInstance(typeof(IContainerProvider), containerExtension);
             // One aggregator for the whole program: the host's, when its container already has
             // one, else one made here, on the UI thread, so UI-thread subscribers are posted to
             // its dispatcher.
