@@ -352,6 +352,13 @@ namespace DryIoc
             _services.Add(new ServiceDescriptor(serviceType, sp => ResolveBeyondProvider(sp, serviceType, true), ServiceLifetime.Transient));
         }
 
+        /// <summary>Whether the provider's registration of the type is a bridge back to the container.</summary>
+        private bool IsBridged(Type type)
+        {
+            lock (_sync)
+                return _bridgedTypes.Contains(type);
+        }
+
         private static bool IsRegistered(HashSet<Type> registered, Type type) =>
             registered.Contains(type) || ProviderServiceTypes.Contains(type) ||
             (type.IsGenericType && registered.Contains(type.GetGenericTypeDefinition()));
@@ -391,10 +398,7 @@ namespace DryIoc
             if (IsEnumerable(serviceType, out var itemType) && HasLate(itemType))
                 return ResolveEnumerableWithLate(provider, itemType);
 
-            bool bridged;
-            lock (_sync)
-                bridged = _bridgedTypes.Contains(serviceType);
-            if (!bridged)
+            if (!IsBridged(serviceType))
             {
                 var fromProvider = provider.GetService(serviceType);
                 if (fromProvider != null)
@@ -437,10 +441,7 @@ namespace DryIoc
         private object ResolveEnumerableWithLate(IServiceProvider provider, Type itemType)
         {
             var items = new List<object>();
-            bool bridged;
-            lock (_sync)
-                bridged = _bridgedTypes.Contains(itemType);
-            if (!bridged && provider.GetService(typeof(IEnumerable<>).MakeGenericType(itemType)) is System.Collections.IEnumerable fromProvider)
+            if (!IsBridged(itemType) && provider.GetService(typeof(IEnumerable<>).MakeGenericType(itemType)) is System.Collections.IEnumerable fromProvider)
                 items.AddRange(fromProvider.Cast<object>());
 
             List<(LateRegistration Registration, int Index)> lates;
@@ -461,10 +462,7 @@ namespace DryIoc
             if (FindLate(serviceType, int.MaxValue) != null)
                 return true;
 
-            bool bridged;
-            lock (_sync)
-                bridged = _bridgedTypes.Contains(serviceType);
-            if (!bridged)
+            if (!IsBridged(serviceType))
             {
                 var isService = provider.GetService<IServiceProviderIsService>();
                 if (isService != null ? isService.IsService(serviceType) : provider.GetService(serviceType) != null)
