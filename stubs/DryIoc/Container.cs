@@ -486,21 +486,31 @@ namespace DryIoc
             var constructors = type.GetConstructors().OrderByDescending(c => c.GetParameters().Length);
             foreach (var constructor in constructors)
             {
+                // First decide for each parameter where its argument comes from; resolve only
+                // once every parameter can be given.
                 var parameters = constructor.GetParameters();
-                if (!parameters.All(p => (overrides != null && overrides.ContainsKey(p.ParameterType)) ||
-                                         CanResolve(provider, p.ParameterType) || p.HasDefaultValue))
-                    continue;
-
                 var arguments = new object[parameters.Length];
-                for (var i = 0; i < parameters.Length; i++)
+                var toResolve = new bool[parameters.Length];
+                var allGiven = true;
+                for (var i = 0; allGiven && i < parameters.Length; i++)
                 {
                     var parameter = parameters[i];
                     if (overrides != null && overrides.TryGetValue(parameter.ParameterType, out var given))
                         arguments[i] = given;
                     else if (CanResolve(provider, parameter.ParameterType))
-                        arguments[i] = ResolveFrom(provider, parameter.ParameterType, true);
-                    else
+                        toResolve[i] = true;
+                    else if (parameter.HasDefaultValue)
                         arguments[i] = parameter.DefaultValue;
+                    else
+                        allGiven = false;
+                }
+                if (!allGiven)
+                    continue;
+
+                for (var i = 0; i < parameters.Length; i++)
+                {
+                    if (toResolve[i])
+                        arguments[i] = ResolveFrom(provider, parameters[i].ParameterType, true);
                 }
                 return constructor.Invoke(arguments);
             }
