@@ -94,11 +94,11 @@ namespace Altevex.Tests.BackgroundProcess
             _host.PlugIn(BackgroundProcessHost.Keyboard, BackgroundProcessHost.Mouse);
             try
             {
-                await BackgroundProcessHost.Eventually(() => _http.GetAsync("api/device/3a3a/firmwareversion"), r => r.IsSuccessStatusCode);
+                await Poll.Eventually(() => _http.GetAsync("api/device/3a3a/firmwareversion"), r => r.IsSuccessStatusCode);
                 var code = unchecked((int)new SoftwareFunction(SoftwareFunctionType.MuteMicrophone, "Mute").Code);
 
                 await Post("api/device/3a3a/assignments", new FunctionAssignment(3, ButtonLayers.Normal, new AssignmentFunction(code)));
-                var inProfile = await BackgroundProcessHost.Eventually(
+                var inProfile = await Poll.Eventually(
                     async () => JObject.Parse(await _http.GetStringAsync("api/device/3a3a/profile/active"))["keyAssignments"]
                         .Any(x => (int)x["buttonId"] == 3 && (int)x["layer"] == 0 && (int)x["function"]["functionCode"] == code),
                     found => found);
@@ -109,7 +109,7 @@ namespace Altevex.Tests.BackgroundProcess
             finally
             {
                 _host.PlugIn(BackgroundProcessHost.Keyboard);
-                await BackgroundProcessHost.Eventually(() => _http.GetAsync("api/device/3a3a/firmwareversion"), r => !r.IsSuccessStatusCode);
+                await Poll.Eventually(() => _http.GetAsync("api/device/3a3a/firmwareversion"), r => !r.IsSuccessStatusCode);
             }
         }
 

@@ -50,7 +50,7 @@ namespace Altevex.Tests.BackgroundProcess
 
             var address = Host.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             Port = (ushort)new Uri(address).Port;
-            PortInFile = await Eventually(() => Task.FromResult(File.Exists(options.HttpIpcOptionsPath)
+            PortInFile = await Poll.Eventually(() => Task.FromResult(File.Exists(options.HttpIpcOptionsPath)
                 ? JsonConvert.DeserializeObject<HttpIpcOptions>(File.ReadAllText(options.HttpIpcOptionsPath))?.Port ?? 0
                 : (ushort)0), port => port != 0);
             Http = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{PortInFile}/") };
@@ -79,18 +79,6 @@ namespace Altevex.Tests.BackgroundProcess
             var library = NativeLibrary.Load(Path.Combine(options.PlatformDllPath, "v1", "libStandInDevice.so"));
             var raise = Marshal.GetDelegateForFunctionPointer<RaiseDeviceCallback>(NativeLibrary.GetExport(library, nameof(RaiseDeviceCallback)));
             return raise(pid, info8) != 0;
-        }
-
-        /// <summary>Asks until the answer is accepted or ten seconds have passed.</summary>
-        public static async Task<T> Eventually<T>(Func<Task<T>> ask, Func<T, bool> accept)
-        {
-            var answer = await ask();
-            for (var waited = 0; !accept(answer) && waited < 10000; waited += 100)
-            {
-                await Task.Delay(100);
-                answer = await ask();
-            }
-            return answer;
         }
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]

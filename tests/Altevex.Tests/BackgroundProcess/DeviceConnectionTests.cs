@@ -26,12 +26,12 @@ namespace Altevex.Tests.BackgroundProcess
             await hub.StartAsync();
 
             _host.PlugIn(BackgroundProcessHost.Keyboard, BackgroundProcessHost.Mouse);
-            var pluggedIn = await BackgroundProcessHost.Eventually(() => _host.Http.GetAsync("api/device/3a3a/firmwareversion"), r => r.IsSuccessStatusCode);
+            var pluggedIn = await Poll.Eventually(() => _host.Http.GetAsync("api/device/3a3a/firmwareversion"), r => r.IsSuccessStatusCode);
             // The mouse tells over its callback that its link is gone (E6 xx 04 xx 00).
             var reported = _host.Report(0x3a3a, 0xE6, 0, 0x04, 0, 0x00, 0, 0, 0);
             var message = await statusChange.Task.WaitAsync(System.TimeSpan.FromSeconds(10));
             _host.PlugIn(BackgroundProcessHost.Keyboard);
-            var pulledOut = await BackgroundProcessHost.Eventually(() => _host.Http.GetAsync("api/device/3a3a/firmwareversion"), r => !r.IsSuccessStatusCode);
+            var pulledOut = await Poll.Eventually(() => _host.Http.GetAsync("api/device/3a3a/firmwareversion"), r => !r.IsSuccessStatusCode);
 
             Assert.Equal(HttpStatusCode.OK, pluggedIn.StatusCode);
             Assert.True(reported);

@@ -101,12 +101,12 @@ namespace Altevex.Tests.BackgroundProcess
             _host.PlugIn(BackgroundProcessHost.Keyboard, BackgroundProcessHost.Mouse);
             try
             {
-                await BackgroundProcessHost.Eventually(() => _http.GetAsync("api/device/3a3a/firmwareversion"), r => r.IsSuccessStatusCode);
+                await Poll.Eventually(() => _http.GetAsync("api/device/3a3a/firmwareversion"), r => r.IsSuccessStatusCode);
                 // Button 0 on the standard layer is the wheel; function: software group 11, bass boost.
                 var bassBoost = SoftwareFunctionCode(11, (byte)SoftwareFunctionType.BassBoostLevel);
                 var assignment = $"{{\"ButtonId\":0,\"Layer\":0,\"Function\":{{\"FunctionCode\":{bassBoost}}}}}";
                 var assigned = await _http.PostAsync("api/device/3a3a/Assignments", new StringContent(assignment, Encoding.UTF8, "application/json"));
-                await BackgroundProcessHost.Eventually(() => _http.GetStringAsync("api/device/3a3a/profile/active"),
+                await Poll.Eventually(() => _http.GetStringAsync("api/device/3a3a/profile/active"),
                     p => ((JArray)JObject.Parse(p)["keyAssignments"]).Any(a => (int)a["buttonId"] == 0 && (int)a["layer"] == 0 && (int)a["function"]["functionCode"] == bassBoost));
 
                 _host.Report(0x3a3a, 0xE2, 0, 0, 0, 0x01, 0, 0, 0);
@@ -217,7 +217,7 @@ namespace Altevex.Tests.BackgroundProcess
         }
 
         private static Task<bool> Eventually(IDeviceConnectionHandler handler, Func<bool, bool> accept) =>
-            BackgroundProcessHost.Eventually(() => Available(handler), accept);
+            Poll.Eventually(() => Available(handler), accept);
 
         private async Task StartStatusClient(Action<ConnectionStatusChangeSignalRMessage> connection = null,
             Action<ProfileChangeSignalRMessage> profile = null, Action<DpiLevelChangeSignalRMessage> dpi = null)

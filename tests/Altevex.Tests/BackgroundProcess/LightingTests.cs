@@ -59,7 +59,7 @@ namespace Altevex.Tests.BackgroundProcess
             var slot = _device.CurrentProfile(Keyboard);
             var onDevice = _device.Leds(Keyboard, KeyboardLeds);
             var read = JsonConvert.DeserializeObject<DeviceLightConfiguration>(await _http.GetStringAsync("api/device/3a56/lightconfig"));
-            var kept = await BackgroundProcessHost.Eventually(
+            var kept = await Poll.Eventually(
                 async () => JObject.Parse(await _http.GetStringAsync("api/device/3a56/profile/active"))["lightConfiguration"],
                 light => light.HasValues && (double)light["customLightSettings"]["effectSpeed"] == 0.3 && (double)light["illuminationIntensity"]["value"] == 0.5);
 
@@ -99,8 +99,8 @@ namespace Altevex.Tests.BackgroundProcess
             {
                 await LightConfig.PostEffect(_http, LightEffectType.Aimo);
                 var effectWhileRunning = _device.LightEffect(Keyboard, _device.CurrentProfile(Keyboard));
-                var firstFrame = await BackgroundProcessHost.Eventually(() => Task.FromResult(Leds()), leds => leds.Any(c => c != Color.Black.ToArgb()));
-                var laterFrame = await BackgroundProcessHost.Eventually(async () => { await Task.Delay(100); return Leds(); }, leds => !leds.SequenceEqual(firstFrame));
+                var firstFrame = await Poll.Eventually(() => Task.FromResult(Leds()), leds => leds.Any(c => c != Color.Black.ToArgb()));
+                var laterFrame = await Poll.Eventually(async () => { await Task.Delay(100); return Leds(); }, leds => !leds.SequenceEqual(firstFrame));
 
                 await LightConfig.PostEffect(_http, LightEffectType.Breathing);
                 var afterStop = Leds();
@@ -129,15 +129,15 @@ namespace Altevex.Tests.BackgroundProcess
             try
             {
                 await LightConfig.PostEffect(_http, LightEffectType.Aimo);
-                var runningBefore = await BackgroundProcessHost.Eventually(Changing, changing => changing);
+                var runningBefore = await Poll.Eventually(Changing, changing => changing);
 
                 // The keyboard reports a switch to the other slot (03 xx 20 slot).
                 _host.Report(Keyboard, 0x03, 0, 0x20, (byte)otherSlot, 0, 0, 0, 0);
-                var slotColours = await BackgroundProcessHost.Eventually(() => Task.FromResult(Leds()), leds => leds.All(c => c == otherSlotColour.ToArgb()));
+                var slotColours = await Poll.Eventually(() => Task.FromResult(Leds()), leds => leds.All(c => c == otherSlotColour.ToArgb()));
                 var runningOnOtherSlot = await Changing();
 
                 _host.Report(Keyboard, 0x03, 0, 0x20, (byte)aimoSlot, 0, 0, 0, 0);
-                var runningAgain = await BackgroundProcessHost.Eventually(Changing, changing => changing);
+                var runningAgain = await Poll.Eventually(Changing, changing => changing);
 
                 Assert.True(runningBefore);
                 Assert.All(slotColours, c => Assert.Equal(otherSlotColour.ToArgb(), c));
@@ -149,7 +149,7 @@ namespace Altevex.Tests.BackgroundProcess
                 if (_device.CurrentProfile(Keyboard) != aimoSlot)
                 {
                     _host.Report(Keyboard, 0x03, 0, 0x20, (byte)aimoSlot, 0, 0, 0, 0);
-                    await BackgroundProcessHost.Eventually(() => Task.FromResult(_device.CurrentProfile(Keyboard)), slot => slot == aimoSlot);
+                    await Poll.Eventually(() => Task.FromResult(_device.CurrentProfile(Keyboard)), slot => slot == aimoSlot);
                 }
                 await LightConfig.PostEffect(_http, LightEffectType.Static);
             }

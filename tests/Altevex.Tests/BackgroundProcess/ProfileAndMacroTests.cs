@@ -158,7 +158,7 @@ namespace Altevex.Tests.BackgroundProcess
 
             await _client.RenameProfile(Mouse, created.ProfileId, "After");
 
-            Assert.Equal("After", await BackgroundProcessHost.Eventually(
+            Assert.Equal("After", await Poll.Eventually(
                 () => Task.FromResult(Stored(Mouse).Single(r => r.ProfileId == created.ProfileId).GetDeviceProfileFromPayload().ProfileMetadata.ProfileName),
                 name => name == "After"));
         }
@@ -190,11 +190,11 @@ namespace Altevex.Tests.BackgroundProcess
         public async Task Switching_the_active_profile_stores_it_and_pushes_its_lights_to_the_mouse()
         {
             _host.PlugIn(BackgroundProcessHost.Keyboard, BackgroundProcessHost.Mouse);
-            await BackgroundProcessHost.Eventually(() => _host.Http.GetAsync("api/device/3a3a/firmwareversion"), r => r.IsSuccessStatusCode);
+            await Poll.Eventually(() => _host.Http.GetAsync("api/device/3a3a/firmwareversion"), r => r.IsSuccessStatusCode);
             var blinking = await NewProfile("Blinking", Light(LightEffectType.Blinking, 1));
             var breathing = await NewProfile("Breathing", Light(LightEffectType.Blinking, 1));
             await _client.UpdateCurrentProfileConfiguration(Mouse, Light(LightEffectType.Breathing, 0.5));
-            await BackgroundProcessHost.Eventually(() => _client.GetActiveDeviceProfile(Mouse), p => p.ProfileMetadata.ProfileId == breathing.ProfileId
+            await Poll.Eventually(() => _client.GetActiveDeviceProfile(Mouse), p => p.ProfileMetadata.ProfileId == breathing.ProfileId
                 && Stored(Mouse).Single(r => r.IsCurrentProfile).GetDeviceProfileFromPayload().LightConfiguration.CustomLightSettings.EffectType == LightEffectType.Breathing);
 
             await _client.SwitchProfile(Mouse, blinking.ProfileId);
@@ -233,7 +233,7 @@ namespace Altevex.Tests.BackgroundProcess
 
             await _client.UpdateCurrentProfileConfiguration(Mouse, update);
 
-            var profile = await BackgroundProcessHost.Eventually(() => _host.Http.GetStringAsync("api/device/3a3a/profile/active"),
+            var profile = await Poll.Eventually(() => _host.Http.GetStringAsync("api/device/3a3a/profile/active"),
                 json => JObject.Parse(json)["keyAssignments"].Any(a => (int)a["function"]["functionCode"] == 0x06000104));
             var stored = JObject.Parse(Stored(Mouse).Single(r => r.IsCurrentProfile).DeviceProfile);
             Assert.Equal(3, JObject.Parse(profile)["equalizer"]["bands"].Count());
@@ -248,7 +248,7 @@ namespace Altevex.Tests.BackgroundProcess
 
             await _client.UpdateEqualizerBandConfiguration(Mouse, new OutputEqConfiguration(2, 4.5));
 
-            var profile = await BackgroundProcessHost.Eventually(() => _client.GetActiveDeviceProfile(Mouse), p => p.Equalizer.Bands[2].GainValue != 0);
+            var profile = await Poll.Eventually(() => _client.GetActiveDeviceProfile(Mouse), p => p.Equalizer.Bands[2].GainValue != 0);
             Assert.Equal((2, 4.5), (profile.Equalizer.Bands[2].BandIndex, profile.Equalizer.Bands[2].GainValue));
         }
 
@@ -259,7 +259,7 @@ namespace Altevex.Tests.BackgroundProcess
 
             await _client.UpdateEqualizerActiveState(Mouse, true);
 
-            Assert.True((await BackgroundProcessHost.Eventually(() => _client.GetActiveDeviceProfile(Mouse), p => p.Equalizer.IsActive)).Equalizer.IsActive);
+            Assert.True((await Poll.Eventually(() => _client.GetActiveDeviceProfile(Mouse), p => p.Equalizer.IsActive)).Equalizer.IsActive);
         }
 
         [Fact]
@@ -274,7 +274,7 @@ namespace Altevex.Tests.BackgroundProcess
             await _client.UpdateEqualizerActiveState(Mouse, false);
             await _client.RenameProfile(Mouse, created.ProfileId, "Queued last");
 
-            var profile = await BackgroundProcessHost.Eventually(() => _client.GetActiveDeviceProfile(Mouse), p => p.ProfileMetadata.ProfileName == "Queued last");
+            var profile = await Poll.Eventually(() => _client.GetActiveDeviceProfile(Mouse), p => p.ProfileMetadata.ProfileName == "Queued last");
             Assert.Equal((-3d, false), (profile.Equalizer.Bands[1].GainValue, profile.Equalizer.IsActive));
         }
 

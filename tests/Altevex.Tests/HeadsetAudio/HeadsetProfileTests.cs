@@ -76,9 +76,9 @@ namespace Altevex.Tests.HeadsetAudio
             {
                 await _client.UpdateCurrentProfileConfiguration(Headset, update);
 
-                profile = await BackgroundProcessHost.Eventually(() => _client.GetActiveDeviceProfile(Headset),
+                profile = await Poll.Eventually(() => _client.GetActiveDeviceProfile(Headset),
                     p => p.HeadsetConfiguration?.ChannelMixConfiguration.Level == level);
-                exported = await BackgroundProcessHost.Eventually(() => Task.FromResult(File.Exists(exportFile) ? JObject.Parse(File.ReadAllText(exportFile)) : null),
+                exported = await Poll.Eventually(() => Task.FromResult(File.Exists(exportFile) ? JObject.Parse(File.ReadAllText(exportFile)) : null),
                     json => (double?)json?["headsetSettings"]?["channelMixConfiguration"]?["level"] == level);
             }
             finally

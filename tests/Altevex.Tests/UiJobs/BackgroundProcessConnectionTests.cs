@@ -63,7 +63,7 @@ namespace Altevex.Tests.UiJobs
             await healthCheck.StartAsync(CancellationToken.None);
             await healthCheck.ExecuteTask;
 
-            await UiJobsFixture.Eventually(() => Task.FromResult(_fixture.BackgroundProcessLog
+            await Poll.Eventually(() => Task.FromResult(_fixture.BackgroundProcessLog
                 .Any(line => line.Contains("POST") && line.Contains("/api/application/lifetime - 200"))), seen => seen);
             Assert.Contains(_fixture.BackgroundProcessLog, line => line.Contains("/api/application/lifetime - 200"));
         }

@@ -46,7 +46,7 @@ namespace Altevex.Tests.UiJobs
             Assert.All(active.LightConfiguration.CustomLightSettings.LedColors.Values, led => Assert.Equal(colour.ToArgb(), led.Color.ToArgb()));
 
             await handler.Rename(mouse, created.ProfileId, "UI jobs renamed");
-            Assert.Equal("UI jobs renamed", await UiJobsFixture.Eventually(async () => (await handler.GetAvailableProfiles(UiJobsFixture.MousePid))
+            Assert.Equal("UI jobs renamed", await Poll.Eventually(async () => (await handler.GetAvailableProfiles(UiJobsFixture.MousePid))
                 .AvailableProfiles.Single(profile => profile.ProfileId == created.ProfileId).ProfileName, name => name == "UI jobs renamed"));
 
             try

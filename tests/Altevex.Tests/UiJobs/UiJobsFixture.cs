@@ -148,7 +148,7 @@ namespace Altevex.Tests.UiJobs
             {
                 PlugIn(Mouse, Keyboard);
                 var keyboard = await Events.WaitFor(added, device => device.DevicePid == KeyboardPid);
-                var driven = await Eventually(async () => (await Http.GetAsync($"api/device/{KeyboardPid}/lightconfig")).IsSuccessStatusCode,
+                var driven = await Poll.Eventually(async () => (await Http.GetAsync($"api/device/{KeyboardPid}/lightconfig")).IsSuccessStatusCode,
                     connected => connected);
                 if (!driven)
                 {
@@ -160,18 +160,6 @@ namespace Altevex.Tests.UiJobs
             {
                 addedEvent.Unsubscribe(record);
             }
-        }
-
-        /// <summary>Asks until the answer is accepted or ten seconds have passed.</summary>
-        public static async Task<T> Eventually<T>(Func<Task<T>> ask, Func<T, bool> accept)
-        {
-            var answer = await ask();
-            for (var waited = 0; !accept(answer) && waited < 10000; waited += 100)
-            {
-                await Task.Delay(100);
-                answer = await ask();
-            }
-            return answer;
         }
 
         private void StartBackgroundProcess()
@@ -231,7 +219,7 @@ namespace Altevex.Tests.UiJobs
         /// </summary>
         private async Task UseOwnBackgroundProcess()
         {
-            var stored = await Eventually(() => Task.FromResult(BackgroundProcessLog.Any(line => line.Contains($"Storing port {Port} in"))), seen => seen);
+            var stored = await Poll.Eventually(() => Task.FromResult(BackgroundProcessLog.Any(line => line.Contains($"Storing port {Port} in"))), seen => seen);
             if (!stored)
             {
                 throw new InvalidOperationException($"The background process at {Port} did not store its port.");

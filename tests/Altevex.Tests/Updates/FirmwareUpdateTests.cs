@@ -54,7 +54,7 @@ namespace Altevex.Tests.Updates
             // The keyboard is not on that allow-list; plugged in later, the app adds it by itself,
             // and its check is asked for through the same handler.
             UpdateHost.WriteUsbDevices(Mouse, Keyboard);
-            await Eventually(async () => (await application.GetActiveProfile()).ConfiguredDevices.Any(x => x.DevicePid == KeyboardPid));
+            await Poll.Eventually(async () => (await application.GetActiveProfile()).ConfiguredDevices.Any(x => x.DevicePid == KeyboardPid), holds => holds);
             await host.Services.GetRequiredService<IFirmwareRequestHandler>().RequestUpdateCheck(new[] { KeyboardPid });
             var keyboardState = (await states.WaitFor(x => x.NewDeviceFirmwareStates.Any(state => state.Pid == KeyboardPid), Timeout))
                 .NewDeviceFirmwareStates.Single(state => state.Pid == KeyboardPid);
@@ -80,7 +80,7 @@ namespace Altevex.Tests.Updates
             var stillKnownAfterUpdate = (await pids.GetSupportedPids()).Contains(KeyboardPid);
             // Handled again afterwards: unplugging it now removes it.
             UpdateHost.WriteUsbDevices(Mouse);
-            var removedAfterUpdate = await Eventually(async () => !(await pids.GetSupportedPids()).Contains(KeyboardPid));
+            var removedAfterUpdate = await Poll.Eventually(async () => !(await pids.GetSupportedPids()).Contains(KeyboardPid), holds => holds);
 
             Assert.Equal((100, 100, DeviceFirmwareState.DeviceUpToDate),
                 (mouseState.CurrentVersionOnDevice, mouseState.LatestVersion.UpdateVersion, mouseState.DeviceState));
@@ -104,7 +104,7 @@ namespace Altevex.Tests.Updates
             var pids = host.Services.GetRequiredService<IVendorSupportedPidProvider>();
             await host.Services.GetRequiredService<IAltevexApplication>().GetActiveProfile();
             UpdateHost.WriteUsbDevices(Mouse, Keyboard);
-            var knownBeforeUpdate = await Eventually(async () => (await pids.GetSupportedPids()).Contains(KeyboardPid));
+            var knownBeforeUpdate = await Poll.Eventually(async () => (await pids.GetSupportedPids()).Contains(KeyboardPid), holds => holds);
             var missingFolder = Path.Combine(Path.GetTempPath(), "altevex-update-tests", Guid.NewGuid().ToString());
 
             await Assert.ThrowsAsync<ArgumentException>(() => host.Services.GetRequiredService<IFirmwareInstaller>().StartFirmwareUpdate(new[]
@@ -112,20 +112,10 @@ namespace Altevex.Tests.Updates
                 new PhysicalDeviceFirmwareUpdate(KeyboardPid, (_, _, _, _) => { }, missingFolder, null)
             }));
             UpdateHost.WriteUsbDevices(Mouse);
-            var removedAfterUpdate = await Eventually(async () => !(await pids.GetSupportedPids()).Contains(KeyboardPid));
+            var removedAfterUpdate = await Poll.Eventually(async () => !(await pids.GetSupportedPids()).Contains(KeyboardPid), holds => holds);
 
             Assert.True(knownBeforeUpdate);
             Assert.True(removedAfterUpdate);
-        }
-
-        private static async Task<bool> Eventually(Func<Task<bool>> condition)
-        {
-            for (var i = 0; i < 100 && !await condition(); i++)
-            {
-                await Task.Delay(100);
-            }
-
-            return await condition();
         }
     }
 }
