@@ -74,10 +74,10 @@ namespace Altevex.Tests.UiJobs
         public ITestOutputHelper Output { set => _log.Output = value; }
 
         /// <summary>What the app's start listing published.</summary>
-        public Recorder<ConnectedDevicesDetectedNotification> DevicesDetected { get; } = new Recorder<ConnectedDevicesDetectedNotification>();
+        public NotificationRecorder<ConnectedDevicesDetectedNotification> DevicesDetected { get; } = new NotificationRecorder<ConnectedDevicesDetectedNotification>();
 
         /// <summary>The profile changes the app's SignalR clients published.</summary>
-        public Recorder<ProfileChangedNotification> ProfileChanged { get; } = new Recorder<ProfileChangedNotification>();
+        public NotificationRecorder<ProfileChangedNotification> ProfileChanged { get; } = new NotificationRecorder<ProfileChangedNotification>();
 
         public async Task InitializeAsync()
         {
