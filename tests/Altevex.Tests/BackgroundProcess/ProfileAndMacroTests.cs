@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Collections;
 using Altevex.AltevexApplication.DeviceConfig.ButtonAssignment.Services;
@@ -62,22 +61,6 @@ namespace Altevex.Tests.BackgroundProcess
             new FunctionAssignmentConverter(new KeyAssignmentCollection(new UsbHidCodeLocalizer())), Address(host));
 
         public static MacroStorageProvider Macros(BackgroundProcessHost host) => new MacroStorageProvider(new HttpClient(), Address(host));
-
-        /// <summary>Reads a value the stand-in device keeps (an export taking the pid, or pid and profile).</summary>
-        public static int DeviceValue(BackgroundProcessHost host, string export, int pid, int? profile = null)
-        {
-            var options = host.Host.Services.GetRequiredService<LocalDataStorageOptions>();
-            var function = NativeLibrary.GetExport(NativeLibrary.Load(Path.Combine(options.PlatformDllPath, "v1", "libStandInDevice.so")), export);
-            return profile.HasValue
-                ? Marshal.GetDelegateForFunctionPointer<ReadProfileValue>(function)(pid, profile.Value)
-                : Marshal.GetDelegateForFunctionPointer<ReadDeviceValue>(function)(pid);
-        }
-
-        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        private delegate int ReadDeviceValue(int pid);
-
-        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        private delegate int ReadProfileValue(int pid, int profile);
     }
 
     /// <summary>
@@ -90,12 +73,14 @@ namespace Altevex.Tests.BackgroundProcess
         private const string Mouse = "3a3a";
         private readonly BackgroundProcessHost _host;
         private readonly DeviceProfileHttpClient _client;
+        private readonly StandInDeviceLibrary _device;
         private static readonly List<Guid> Created = new List<Guid>();
 
         public ProfileTests(BackgroundProcessHost host)
         {
             _host = host;
             _client = AppClients.Profiles(host);
+            _device = new StandInDeviceLibrary(host);
         }
 
         public Task InitializeAsync() => Task.CompletedTask;
@@ -217,10 +202,10 @@ namespace Altevex.Tests.BackgroundProcess
 
             await _client.SwitchToHardwareProfile("3a56", (before + 1) % count);
             var after = await _client.GetActiveHardwareProfile("3a56");
-            var onDevice = AppClients.DeviceValue(_host, "GetCurrentProfile", 0x3a56);
+            var onDevice = _device.CurrentProfile(0x3a56);
             await _client.SwitchToHardwareProfile("3a56", before);
 
-            Assert.Equal(AppClients.DeviceValue(_host, "GetProfileCount", 0x3a56), count);
+            Assert.Equal(_device.ProfileCount(0x3a56), count);
             Assert.Equal(((before + 1) % count, (before + 1) % count), (after, onDevice));
         }
 
@@ -295,8 +280,8 @@ namespace Altevex.Tests.BackgroundProcess
 
         private (int effect, int brightness) MouseLight()
         {
-            var slot = AppClients.DeviceValue(_host, "GetCurrentProfile", 0x3a3a);
-            return (AppClients.DeviceValue(_host, "GetLightEffect", 0x3a3a, slot), AppClients.DeviceValue(_host, "GetLightBrightness", 0x3a3a, slot));
+            var slot = _device.CurrentProfile(0x3a3a);
+            return (_device.LightEffect(0x3a3a, slot), _device.LightBrightness(0x3a3a, slot));
         }
 
         private static DeviceProfileConfigurationUpdateDto Light(LightEffectType effect, double intensity) => new DeviceProfileConfigurationUpdateDto
