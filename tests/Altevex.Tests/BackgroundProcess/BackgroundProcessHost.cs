@@ -65,12 +65,7 @@ namespace Altevex.Tests.BackgroundProcess
         }
 
         /// <summary>Lists the devices as plugged in, replacing the file in one step.</summary>
-        public void PlugIn(params string[] deviceIds)
-        {
-            var next = _usbDevicesFile + ".next";
-            File.WriteAllLines(next, deviceIds);
-            File.Move(next, _usbDevicesFile, true);
-        }
+        public void PlugIn(params string[] deviceIds) => UsbList.Write(_usbDevicesFile, deviceIds);
 
         /// <summary>The stand-in device reports the 8 bytes through its callback, as the device would.</summary>
         public bool Report(int pid, params byte[] info8)

@@ -119,12 +119,7 @@ namespace Altevex.Tests.UiJobs
         }
 
         /// <summary>Lists the devices as plugged in, replacing the file in one step.</summary>
-        public void PlugIn(params string[] deviceIds)
-        {
-            var next = _usbDevicesFile + ".next";
-            File.WriteAllLines(next, deviceIds);
-            File.Move(next, _usbDevicesFile, true);
-        }
+        public void PlugIn(params string[] deviceIds) => UsbList.Write(_usbDevicesFile, deviceIds);
 
         /// <summary>The WPF app's first device listing (as its stage asks): the connected device of the pid.</summary>
         public async Task<Guid> DeviceId(string pid)

@@ -57,11 +57,7 @@ namespace Altevex.Tests.Updates
         }
 
         /// <summary>Replaces the USB list whole (a new file renamed over the old one).</summary>
-        public static void WriteUsbDevices(params string[] deviceIds)
-        {
-            File.WriteAllLines(UsbDevicesFile + ".new", deviceIds);
-            File.Move(UsbDevicesFile + ".new", UsbDevicesFile, true);
-        }
+        public static void WriteUsbDevices(params string[] deviceIds) => UsbList.Write(UsbDevicesFile, deviceIds);
 
         /// <summary>
         /// Registers a recorder of the notification type as one more handler of it.
