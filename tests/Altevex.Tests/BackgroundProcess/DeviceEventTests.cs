@@ -11,6 +11,8 @@ using Altevex.Infrastructure.LocalData;
 using Altevex.Infrastructure.SignalRClients;
 using Altevex.SharedCore.Abstractions;
 using Altevex.SharedCore.Abstractions.SignalR;
+using Altevex.SharedCore.Entities;
+using Altevex.SharedCore.Entities.KeyAssignment;
 using Altevex.SharedCore.IPC.Contracts;
 using Altevex.SharedCore.IPC.DTO.Commands;
 using Altevex.SharedCore.Utils;
@@ -103,7 +105,7 @@ namespace Altevex.Tests.BackgroundProcess
             {
                 await Poll.Eventually(() => _http.GetAsync("api/device/3a3a/firmwareversion"), r => r.IsSuccessStatusCode);
                 // Button 0 on the standard layer is the wheel; function: software group 11, bass boost.
-                var bassBoost = SoftwareFunctionCode(11, (byte)SoftwareFunctionType.BassBoostLevel);
+                var bassBoost = ((IKeyAssignment)new SoftwareFunction(SoftwareFunctionType.BassBoostLevel, "Bass Boost")).Code;
                 var assignment = $"{{\"ButtonId\":0,\"Layer\":0,\"Function\":{{\"FunctionCode\":{bassBoost}}}}}";
                 var assigned = await _http.PostAsync("api/device/3a3a/Assignments", new StringContent(assignment, Encoding.UTF8, "application/json"));
                 await Poll.Eventually(() => _http.GetStringAsync("api/device/3a3a/profile/active"),
@@ -254,8 +256,5 @@ namespace Altevex.Tests.BackgroundProcess
             Assert.Equal(_host.Port, port);
             return provider;
         }
-
-        private static int SoftwareFunctionCode(byte group, byte function) =>
-            Altevex.SharedCore.Entities.KeyAssignmentHelper.CreateKeyCodeSequence(group, function);
     }
 }
