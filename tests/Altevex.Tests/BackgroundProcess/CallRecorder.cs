@@ -23,15 +23,24 @@ namespace Altevex.Tests.BackgroundProcess
             return (proxy, recorder);
         }
 
-        /// <summary>The calls of that name, each as its arguments joined by spaces (enums as numbers).</summary>
+        /// <summary>
+        /// The calls of that name, each as its arguments joined by spaces (enums as numbers, byte
+        /// arrays as hex, double arrays joined by commas).
+        /// </summary>
         public IEnumerable<string> CallsTo(string method) =>
-            Calls.Where(c => c.Method == method)
-                .Select(c => string.Join(" ", c.Args.Select(a => a is Enum ? Convert.ToInt64(a).ToString() : a is byte[] bytes ? BitConverter.ToString(bytes) : a?.ToString())));
+            Calls.Where(c => c.Method == method).Select(c => string.Join(" ", c.Args.Select(Argument)));
+
+        /// <summary>Every call in order, as its method name and then its arguments as CallsTo gives them.</summary>
+        public IEnumerable<string> CallLines() =>
+            Calls.Select(c => string.Join(" ", new[] { c.Method }.Concat(c.Args.Select(Argument))));
 
         protected override object Invoke(MethodInfo targetMethod, object[] args)
         {
             Calls.Add((targetMethod.Name, args));
             return _answer(targetMethod, args);
         }
+
+        private static string Argument(object a) =>
+            a is Enum ? Convert.ToInt64(a).ToString() : a is byte[] bytes ? BitConverter.ToString(bytes) : a is double[] values ? string.Join(",", values) : a?.ToString();
     }
 }

@@ -110,8 +110,7 @@ namespace Altevex.Tests.HeadsetAudio
             var message = await pushed.Task.WaitAsync(TimeSpan.FromSeconds(10));
             await service.StopAsync(CancellationToken.None);
 
-            var calls = recorder.Calls.Select(c => string.Join(" ", new[] { c.Method }.Concat(c.Args.Select(a => a.ToString()))));
-            return (string.Join("; ", calls), message);
+            return (string.Join("; ", recorder.CallLines()), message);
         }
     }
 }

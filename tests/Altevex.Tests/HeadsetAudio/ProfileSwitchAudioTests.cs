@@ -113,8 +113,7 @@ namespace Altevex.Tests.HeadsetAudio
 
             await service.SwitchProfile(Headset, profile.ProfileMetadata.ProfileId);
 
-            var calls = recorder.Calls.Select(c => string.Join(" ", new[] { c.Method }.Concat(c.Args.Select(a =>
-                a is Enum ? Convert.ToInt64(a).ToString() : a is double[] values ? string.Join(",", values) : a.ToString())))).ToArray();
+            var calls = recorder.CallLines().ToArray();
             return (calls, (DeviceProfileChange)queued.Calls.SingleOrDefault().Args?[0]);
         }
     }
