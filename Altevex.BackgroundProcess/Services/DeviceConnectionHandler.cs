@@ -182,8 +182,9 @@ namespace Altevex.BackgroundProcess.Services
             _cancellationTokenSource.Cancel();
         }
         /// <summary>
-        /// The order is stop effects, tear down, then rebuild communication. After that, Resume
-        /// restarts the effect handler as a whole, not only this pid.
+        /// The order is stop effects, tear down, store the new metadata in place of the old, then
+        /// rebuild communication from it. After that, Resume restarts the effect handler as a whole,
+        /// not only this pid.
         /// </summary>
         public async Task UpdateDeviceMetadata(GenericResourceResultContainer<BackgroundServiceMetadataDto> newMetadata)
         {
@@ -192,6 +193,12 @@ namespace Altevex.BackgroundProcess.Services
             await _effectHandler.Stop(pid);
 
             await UnInitializeDeviceCommunication(pid);
+
+            lock (_knownDevicesLock)
+            {
+                _knownDevices = new ConcurrentBag<GenericResourceResultContainer<BackgroundServiceMetadataDto>>(
+                    _knownDevices.Where(x => x.Resource.PID != pid).Append(newMetadata));
+            }
 
             await InitializeDeviceCommunication(pid);
 
@@ -370,46 +377,54 @@ namespace Altevex.BackgroundProcess.Services
             {
                 await foreach (var command in _deviceCallbackChannel.ReadAllAsync(cancellationToken))
                 {
-                    if (command.ActionType == CallbackActionType.ConnectionStatus)
+                    try
                     {
-                        // Any ConnectionValue other than Connected is treated as a disconnect.
-                        if (command.ConnectionStatus is ConnectionValue.Connected)
+                        if (command.ActionType == CallbackActionType.ConnectionStatus)
                         {
-                            await OnWirelessDeviceConnected(command.DevicePid);
-                            await _callbackHub.Clients.All.SendConnectionStatusChange(new ConnectionStatusChangeSignalRMessage(command.DevicePid, ConnectionStatus.Connected));
+                            // Any ConnectionValue other than Connected is treated as a disconnect.
+                            if (command.ConnectionStatus is ConnectionValue.Connected)
+                            {
+                                await OnWirelessDeviceConnected(command.DevicePid);
+                                await _callbackHub.Clients.All.SendConnectionStatusChange(new ConnectionStatusChangeSignalRMessage(command.DevicePid, ConnectionStatus.Connected));
+                            }
+                            else
+                            {
+                                await OnWirelessDeviceDisconnected(command.DevicePid);
+                                await _callbackHub.Clients.All.SendConnectionStatusChange(new ConnectionStatusChangeSignalRMessage(command.DevicePid, ConnectionStatus.Disconnected));
+                            }
                         }
-                        else
+                        else if (command.ActionType == CallbackActionType.BatteryStatus)
                         {
-                            await OnWirelessDeviceDisconnected(command.DevicePid);
-                            await _callbackHub.Clients.All.SendConnectionStatusChange(new ConnectionStatusChangeSignalRMessage(command.DevicePid, ConnectionStatus.Disconnected));
+                            // A battery report is taken as proof that the device is connected. Effects
+                            // start only on the move from missing or Disconnected, so repeated battery
+                            // events do nothing more.
+                            if(!_deviceConnectionCache.TryGetValue(command.DevicePid, out var prevConnStatus) || prevConnStatus is ConnectionStatus.Disconnected)
+                            {
+                                _deviceConnectionCache[command.DevicePid] = ConnectionStatus.Connected;
+                                await TriggerAimoByDeviceSetting(command.DevicePid);
+                            }
                         }
-                    }
-                    else if (command.ActionType == CallbackActionType.BatteryStatus)
-                    {
-                        // A battery report is taken as proof that the device is connected. Effects
-                        // start only on the move from missing or Disconnected, so repeated battery
-                        // events do nothing more.
-                        if(!_deviceConnectionCache.TryGetValue(command.DevicePid, out var prevConnStatus) || prevConnStatus is ConnectionStatus.Disconnected)
+                        else if (command.ActionType == CallbackActionType.ProfileChange)
                         {
-                            _deviceConnectionCache[command.DevicePid] = ConnectionStatus.Connected;
+                            _logger.LogInformation($"{command.DevicePid} has changed to Profile {command.ActiveProfile}");
+                            // Profile changes reported by the device are always sent as hardware
+                            // slot switches. Lighting is re-evaluated because the light configuration may
+                            // depend on the profile.
+                            await _callbackHub.Clients.All.SendProfileChange(new ProfileChangeSignalRMessage(command.DevicePid, profileId: null, profileSlot: command.ActiveProfile, isHardwareProfileSwitch: true));
                             await TriggerAimoByDeviceSetting(command.DevicePid);
                         }
-                    }
-                    else if (command.ActionType == CallbackActionType.ProfileChange)
-                    {
-                        _logger.LogInformation($"{command.DevicePid} has changed to Profile {command.ActiveProfile}");
-                        // Profile changes reported by the device are always sent as hardware
-                        // slot switches. Lighting is re-evaluated because the light configuration may
-                        // depend on the profile.
-                        await _callbackHub.Clients.All.SendProfileChange(new ProfileChangeSignalRMessage(command.DevicePid, profileId: null, profileSlot: command.ActiveProfile, isHardwareProfileSwitch: true));
-                        await TriggerAimoByDeviceSetting(command.DevicePid);
-                    }
-                    else if (command.ActionType == CallbackActionType.DpiChange)
-                    {
-                        if (command.DpiLevel != null)
+                        else if (command.ActionType == CallbackActionType.DpiChange)
                         {
-                            await _callbackHub.Clients.All.SendDpiLevelChange(new DpiLevelChangeSignalRMessage(command.DevicePid, command.DpiLevel.Value));
+                            if (command.DpiLevel != null)
+                            {
+                                await _callbackHub.Clients.All.SendDpiLevelChange(new DpiLevelChangeSignalRMessage(command.DevicePid, command.DpiLevel.Value));
+                            }
                         }
+                    }
+                    catch (Exception e)
+                    {
+                        // A report that fails to be handled is logged; the reports after it are still handled.
+                        _logger.LogError(e, $"Handling the {command.ActionType} report of {command.DevicePid} failed.");
                     }
                 }
             }
@@ -435,9 +450,8 @@ namespace Altevex.BackgroundProcess.Services
                 _logger.LogInformation(pid + " has connected");
                 var metadata = await GetMetadataForDevicePid(pid);
                 // The old communication is disposed before the new one is made, so the driver
-                // talks to the device again after it reconnects. This passes the int of the
-                // incoming pid, while the communication key is Resource.PID.
-                await _deviceHandler.RemoveAndDispose(PidConverter.PidStringToInt(pid));
+                // talks to the device again after it reconnects. It is found by its key, Resource.PID.
+                await _deviceHandler.RemoveAndDispose(PidConverter.PidStringToInt(metadata.Resource.PID));
                 var fwComm = await GetFirmwareCommunicationForDevicePid(pid);
                 // The audio communication is removed by MainPid but recreated by the incoming pid.
                 await _audioDeviceHandler.Remove(PidConverter.PidStringToInt(metadata.Resource.MainPid));
@@ -499,8 +513,8 @@ namespace Altevex.BackgroundProcess.Services
         }
         private async Task HandleUsbDeviceRemoval(string pid)
         {
-            // RemoveSupportedPid returns the pids that were plugged in before the removal. Those
-            // are used below to find a paired pid that is still present.
+            // RemoveSupportedPid returns the pids still plugged in after the removal. Those are
+            // used below to find a paired pid that is still present.
             var deviceConnectedDevicesBeforeRemove = await _pidProvider.RemoveSupportedPid(pid);
 
             var catalogueDevice = _knownDevices.SingleOrDefault(x => x.Resource.PID == pid || x.Resource.DonglePid == pid);
@@ -530,8 +544,7 @@ namespace Altevex.BackgroundProcess.Services
             // Remove or Update the middleware
             if (catalogueDevice is not null)
             {
-                // SingleOrDefault throws if both PID and DonglePid are in the list. When the
-                // removed pid is still in this list, it can be picked as the one still present.
+                // SingleOrDefault throws if both PID and DonglePid are in the list.
                 var secondDeviceStillConnected = deviceConnectedDevicesBeforeRemove.SingleOrDefault(x => x == catalogueDevice.Resource.PID || x == catalogueDevice.Resource.DonglePid);
                 if (secondDeviceStillConnected != null)
                 {
@@ -696,15 +709,7 @@ namespace Altevex.BackgroundProcess.Services
                 return;
             }
 
-            // GetOrCreate may create a communication only to dispose it. The instance also stays
-            // registered in the device handler after Dispose.
-            var comm = await _deviceHandler.GetOrCreate(
-                PidConverter.PidStringToInt(metadata.Resource.PID),
-                PidConverter.PidStringToInt(pid),
-                metadata.PathToPlatformDllRoot,
-                metadata.Resource.Dll, false
-            );
-            comm.Dispose();
+            await _deviceHandler.RemoveAndDispose(PidConverter.PidStringToInt(metadata.Resource.PID));
         }
         private async Task TriggerAimoByDeviceSetting(string pid)
         {

@@ -6,6 +6,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Altevex.AltevexApplication.Abstractions;
 using Altevex.BackgroundProcess.Abstractions;
+using Altevex.BackgroundProcess.DeviceCallback;
+using Altevex.BackgroundProcess.DeviceCallback.Events;
+using Altevex.BackgroundProcess.Metadata;
 using Altevex.Infrastructure.IPC;
 using Altevex.Infrastructure.LocalData;
 using Altevex.Infrastructure.SignalRClients;
@@ -15,6 +18,7 @@ using Altevex.SharedCore.Entities;
 using Altevex.SharedCore.Entities.KeyAssignment;
 using Altevex.SharedCore.IPC.Contracts;
 using Altevex.SharedCore.IPC.DTO.Commands;
+using Altevex.SharedCore.Messaging.Channels;
 using Altevex.SharedCore.Utils;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -91,6 +95,32 @@ namespace Altevex.Tests.BackgroundProcess
             _host.Report(0x3a56, 0x03, 0, 0xB0, 1, 0, 0, 0, 0);
             await dpiAfter.Task.WaitAsync(Wait);
 
+            Assert.Equal("100", (string)JObject.Parse(await _http.GetStringAsync("api/device/3a56/firmwareversion"))["version"]);
+        }
+
+        [Fact]
+        public async Task A_link_report_for_a_pid_the_process_does_not_know_leaves_the_later_reports_handled()
+        {
+            var dpiAfter = new TaskCompletionSource<DpiLevelChangeSignalRMessage>();
+            await StartStatusClient(dpi: m => { if (m.Pid == "3a56" && m.DpiLevel == 2) dpiAfter.TrySetResult(m); });
+
+            await _host.Host.Services.GetRequiredService<ICommandChannelWriter<DeviceStatusChangedEvent>>()
+                .WriteAsync(new DeviceStatusChangedEvent("ffff", CallbackActionType.ConnectionStatus, ConnectionValue.Connected, null, null));
+            _host.Report(0x3a56, 0x03, 0, 0xB0, 2, 0, 0, 0, 0);
+
+            Assert.Equal(2, (await dpiAfter.Task.WaitAsync(Wait)).DpiLevel);
+        }
+
+        [Fact]
+        public async Task New_metadata_for_a_device_is_kept_and_the_device_answers_through_a_new_communication()
+        {
+            var handler = _host.Host.Services.GetRequiredService<IDeviceConnectionHandler>();
+            var newMetadata = (await _host.Host.Services.GetRequiredService<IDeviceResourceReader<BackgroundServiceMetadataDto>>().ReadKnownDeviceResources())
+                .Single(device => device.Resource.PID == "3a56");
+
+            await handler.UpdateDeviceMetadata(newMetadata);
+
+            Assert.Same(newMetadata, await handler.GetMetadataForDevicePid("3a56"));
             Assert.Equal("100", (string)JObject.Parse(await _http.GetStringAsync("api/device/3a56/firmwareversion"))["version"]);
         }
 
