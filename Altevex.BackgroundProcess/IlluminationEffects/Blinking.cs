@@ -37,9 +37,9 @@ namespace Altevex.BackgroundProcess.IlluminationEffects
             {
                 _blinkState = !_blinkState;
                 _lastCallTime = DateTime.Now;
+                _colorCounter = _blinkState ? _colorCounter : (_colorCounter + 1) % EffectColors.Count;
             }
             c = _blinkState ? EffectColors[_colorCounter] : Color.Black;
-            _colorCounter = _blinkState ? _colorCounter : (_colorCounter + 1) % EffectColors.Count;
             for (int x = 0; x < FrameSize.Width; x++)
             {
                 for (var y = 0; y < FrameSize.Height; y++)

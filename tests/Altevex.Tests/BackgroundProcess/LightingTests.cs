@@ -189,6 +189,32 @@ namespace Altevex.Tests.BackgroundProcess
         }
     }
 
+    /// <summary>The software blinking effect's picture, frame by frame.</summary>
+    public class BlinkingEffectFrameTests
+    {
+        [Fact]
+        public async Task Blinking_lights_its_colours_in_order_however_many_frames_the_dark_phase_lasts()
+        {
+            var effect = new Blinking();
+            effect.ChangeAllColors(new[] { Color.Red, Color.Lime, Color.Blue });
+            // Each phase lasts 0.1 s: the frames drawn at once are dark, the next phase is lit.
+            effect.ChangeSpeed(0.05);
+            async Task<Color> NextPhase(int darkFrames)
+            {
+                for (var i = 0; i < darkFrames; i++) effect.Update();
+                await Task.Delay(150);
+                effect.Update();
+                return effect.ColorFrame[0, 0];
+            }
+
+            var first = await NextPhase(4);
+            var dark = await NextPhase(0);
+            var second = await NextPhase(3);
+
+            Assert.Equal((Color.Red, Color.Black, Color.Lime), (first, dark, second));
+        }
+    }
+
     /// <summary>
     /// The firmware scales of speed and brightness: what GET lightconfig reads from the firmware,
     /// sent back as the client sends it, reaches the firmware unchanged (LightingConfigurator with
