@@ -57,6 +57,7 @@ namespace Altevex.AltevexApplication.FirmwareUpdate.Models
                     FirmwareUpdateType.Critical => DeviceFirmwareState.CriticalUpdateAvailable,
                     FirmwareUpdateType.Bugfix => DeviceFirmwareState.UpdateAvailable,
                     FirmwareUpdateType.Feature => DeviceFirmwareState.UpdateAvailable,
+                    FirmwareUpdateType.Improvement => DeviceFirmwareState.UpdateAvailable,
                     _ => DeviceFirmwareState.UnknownVersion
                 };
             }

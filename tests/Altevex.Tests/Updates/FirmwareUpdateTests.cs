@@ -95,6 +95,14 @@ namespace Altevex.Tests.Updates
             Assert.True(removedAfterUpdate);
         }
 
+        [Fact]
+        public void An_improvement_offered_above_the_devices_version_is_an_available_update()
+        {
+            var state = new CurrentDeviceFirmwareState(KeyboardPid, 100, new AvailableDeviceFirmware(KeyboardPid, 101, FirmwareUpdateType.Improvement, null));
+
+            Assert.Equal((DeviceFirmwareState.UpdateAvailable, true), (state.DeviceState, state.IsDeviceStateUpdateAvailable));
+        }
+
         /// <summary>A batch that stops at a firmware path that does not exist still ends the update, so the device's USB events are handled again.</summary>
         [Fact]
         public async Task A_firmware_update_whose_firmware_path_does_not_exist_fails_and_unplugging_the_device_afterwards_is_handled()
