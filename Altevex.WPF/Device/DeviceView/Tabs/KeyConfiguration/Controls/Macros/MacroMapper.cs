@@ -24,7 +24,7 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros
                 // Convert.ToInt32 throws OverflowException for a delay above int.MaxValue.
                 var delay =Convert.ToInt32(keyAction.Delay);
                 var isKeyUp = keyAction.ActionType == KeyActionType.KeyUp;
-                var keyMapping = KeyMapper.MapKey(keyAction.Key.Code);
+                var keyMapping = KeyMapper.MapKey(keyAction.Key?.Code ?? 0);
 
                 macroRecordGroup.MacroRecords.Add(new MacroRecord(keyMapping.Label, isKeyUp, keyMapping.Key,
                     keyMapping.IsIcon, keyMapping.IsModifier, RecordType.Key));

@@ -157,12 +157,11 @@ namespace Altevex.WPF.Device.DeviceView.Tabs.KeyConfiguration.Controls.Macros.Mo
                 }
 
                 /// <summary>
-                /// Unlike MapKey, this has no fallback: for a key missing from KeyMaps, Find
-                /// returns null and reading HidCode throws NullReferenceException.
+                /// Looks up through MapKey, so a key missing from KeyMaps reads HID code 0.
                 /// </summary>
                 public static KeyboardCharacter GetKeyboardCharacter(Key key)
                 {
-                        return KeyboardCharacters.GetByKeyCode(KeyMaps.Find(km => km.Key == key).HidCode);
+                        return KeyboardCharacters.GetByKeyCode(MapKey(key).HidCode);
                 }
         }
 }
