@@ -76,15 +76,9 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoFX.Addit
 
             Size chassisSize = new Size(0, 0);
 
-            Rectangle firstEntry = rects[0];
-            Rectangle lastEntry = rects[rects.Count - 1];
-
-
-
-            // The size spans from the first to the last sorted rectangle, not over all bounds; a
-            // wider middle row is not counted.
-            chassisSize.Width += lastEntry.Right - firstEntry.Left;
-            chassisSize.Height += lastEntry.Bottom - firstEntry.Top;
+            // The size spans the bounds of all rectangles, so a wider row of any place counts.
+            chassisSize.Width += rects.Max(r => r.Right) - rects.GetLowestX();
+            chassisSize.Height += rects.Max(r => r.Bottom) - rects.GetLowestY();
 
             return chassisSize;
         }

@@ -5,7 +5,7 @@ using System.Linq;
 namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoFX.Devices
 {
     /// <summary>
-    /// Tracks known devices and connected devices; the PID dictionary here is never filled.
+    /// Tracks known devices and connected devices; connected devices are also looked up by PID.
     /// </summary>
     public class AimoDevices
     {
@@ -32,6 +32,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoFX.Devic
         public void ClearConnectedDevices()
         {
             ConnectedDevices.Clear();
+            PidConectedDictionary.Clear();
         }
 
         public bool ManuallyAddDevice(AimoDevice device)
@@ -41,6 +42,7 @@ namespace Altevex.BackgroundProcess.IlluminationEffects.Aimo.Legacy.AimoFX.Devic
             if (!ConnectedDevices.Contains(device))
             {
                 ConnectedDevices.Add(device);
+                PidConectedDictionary[device.Pid] = device;
                 return true;
             }
             else
